@@ -6,4 +6,5 @@ public enum AlertType {
 	TournamentWon		= 1,
 	TournamentEnded		= 2,
 	UserNewGameLevel	= 3,
+	Bonus				= 4,
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using UnityEngineExtensions;
 
 /// <summary>
 /// Join popup for one tournament. It downloads the machine when needed, joins through the server

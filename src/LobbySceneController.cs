@@ -1692,10 +1692,10 @@ public class LobbySceneController : MonoBehaviour, AlertAcceptResponseDelegate
 
 			if (debugMode){
 				Debug.LogWarning("Warning: debug mode ON");
-				IZSingleton<Connection>.Instance.SpinAndCollect(GetSpinAndCollectResultSuccess, GetSpinAndCollectResultFailure, "DemoTestUser", "1", wheelId: BonusWheelItems().wheelID);
+				IZSingleton<Connection>.Instance.SpinAndCollect(GetSpinAndCollectResultSuccess, GetSpinAndCollectResultFailure, "DemoTestUser", "1", wheelID: BonusWheelItems().wheelID);
 			}
 			else {
-				IZSingleton<Connection>.Instance.SpinAndCollect(GetSpinAndCollectResultSuccess, GetSpinAndCollectResultFailure, IZSingleton<UserManager>.Instance.currentUser.appToken, IZSingleton<UserManager>.Instance.currentUser.userId, wheelId: BonusWheelItems().wheelID);
+				IZSingleton<Connection>.Instance.SpinAndCollect(GetSpinAndCollectResultSuccess, GetSpinAndCollectResultFailure, IZSingleton<UserManager>.Instance.currentUser.appToken, IZSingleton<UserManager>.Instance.currentUser.userId, wheelID: BonusWheelItems().wheelID);
 			}
 		} else {
 			Debug.LogWarning("already loading SpinAndCollect");

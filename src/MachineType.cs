@@ -2,6 +2,7 @@
 /// None is 0 and the machines run 1 to 24 with no gaps; changing one alters its integer.
 /// </summary>
 public enum MachineType {
+	INFO_PROMOTION			= -1,
 	None					= 0,
 	GoldArghh				= 1,
 	VegasBaby				= 2,

@@ -3,6 +3,7 @@ public enum PopupType {
 	/// Default is 0, and the values run to 13 without gaps.
 	/// </summary>
 	Default 				= 0,
+	Normal					= Default,
 	WelcomeBonus			= 1,
 	Paywall					= 2,
 	ProfileSettings			= 3,

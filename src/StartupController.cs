@@ -1,0 +1,34 @@
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// The boot scene's start-up: starts analytics and Facebook's app events, reads the init data (support
+/// address, forced update) and moves on to the login scene.
+/// </summary>
+public class StartupController : MonoBehaviour
+{
+	void Start()
+	{
+		Analytics.Init();
+		IZSingleton<FacebookManager>.Instance.ActivateApp();
+		IZSingleton<Connection>.Instance.GetInitData(GetInitDataSuccess, GetInitDataFailure);
+	}
+
+	void GetInitDataSuccess(WWW www)
+	{
+		InitItem initItem = new InitItem(new JSONObject(Encoding.ASCII.GetString(www.bytes)));
+		Debug.Log("Loaded init data: " + initItem);
+		IZSingleton<Connection>.Instance.supportMailAddresses = initItem.supportMailAddresses;
+		if (initItem.forcedUpdate) {
+			GlobalPopups.ShowForceUpdatePopup();
+		} else {
+			Application.LoadLevel(1);
+		}
+	}
+
+	void GetInitDataFailure(WWW www, int parsedError)
+	{
+		Debug.LogError("GetInitData - Failure error: " + www.error + " parsedError: " + parsedError);
+		GlobalPopups.ShowGenericErrorPopup(StringUtils.ErrorTryAgainMessage, true);
+	}
+}

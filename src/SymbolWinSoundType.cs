@@ -1,0 +1,4 @@
+public enum SymbolWinSoundType {
+	Default				= 0,
+	Win					= 1
+}

@@ -1,0 +1,3 @@
+public interface TournamentLineDelegate {
+	void TournamentLineCompletedDownload( TournamentLine line, bool success );
+}

@@ -1,0 +1,28 @@
+// Stand-in for Unity's UnityEngine.Debug: prints log lines to the console.
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static void Log(object message)
+		{
+			Console.WriteLine(message);
+		}
+
+		public static void Log(object message, Object context)
+		{
+			Console.WriteLine(message);
+		}
+
+		public static void LogWarning(object message)
+		{
+			Console.WriteLine("Warning: " + message);
+		}
+
+		public static void LogError(object message)
+		{
+			Console.WriteLine("Error: " + message);
+		}
+	}
+}

@@ -1,0 +1,58 @@
+// Stand-in for Unity's UnityEngine.Mathf: the float helpers the game calls; Round is half-to-even like Math.Round.
+using System;
+
+namespace UnityEngine
+{
+	public static class Mathf
+	{
+		public static float Abs(float f)
+		{
+			return Math.Abs(f);
+		}
+
+		public static float Max(float a, float b)
+		{
+			return a > b ? a : b;
+		}
+
+		public static float Min(float a, float b)
+		{
+			return a < b ? a : b;
+		}
+
+		public static int Min(int a, int b)
+		{
+			return a < b ? a : b;
+		}
+
+		public static float Clamp(float value, float min, float max)
+		{
+			return value < min ? min : value > max ? max : value;
+		}
+
+		public static float Clamp01(float value)
+		{
+			return Clamp(value, 0f, 1f);
+		}
+
+		public static float Floor(float f)
+		{
+			return (float)Math.Floor(f);
+		}
+
+		public static int FloorToInt(float f)
+		{
+			return (int)Math.Floor(f);
+		}
+
+		public static float Round(float f)
+		{
+			return (float)Math.Round(f);
+		}
+
+		public static int RoundToInt(float f)
+		{
+			return (int)Math.Round(f);
+		}
+	}
+}
