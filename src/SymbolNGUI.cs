@@ -1,8 +1,9 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// A symbol of a machine's config: its kind, its payouts by the number of symbols in a win, and how a
-/// win shows and sounds for each count.
+/// win shows and sounds for each count. The sprites are the theme's art, which the engine loads.
 /// </summary>
 public class SymbolNGUI
 {
@@ -17,4 +18,7 @@ public class SymbolNGUI
 	public bool mixedSoundsTypes;
 	public bool multipleImages;
 	public bool hasAlternativeAnimationSprite;
+	public Sprite[] idleSprite;
+	public Sprite[][] animationSprite;
+	public Sprite[] alternativeAnimationSprite;
 }

@@ -34,7 +34,6 @@ public static class NGUITools
 	// The UI camera is the one that sits on the layer it draws; only the first active camera is looked at.
 	public static Camera FindCameraForLayer(int layer)
 	{
-		Camera camera = Object.FindObjectOfType<Camera>();
-		return camera != null && camera.gameObject.layer == layer ? camera : null;
+		return Player.ActiveComponents<Camera>().Find(camera => camera.gameObject.layer == layer);
 	}
 }

@@ -38,7 +38,7 @@ public class UI2DSpriteAnimation : MonoBehaviour
 			return;
 		elapsed += Time.unscaledDeltaTime;
 		float frameTime = 1f / framesPerSecond;
-		for (; elapsed >= frameTime; elapsed -= frameTime)
+		for (; elapsed >= frameTime && enabled; elapsed -= frameTime)
 		{
 			if (index + 1 < frames.Length)
 				index++;

@@ -1,16 +1,24 @@
 // Stand-in for NGUI's UIPlayTween: plays the tweens of one group under tweenTarget and runs onFinished once all are done.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIPlayTween : MonoBehaviour
 {
-	public GameObject tweenTarget;
 	public int tweenGroup;
 	public bool includeChildren;
 	public bool resetOnPlay;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
-	private readonly List<UITweener> playing = new List<UITweener>();
+	private GameObject target;
+	[NonSerialized] private readonly List<UITweener> playing = new List<UITweener>();
+
+	// Unset, the target is the play-tween's own object, as in NGUI.
+	public GameObject tweenTarget
+	{
+		get { return target != null ? target : gameObject; }
+		set { target = value; }
+	}
 
 	public void Play(bool forward)
 	{

@@ -17,7 +17,7 @@ public class UITweener : MonoBehaviour
 	public int tweenGroup;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
-	internal Action<UITweener> finished;
+	[NonSerialized] internal Action<UITweener> finished;
 	private float factor;
 	private float direction = 1f;
 

@@ -116,6 +116,17 @@ namespace UnityEngine
 					Send(mb, "OnApplicationPause", paused);
 		}
 
+		public static List<T> ActiveComponents<T>() where T : Component
+		{
+			List<T> found = new List<T>();
+			foreach (GameObject go in gameObjects.ToArray())
+				if (go.activeInHierarchy)
+					foreach (Component c in go.components)
+						if (c is T t)
+							found.Add(t);
+			return found;
+		}
+
 		public static void Reset()
 		{
 			foreach (GameObject go in gameObjects)
@@ -232,11 +243,19 @@ namespace UnityEngine
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
 			go.Attach(c);
-			wiring.Add(type);
-			for (Type t = type; t.Assembly != typeof(Player).Assembly; t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-					Wire(c, f, wiring);
-			wiring.RemoveAt(wiring.Count - 1);
+			// Scene wiring: only what a scene or a prefab holds, i.e. components added while a scene's setup
+			// runs or to an asset; a component added by the game at run time gets none, as in Unity.
+			Transform root = go.transform;
+			while (root.parent != null)
+				root = root.parent;
+			if (loading || wiring.Count > 0 || root.gameObject.isAsset)
+			{
+				wiring.Add(type);
+				for (Type t = type; t.Assembly != typeof(Player).Assembly; t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+						Wire(c, f, wiring);
+				wiring.RemoveAt(wiring.Count - 1);
+			}
 			if (c is MonoBehaviour mb)
 				Wake(mb);
 			return c;
@@ -248,6 +267,11 @@ namespace UnityEngine
 			bool isGameObject = type == typeof(GameObject);
 			if (!Cloner.IsSerialized(f) || f.GetValue(c) != null)
 				return;
+			if (type.IsArray)
+			{
+				f.SetValue(c, Array.CreateInstance(type.GetElementType(), 0)); // the serializer's empty array
+				return;
+			}
 			if (!isGameObject && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || wiring.Contains(type)))
 				return;
 			GameObject child = new GameObject(f.Name);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -22,14 +23,26 @@ public class EngineTests
 	}
 
 	[Fact]
-	public void LoadingContainerFadeFinishesAcrossFramesAndStartsTheLoop()
+	public void LoadingAnimationStepsFollowTheirTweensAcrossFrames()
 	{
-		LoadingAnimationController loading = new GameObject("Loading").AddComponent<LoadingAnimationController>();
+		LoadingAnimationController loading = null;
+		Player.RegisterScene(0, "Loading", delegate {
+			loading = new GameObject("Loading").AddComponent<LoadingAnimationController>();
+			for (int group = 1; group <= 2; group++) {
+				TweenAlpha step = loading.playTween.gameObject.AddComponent<TweenAlpha>();
+				step.tweenGroup = group;
+				step.duration = 1f;
+				step.enabled = false;
+			}
+			loading.playTween.onFinished = new List<EventDelegate> { new EventDelegate(loading, "AnimationStepFinished") };
+		});
+		Player.LoadScene(0);
+		Player.Frame();
+		Assert.Equal(1, loading.currentAnimationStep);
 
-		loading.ShowLoadingContainer(true);
-		Assert.False(loading.isAnimationActive);
-		Player.RunFor(2f);
-
-		Assert.True(loading.isAnimationActive);
+		Player.RunFor(1.2f);
+		Assert.Equal(2, loading.currentAnimationStep);
+		Player.RunFor(1f);
+		Assert.Equal(1, loading.currentAnimationStep);
 	}
 }

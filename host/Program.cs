@@ -1,0 +1,113 @@
+// The start: does what the Unity player does for this game. It starts the server stand-in, loads scene 0
+// and runs frames paced to real time, reading typed commands from standard input:
+//   send <object> <method> [argument]   calls the method on that object's components, as a wired button would
+//   wait <seconds>                      lets frames run
+//   show                                prints the active labels' text
+//   quit
+// Options: --port N, --data FOLDER, --seed N, --android, --obb FOLDER, --fb-cancel.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		GameServer.Server server = GameHost.Start(args);
+		BlockingCollection<string> commands = new BlockingCollection<string>();
+		new Thread(delegate() {
+			string line;
+			while ((line = Console.ReadLine()) != null) {
+				commands.Add(line);
+			}
+			commands.Add("quit");
+		}) { IsBackground = true }.Start();
+
+		Stopwatch clock = Stopwatch.StartNew();
+		double nextFrame = 0, waitUntil = 0;
+		while (true) {
+			Player.Frame();
+			nextFrame += Player.FrameTime;
+			double sleep = nextFrame - clock.Elapsed.TotalSeconds;
+			if (sleep > 0) {
+				Thread.Sleep(TimeSpan.FromSeconds(sleep));
+			}
+			string command;
+			if (clock.Elapsed.TotalSeconds < waitUntil || !commands.TryTake(out command)) {
+				continue;
+			}
+			string[] words = command.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#")) {
+				continue;
+			}
+			Console.WriteLine("> " + command.Trim());
+			switch (words[0]) {
+			case "send":
+				Send(words[1], words[2], words.Length > 3 ? words[3] : null);
+				break;
+			case "wait":
+				waitUntil = clock.Elapsed.TotalSeconds + double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
+				break;
+			case "show":
+				foreach (UILabel label in Player.ActiveComponents<UILabel>()) {
+					if (!string.IsNullOrEmpty(label.text)) {
+						Console.WriteLine("  " + label.name + ": " + label.text.Replace("\n", "\\n"));
+					}
+				}
+				break;
+			case "quit":
+				server.Stop();
+				return 0;
+			default:
+				Console.WriteLine("unknown command: " + words[0]);
+				break;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Unity's SendMessage: the method of that name on each of the object's components.
+	/// </summary>
+	public static void Send(string objectName, string method, string argument)
+	{
+		GameObject target = GameObject.Find(objectName);
+		if (target == null) {
+			Console.WriteLine("no active object named " + objectName);
+			return;
+		}
+		bool sent = false;
+		foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>()) {
+			MethodInfo m = FindMethod(behaviour.GetType(), method, argument == null ? 0 : 1);
+			if (m == null) {
+				continue;
+			}
+			Type parameterType = argument == null ? null : m.GetParameters()[0].ParameterType;
+			object[] values = argument == null ? new object[0] : new object[] {
+				parameterType.IsEnum ? Enum.Parse(parameterType, argument) : Convert.ChangeType(argument, parameterType, System.Globalization.CultureInfo.InvariantCulture)
+			};
+			object result = m.Invoke(behaviour, values);
+			if (result is System.Collections.IEnumerator routine) {
+				behaviour.StartCoroutine(routine);
+			}
+			sent = true;
+		}
+		if (!sent) {
+			Console.WriteLine(objectName + " has no method " + method);
+		}
+	}
+
+	private static MethodInfo FindMethod(Type type, string name, int parameterCount)
+	{
+		for (; type != null; type = type.BaseType) {
+			foreach (MethodInfo m in type.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+				if (m.Name == name && m.GetParameters().Length == parameterCount) {
+					return m;
+				}
+			}
+		}
+		return null;
+	}
+}

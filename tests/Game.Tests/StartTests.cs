@@ -1,0 +1,123 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+	[Fact]
+	public void BootReadsTheInitDataAndOpensTheLoginScene()
+	{
+		using (GameRun game = new GameRun()) {
+			game.Until(() => GameRun.Exists("UserSelectionController"));
+
+			Assert.Equal("support@example.invalid", Connection.Instance.supportMailAddresses);
+			Assert.Equal("Play as guest", GameRun.Label("guestUserButtonLabel"));
+		}
+	}
+
+	[Fact]
+	public void OnAndroidTheBootLoadsTheExpansionFile()
+	{
+		string folder = Directory.CreateTempSubdirectory("obb").FullName;
+		string obb = Path.Combine(folder, "main.1.com.example.game.obb");
+		File.WriteAllText(obb, "expansion");
+		bool loaded = false;
+		ObbDownloader.onLoadSuccessful += () => loaded = true;
+		using (GameRun game = new GameRun("--android", "--obb", folder)) {
+			game.Until(() => loaded);
+
+			Assert.True(Caching.IsVersionCached("file://" + obb, 0));
+		}
+	}
+
+	[Fact]
+	public void OnAndroidWithoutAnExpansionFileTheBootReportsTheError()
+	{
+		string error = null;
+		ObbDownloader.onError += message => error = message;
+		using (GameRun game = new GameRun("--android", "--obb", Directory.CreateTempSubdirectory("obb").FullName)) {
+			game.Until(() => error != null);
+
+			Assert.Equal("mainPath == null", error);
+		}
+	}
+
+	[Fact]
+	public void GuestLoginShowsTheServersWalletAndASecondStartKeepsTheUser()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			long userId = long.Parse(UserManager.Instance.currentUser.userId);
+			GameServer.UserState user = game.Server.Users[userId];
+
+			Assert.Equal(StringUtils.FormatNumberToString(user.Chips), GameRun.Label("coinsLabel"));
+			Assert.Equal(user.Gold.ToString(), GameRun.Label("goldsLabel"));
+
+			game.Restart();
+			game.LoginAsGuest();
+
+			Assert.Equal(userId.ToString(), UserManager.Instance.currentUser.userId);
+			Assert.Single(game.Server.Users);
+		}
+	}
+
+	[Fact]
+	public void FacebookLoginOpensTheLobby()
+	{
+		using (GameRun game = new GameRun()) {
+			game.Until(() => GameRun.Exists("UserSelectionController"));
+			game.Send("UserSelectionController", "DidSelectConnectWithFB");
+			game.Until(() => GameRun.Label("coinsLabel") != null);
+
+			Assert.Equal(UserManager.Instance.currentUser.userId, game.Server.Users.Values.Single(u => u.FacebookToken != null).Id.ToString());
+		}
+	}
+
+	[Fact]
+	public void ACancelledFacebookLoginShowsTheError()
+	{
+		using (GameRun game = new GameRun("--fb-cancel")) {
+			game.Until(() => GameRun.Exists("UserSelectionController"));
+			game.Send("UserSelectionController", "DidSelectConnectWithFB");
+			game.Until(() => GameRun.Label("contentMessage") != null);
+
+			Assert.Equal(StringUtils.ErrorFacebookAuthentication, GameRun.Label("contentMessage"));
+			Assert.Empty(game.Server.Users);
+		}
+	}
+
+	[Fact]
+	public void ResetUserMakesTheNextGuestLoginANewUser()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			string firstUser = UserManager.Instance.currentUser.userId;
+
+			game.Restart();
+			game.Until(() => GameRun.Exists("UserSelectionController"));
+			game.Send("UserSelectionController", "DidSelectResetUserButton");
+			game.LoginAsGuest();
+
+			Assert.NotEqual(firstUser, UserManager.Instance.currentUser.userId);
+			Assert.Equal(2, game.Server.Users.Count);
+		}
+	}
+
+	[Fact]
+	public void ARefusalOnTheLoginChainShowsTheErrorThatRestartsTheLogin()
+	{
+		using (GameRun game = new GameRun("--refuse", "LobbyAPI/GetLevelExperience")) {
+			game.Until(() => GameRun.Exists("UserSelectionController"));
+			game.Send("UserSelectionController", "DidSelectGuestUser");
+			UserSelectionController login = Object.FindObjectOfType<UserSelectionController>();
+			game.Until(() => GameRun.Label("contentMessage") == StringUtils.ErrorTryAgainMessage);
+			NGUIPopup popup = Object.FindObjectOfType<NGUIPopup>();
+
+			popup.OnConfim();
+			game.Until(() => login == null && GameRun.Exists("UserSelectionController"));
+
+			Assert.True(popup == null);
+		}
+	}
+}
