@@ -15,6 +15,7 @@ public static class GameHost
 	{
 		int port = 0;
 		string refusedPath = null;
+		(int, long)? alert = null;
 		Player.DataFolder = Path.Combine(Environment.CurrentDirectory, ".player-data");
 		for (int i = 0; i < args.Length; i++) {
 			switch (args[i]) {
@@ -25,6 +26,7 @@ public static class GameHost
 			case "--obb": GooglePlayDownloader.ExpansionFolder = args[++i]; break;
 			case "--fb-cancel": Facebook.Unity.FB.CancelLogin = true; break;
 			case "--refuse": refusedPath = args[++i]; break;
+			case "--alert": alert = (int.Parse(args[++i]), long.Parse(args[++i])); break;
 			}
 		}
 		if (server != null) {
@@ -36,10 +38,11 @@ public static class GameHost
 			probe.Stop();
 		}
 		if (server == null) {
-			server = new GameServer.Server(port);
+			server = new GameServer.Server(port, seed: Player.RandomSeed);
 			server.Start();
 		}
 		server.RefusedPath = refusedPath;
+		server.NewUserAlert = alert;
 		Player.HostMap.Clear();
 		foreach (string host in ServerHosts) {
 			Player.HostMap[host] = "127.0.0.1:" + port;

@@ -1,10 +1,12 @@
 // The start: does what the Unity player does for this game. It starts the server stand-in, loads scene 0
 // and runs frames paced to real time, reading typed commands from standard input:
 //   send <object> <method> [argument]   calls the method on that object's components, as a wired button would
+//                                       (the object named so, or else one whose name ends so)
 //   wait <seconds>                      lets frames run
 //   show                                prints the active labels' text
+//   pause <seconds>                     sends the app to the background for that long
 //   quit
-// Options: --port N, --data FOLDER, --seed N, --android, --obb FOLDER, --fb-cancel.
+// Options: --port N, --data FOLDER, --seed N, --android, --obb FOLDER, --fb-cancel, --refuse PATH, --alert KEY PRIZE.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -53,10 +55,16 @@ public static class Program
 				break;
 			case "show":
 				foreach (UILabel label in Player.ActiveComponents<UILabel>()) {
-					if (!string.IsNullOrEmpty(label.text)) {
+					if (label.enabled && !string.IsNullOrEmpty(label.text)) {
 						Console.WriteLine("  " + label.name + ": " + label.text.Replace("\n", "\\n"));
 					}
 				}
+				break;
+			case "pause":
+				Player.Pause(true);
+				Thread.Sleep(TimeSpan.FromSeconds(double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)));
+				Player.Pause(false);
+				nextFrame = clock.Elapsed.TotalSeconds;
 				break;
 			case "quit":
 				server.Stop();
@@ -69,11 +77,17 @@ public static class Program
 	}
 
 	/// <summary>
-	/// Unity's SendMessage: the method of that name on each of the object's components.
+	/// Unity's SendMessage: the method of that name on each of the object's components. The object is
+	/// the active one of that name, or else one whose name ends with it.
 	/// </summary>
 	public static void Send(string objectName, string method, string argument)
 	{
 		GameObject target = GameObject.Find(objectName);
+		if (target == null) {
+			// an object whose name ends with the text, e.g. "FireWolf(Clone)" for a lobby tile
+			Transform named = Player.ActiveComponents<Transform>().Find(t => t.name.EndsWith(objectName));
+			target = named == null ? null : named.gameObject;
+		}
 		if (target == null) {
 			Console.WriteLine("no active object named " + objectName);
 			return;

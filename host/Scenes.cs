@@ -20,7 +20,7 @@ public static class Scenes
 	{
 		Popup(PopupType.Default);
 		Popup(PopupType.WelcomeBonus);
-		Popup(PopupType.Paywall, typeof(PaywallController));
+		Paywall(Popup(PopupType.Paywall, typeof(PaywallController)).GetComponent<PaywallController>());
 		Popup(PopupType.ProfileSettings);
 		Popup(PopupType.ForcedUpdate);
 		Popup(PopupType.RateApp);
@@ -32,7 +32,7 @@ public static class Scenes
 		Popup(PopupType.TournamentCompleted, typeof(TournamentCompletedPopupController));
 	}
 
-	private static void Popup(PopupType type, Type controller = null)
+	private static GameObject Popup(PopupType type, Type controller = null)
 	{
 		GameObject popup = Player.NewAsset("Popup" + type);
 		popup.AddComponent<AudioSource>();
@@ -41,6 +41,7 @@ public static class Scenes
 			popup.AddComponent(controller);
 		}
 		Player.Resources["Popups/" + (type == PopupType.Default ? "Default" : type.ToString())] = popup;
+		return popup;
 	}
 
 	private static void UICamera()
@@ -102,6 +103,8 @@ public static class Scenes
 		lobby.tournamentViewController.allTournamentsLinePrefab.AddComponent<AllTournamentLine>();
 		lobby.tournamentViewController.myTournamentsLinePrefab = Player.NewAsset("MyTournamentLine");
 		lobby.tournamentViewController.myTournamentsLinePrefab.AddComponent<MyTournamentLine>();
+		Wheel(lobby);
+		Music(lobby);
 	}
 
 	private static GameObject Tile(MachineType type, PromotionType promotion)
@@ -112,6 +115,7 @@ public static class Scenes
 		element.mainButtonSprite.gameObject.AddComponent<Collider>();
 		element.machineType = type;
 		element.promotionType = promotion;
+		UnlockSteps(element.unlockPlayTween.gameObject);
 		return tile;
 	}
 
@@ -125,5 +129,75 @@ public static class Scenes
 	private static void Label(GameObject parent, string text)
 	{
 		Child<UILabel>(parent, parent.name + "Label").text = text;
+	}
+
+	// The store's rows, one for each BuyButtonRow<n>Pressed.
+	private static void Paywall(PaywallController paywall)
+	{
+		paywall.promotionDefaultImg = new Texture2D(8, 8);
+		paywall.paywallEntries = new PaywallEntry[6];
+		for (int i = 0; i < paywall.paywallEntries.Length; i++) {
+			paywall.paywallEntries[i] = Child<PaywallEntry>(paywall.gameObject, "paywallEntry" + i);
+		}
+	}
+
+	// The tile's unlock animation: one tween for each step (tween groups 1 and 2).
+	private static void UnlockSteps(GameObject target)
+	{
+		for (int step = 1; step <= 2; step++) {
+			TweenAlpha tween = target.AddComponent<TweenAlpha>();
+			tween.tweenGroup = step;
+			tween.duration = 0.5f;
+			tween.enabled = false;
+		}
+	}
+
+	// The wheel's rotation tweens sit on the wheel (the spin play-tween drives the phases' groups); the
+	// container, the win popup and the big hit fade in and out through their play-tweens' groups.
+	private static void Wheel(LobbySceneController lobby)
+	{
+		GameObject wheel = lobby.wheel.gameObject;
+		Rotation(ref lobby.initialSpinTweener, wheel, 1);
+		Rotation(ref lobby.accelerationSpinTweener, wheel, (int)SpinPhase.Acceleration);
+		Rotation(ref lobby.constantSpeedSpinTweener, wheel, (int)SpinPhase.StableRotation);
+		Rotation(ref lobby.decelerationSpinTweener, wheel, (int)SpinPhase.Deceleration);
+		lobby.spinPlayTween.tweenTarget = wheel;
+		Steps(lobby.wheelContainerPlayTween, 2);
+		Steps(lobby.winPopupPlayTween, 2);
+		GameObject bigHit = lobby.wheelBigHitAnimationsRoot;
+		lobby.wheelBigHitCountupLabel.transform.parent = bigHit.transform;
+		lobby.wheelBigHitPlayTween.tweenTarget = bigHit;
+		Steps(lobby.wheelBigHitPlayTween, 3);
+		bigHit.SetActive(false);
+		lobby.freeSpinsCountdown.label = lobby.nextFreeSpinTimerLabel;
+	}
+
+	private static void Rotation(ref TweenRotation tween, GameObject target, int group)
+	{
+		UnityEngine.Object.DestroyImmediate(tween.gameObject);
+		tween = target.AddComponent<TweenRotation>();
+		tween.tweenGroup = group;
+		tween.enabled = false;
+	}
+
+	// Groups 1..count on the play-tween's target: the first fades in, the last fades out.
+	private static void Steps(UIPlayTween playTween, int count)
+	{
+		for (int group = 1; group <= count; group++) {
+			TweenAlpha tween = playTween.tweenTarget.AddComponent<TweenAlpha>();
+			tween.tweenGroup = group;
+			tween.from = group == 1 ? 0 : 1;
+			tween.to = group == count ? 0 : 1;
+			tween.duration = 0.5f;
+			tween.enabled = false;
+		}
+	}
+
+	// The lobby's looping music starts silent; the lobby fades it in when music is on.
+	private static void Music(LobbySceneController lobby)
+	{
+		lobby.lobbyBackgroundMusicSource.clip = AudioClip.Create("LobbyMusic", 44100 * 60, 2, 44100, false);
+		lobby.lobbyBackgroundMusicSource.loop = true;
+		lobby.lobbyBackgroundMusicSource.volume = 0f;
 	}
 }

@@ -22,6 +22,31 @@ public class ProfileSettingsManager : IZSingleton<ProfileSettingsManager>
 		get { return PlayerPrefs.GetInt(MUSIC_KEY, 1) == 1; }
 	}
 
+	// The settings popup's switches; music is faded out or in on the lobby at once.
+	public void ToggleSounds()
+	{
+		Toggle(SOUNDS_KEY);
+	}
+
+	public void ToggleMusic()
+	{
+		Toggle(MUSIC_KEY);
+		LobbySceneController lobby = FindObjectOfType<LobbySceneController>();
+		if (lobby != null) {
+			if (MusicActive) {
+				lobby.FadeInLobbyMusic();
+			} else {
+				lobby.FadeOutLobbyMusic();
+			}
+		}
+	}
+
+	private static void Toggle(string key)
+	{
+		PlayerPrefs.SetInt(key, PlayerPrefs.GetInt(key, 1) == 1 ? 0 : 1);
+		PlayerPrefs.Save();
+	}
+
 	public static void ResetSettings()
 	{
 		PlayerPrefs.DeleteKey(SOUNDS_KEY);

@@ -2,7 +2,7 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// The boot scene's start-up: starts analytics and Facebook's app events, reads the init data (support
+/// The boot scene's start-up: starts analytics, the background timer and Facebook's app events, reads the init data (support
 /// address, forced update) and moves on to the login scene.
 /// </summary>
 public class StartupController : MonoBehaviour
@@ -10,6 +10,7 @@ public class StartupController : MonoBehaviour
 	void Start()
 	{
 		Analytics.Init();
+		_ = IZSingleton<ApplicationBackgroundManager>.Instance; // times each stay in the background from now on
 		IZSingleton<FacebookManager>.Instance.ActivateApp();
 		IZSingleton<Connection>.Instance.GetInitData(GetInitDataSuccess, GetInitDataFailure);
 	}

@@ -42,6 +42,8 @@ namespace GameServer
 				Chips = Num(start, "Chips"), Gold = Num(start, "Gold"), Spins = Num(start, "Spins") };
 			user.Name = name + " " + user.Id;
 			users.Add(user.Id, user);
+			if (NewUserAlert.HasValue)
+				SeedAlert(user.Id, NewUserAlert.Value.Key, NewUserAlert.Value.Prize);
 			return user;
 		}
 

@@ -1,0 +1,87 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class StoreTests
+{
+	private static LobbyElement Tile(GameRun game, MachineType type)
+	{
+		LobbyElement tile = null;
+		game.Until(() => (tile = Player.ActiveComponents<LobbyElement>().Find(e => e.machineType == type)) != null && tile.goldAmount.text != null);
+		return tile;
+	}
+
+	[Fact]
+	public void APaidPurchaseIsValidatedAndTheLobbyShowsTheServersWallet()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			GameServer.UserState user = game.Server.Users.Values.Single();
+			game.Send("LobbySceneController", "OpenPaywallPopupOnSpinsTab");
+			game.Send("PopupPaywall(Clone)", "SelectBundlesTab");
+
+			Unibill.Unibiller.PayNextPurchase();
+			game.Send("PopupPaywall(Clone)", "BuyButtonRow2Pressed");
+			game.Until(() => GameRun.Label("goldsLabel") == "280" && GameRun.Label("coinsLabel") == StringUtils.FormatNumberToString(158000));
+
+			Assert.Equal(280, user.Gold);
+			Assert.Equal(158000, user.Chips);
+		}
+	}
+
+	[Fact]
+	public void UnlockingAMachineSpendsTheServersGoldAndTooLittleGoldShowsThePopup()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			GameServer.UserState user = game.Server.Users.Values.Single();
+			LobbyElement fireWolf = Tile(game, MachineType.FireWolf);
+			Tile(game, MachineType.HitItBig);
+
+			game.Send("FireWolf(Clone)", "ClickButton");
+			game.Until(() => !fireWolf.isLocked && GameRun.Label("goldsLabel") == "50");
+			game.Send("HitItBig(Clone)", "ClickButton");
+			game.Until(() => GameRun.Label("contentMessage") != null);
+
+			Assert.Equal(StringUtils.NotEnoughGold.contentText, GameRun.Label("contentMessage"));
+			Assert.Equal(new long[] { 103 }, user.UnlockedMachines);
+			Assert.Equal(50, user.Gold);
+		}
+	}
+
+	[Fact]
+	public void ABundleIsDownloadedAndCachedAndAMissingOneShowsTheError()
+	{
+		using (GameRun game = new GameRun("--refuse", "bundles/1000e/fever7s.android.unity3d")) {
+			game.LoginAsGuest();
+			LobbyElement bars = Tile(game, MachineType.Bars);
+			Tile(game, MachineType.Fever7s);
+			BundleManager bundles = BundleManager.Instance;
+
+			game.Send("Bars(Clone)", "ClickButton");
+			Assert.True(bars.downloadProgress.gameObject.activeSelf);
+			game.Until(() => !bars.downloadProgress.gameObject.activeSelf);
+			game.Send("Fever7s(Clone)", "ClickButton");
+			game.Until(() => GameRun.Label("contentMessage") != null);
+
+			Assert.True(Caching.IsVersionCached(bundles.bundlesReferences[MachineType.Bars], bundles.GetBundleVersion()));
+			Assert.False(Caching.IsVersionCached(bundles.bundlesReferences[MachineType.Fever7s], bundles.GetBundleVersion()));
+			Assert.Equal(StringUtils.ErrorTryAgainMessage, GameRun.Label("contentMessage"));
+		}
+	}
+
+	[Fact]
+	public void AcceptingATournamentWonAlertPaysThePrizeIntoTheWallet()
+	{
+		using (GameRun game = new GameRun("--alert", "1", "5000")) {
+			game.LoginAsGuest();
+			game.Until(() => GameRun.Label("prizeLabel") != null);
+			Assert.Equal("5,000", GameRun.Label("prizeLabel"));
+
+			game.Send("PopupTournamentWon(Clone)", "OnConfim");
+			game.Until(() => GameRun.Label("coinsLabel") == StringUtils.FormatNumberToString(55000));
+
+			Assert.True(game.Server.Users.Values.Single().Alerts.Single().Accepted);
+		}
+	}
+}
