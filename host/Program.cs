@@ -67,6 +67,7 @@ public static class Program
 				nextFrame = clock.Elapsed.TotalSeconds;
 				break;
 			case "quit":
+				PlayerPrefs.Save(); // as the player does on quit
 				server.Stop();
 				return 0;
 			default:

@@ -12,8 +12,11 @@ public static class Scenes
 		Player.RegisterScene(0, "Boot", Boot);
 		Player.RegisterScene(1, "Login", Login);
 		Player.RegisterScene(2, "Lobby", Lobby);
-		// SLOTSCENE Player.RegisterScene(3, SlotSelectionController.SLOT_SCENE_NAME, SlotScene.Setup);
+		Player.RegisterScene(3, SlotSelectionController.SLOT_SCENE_NAME, SlotScene.Setup);
 		RegisterPopups();
+		GameObject bundleManager = Player.NewAsset("BundleManager");
+		bundleManager.AddComponent<BundleManager>().defaultSlotMachine = MachineType.FireWolf; // shipped with the app
+		Player.Resources["BundleManager"] = bundleManager;
 	}
 
 	private static void RegisterPopups()

@@ -69,8 +69,11 @@ public class IAPManager : IZSingleton<IAPManager>
         // Initialise runs even with an empty product list.
         Unibiller.Initialise(consumablePackages);    
 
-        // Handlers are added with +=, so calling this method twice makes every store event run
-        // each handler twice.
+        // Each login calls this again, so the handlers are removed first and every store event
+        // runs each handler once.
+        Unibiller.onPurchaseCompleteEvent -= OnPurchaseCompleteEvent;
+        Unibiller.onPurchaseFailed -= OnPurchaseFailed;
+        Unibiller.onPurchaseDeferred -= OnPurchaseDeferred;
         Unibiller.onPurchaseCompleteEvent += OnPurchaseCompleteEvent;
         Unibiller.onPurchaseFailed += OnPurchaseFailed;
         Unibiller.onPurchaseDeferred += OnPurchaseDeferred;

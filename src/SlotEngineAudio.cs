@@ -127,7 +127,7 @@ public class SlotEngineAudio : MonoBehaviour
 		// Local prefabs are used when the bundle manager forces local resources or the machine is
 		// a default one. Otherwise the SoundReferences prefab is loaded from the game bundle at a
 		// path built from the theme name.
-		if (IZSingleton<BundleManager>.Instance.mustUseLocalResourceFolder || IZSingleton<BundleManager>.Instance.IsDefaultSlotMachine((SlotMachineType)slotEngine.slotMachineSettings.machineType))
+		if (IZSingleton<BundleManager>.Instance.mustUseLocalResourceFolder || IZSingleton<BundleManager>.Instance.IsDefaultSlotMachine((MachineType)slotEngine.slotMachineSettings.machineType))
 		{
 			// slotTheme must be one of the lowercase keys above, or the indexer throws
 			// KeyNotFoundException.

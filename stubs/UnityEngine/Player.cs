@@ -129,6 +129,9 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			foreach (GameObject go in gameObjects.ToArray()) // as a quit: OnDisable and OnDestroy
+				if ((object)go.transform.parent == null)
+					DestroyNow(go);
 			foreach (GameObject go in gameObjects)
 			{
 				go.destroyed = true;
