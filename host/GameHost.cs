@@ -23,7 +23,7 @@ public static class GameHost
 			case "--data": Player.DataFolder = args[++i]; break;
 			case "--seed": Player.RandomSeed = int.Parse(args[++i]); break;
 			case "--android": Player.Platform = RuntimePlatform.Android; break;
-			case "--obb": GooglePlayDownloader.ExpansionFolder = args[++i]; break;
+			case "--obb": GooglePlayDownloader.ExpansionFolder = Path.GetFullPath(args[++i]); break;
 			case "--fb-cancel": Facebook.Unity.FB.CancelLogin = true; break;
 			case "--refuse": refusedPath = args[++i]; break;
 			case "--alert": alert = (int.Parse(args[++i]), long.Parse(args[++i])); break;

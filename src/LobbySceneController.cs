@@ -637,7 +637,7 @@ public class LobbySceneController : MonoBehaviour, AlertAcceptResponseDelegate
 					// The wheel keeps turning at constant speed until it is within 180 degrees of
 					// the winning label. Deceleration then starts from a point near the prize.
 					float targetAngle = wheelLabelContainers[indexWinning].transform.localEulerAngles.z + 360;
-					if (Mathf.Abs(wheel.transform.localEulerAngles.z + 360 - targetAngle) < 180)
+					if (Mathf.Abs(wheel.transform.localEulerAngles.z + 360 - targetAngle) > 180)
                     {
 						return;
 					}

@@ -24,4 +24,132 @@ public class SlotTests
 			game.Until(() => GameRun.Label("coinsBox") == StringUtils.FormatNumberToString(user.Chips));
 		}
 	}
+
+	[Fact]
+	public void ASpinOnFever7sMovesTheWalletByWonLessBet()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = Open(game, "Fever7s(Clone)", MachineType.Fever7s);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			long chips = 0;
+
+			// Spins until one wins, so the win is counted too.
+			for (int i = 0; i < 50 && slot.totalWin == 0; i++) {
+				chips = user.Chips;
+				game.Send("Slot", "Spin");
+				game.Until(() => !slot.IsSpinBlocked() && !slot.waitingForSpinResults);
+			}
+
+			Assert.IsType<SlotEngineExtensionFever7s>(slot.engineExtension);
+			Assert.True(slot.totalWin > 0);
+			Assert.Equal(chips - Mathf.RoundToInt(slot.engineExtension.GetTotalBet()) + slot.totalWin, user.Chips);
+		}
+	}
+
+	[Fact]
+	public void AnUnlockedFirewolfOpensAndItsExtensionCountsTheWin()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			GameServer.UserState user = game.Server.Users[long.Parse(UserManager.Instance.currentUser.userId)];
+			long gold = user.Gold;
+			LobbyElement tile = Player.ActiveComponents<LobbyElement>().Find(e => e.machineType == MachineType.FireWolf);
+			game.Send("FireWolf(Clone)", "ClickButton");
+			game.Until(() => !tile.isLocked);
+			Assert.Equal(gold - 50, user.Gold);
+			game.Send("FireWolf(Clone)", "ClickButton");
+			game.Until(() => GameRun.Label("coinsBox") != null);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			long chips = user.Chips;
+
+			game.Send("Slot", "Spin");
+			game.Until(() => !slot.isSpinning && !slot.waitingForSpinResults);
+
+			Assert.IsType<SlotEngineExtensionFirewolf>(slot.engineExtension);
+			Assert.True(slot.totalWin > 0);
+			Assert.Equal(chips - Mathf.RoundToInt(slot.engineExtension.GetTotalBet()) + slot.totalWin, user.Chips);
+		}
+	}
+
+	[Fact]
+	public void BetUpAndDownMoveAlongTheBetStepsAndTheServerTakesTheShownBet()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = Open(game, "Bars(Clone)", MachineType.Bars);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			long firstBet = Mathf.RoundToInt(slot.engineExtension.GetTotalBet());
+
+			game.Send("Slot", "BetUp");
+			game.Send("Slot", "BetUp");
+			game.Send("Slot", "BetDown");
+			long bet = Mathf.RoundToInt(slot.engineExtension.GetTotalBet());
+			Assert.Equal(1, slot.betStepsIndex);
+			Assert.Equal(firstBet * slot.betSteps[1] / slot.betSteps[0], bet);
+			Assert.Equal(StringUtils.FormatNumberToString(bet), GameRun.Label("betBox"));
+
+			game.Send("Slot", "Spin");
+			game.Until(() => !slot.isSpinning && !slot.waitingForSpinResults);
+			Assert.Equal(bet, user.LastBet[101]);
+			game.Send("Slot", "BetDown");
+			game.Send("Slot", "BetDown");
+			Assert.Equal(StringUtils.FormatNumberToString(firstBet), GameRun.Label("betBox"));
+		}
+	}
+
+	[Fact]
+	public void AutospinSpinsAgainByItselfUntilTurnedOff()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = Open(game, "Bars(Clone)", MachineType.Bars);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			long bet = Mathf.RoundToInt(slot.engineExtension.GetTotalBet());
+
+			game.Send("Slot", "ToggleAutospin");
+			game.Until(() => user.MachineXp.ContainsKey(101) && user.MachineXp[101] >= 3 * bet, 120);
+			game.Send("Slot", "ToggleAutospin");
+			game.Until(() => !slot.isSpinning && !slot.waitingForSpinResults);
+			long xp = user.MachineXp[101];
+			Player.RunFor(20);
+
+			Assert.False(slot.isAutospinOn);
+			Assert.Equal(xp, user.MachineXp[101]);
+		}
+	}
+
+	[Fact]
+	public void ThePaytableShowsItsPagesInTurnAndHoldsTheSpin()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = Open(game, "Bars(Clone)", MachineType.Bars);
+			PaytableManager paytable = Object.FindObjectOfType<PaytableManager>();
+			long chips = user.Chips;
+
+			game.Send("Paytable", "TogglePaytableVisibility");
+			Assert.True(paytable.spritePanel.enabled);
+			Assert.Equal("paytable_0", paytable.spritePanel.spriteName);
+			game.Send("Paytable", "CycleForward");
+			Assert.Equal("paytable_1", paytable.spritePanel.spriteName);
+			game.Send("Paytable", "CycleBack");
+			game.Send("Paytable", "CycleBack");
+			Assert.Equal("paytable_3", paytable.spritePanel.spriteName);
+			game.Send("Slot", "Spin");
+			Player.RunFor(5);
+			Assert.Equal(chips, user.Chips);
+
+			game.Send("Paytable", "TogglePaytableVisibility");
+			Assert.False(paytable.spritePanel.enabled);
+			Assert.Equal(1f, Time.timeScale);
+		}
+	}
+
+	private static GameServer.UserState Open(GameRun game, string tile, MachineType machine)
+	{
+		game.LoginAsGuest();
+		string bundle = BundleManager.Instance.bundlesReferences[machine];
+		game.Send(tile, "ClickButton");
+		game.Until(() => Caching.IsVersionCached(bundle, BundleManager.Instance.GetBundleVersion()));
+		game.Send(tile, "ClickButton");
+		game.Until(() => GameRun.Label("coinsBox") != null);
+		return game.Server.Users[long.Parse(UserManager.Instance.currentUser.userId)];
+	}
 }
