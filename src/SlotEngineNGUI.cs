@@ -491,8 +491,13 @@ public class SlotEngineNGUI : MonoBehaviour {
 	/// </summary>
 	public void BackToLobby() {
 		isAutospinOn = false;
-		if (IsBusy() || waitingForSpinResults || freeSpinsModeActive) {
-			return;
+		StopCoroutine("LeaveWhenIdle");
+		StartCoroutine("LeaveWhenIdle");
+	}
+
+	private IEnumerator LeaveWhenIdle() {
+		while (IsBusy() || waitingForSpinResults || freeSpinsModeActive) {
+			yield return null;
 		}
 		IZSingleton<BundleManager>.Instance.requiredGameBundle = null;
 		Application.LoadLevelAsync("Lobby");

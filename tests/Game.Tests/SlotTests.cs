@@ -142,7 +142,7 @@ public class SlotTests
 		}
 	}
 
-	private static GameServer.UserState Open(GameRun game, string tile, MachineType machine)
+	internal static GameServer.UserState Open(GameRun game, string tile, MachineType machine)
 	{
 		game.LoginAsGuest();
 		string bundle = BundleManager.Instance.bundlesReferences[machine];

@@ -1,0 +1,103 @@
+using UnityEngine;
+using Xunit;
+
+public class SlotWinTests
+{
+	[Fact]
+	public void SpinWhileTheReelsTurnStopsThemAtOnceOnTheDrawnStops()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = SlotTests.Open(game, "Bars(Clone)", MachineType.Bars);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			long chips = user.Chips;
+			game.Send("Slot", "Spin");
+			Player.RunFor(0.5f);
+			int[] drawn = slot.reels[0].virtualReel;
+
+			game.Send("Slot", "Spin");
+			Player.RunFor(0.1f);
+
+			Assert.False(slot.isSpinning);
+			Assert.Same(drawn, slot.reels[0].virtualReel);
+			foreach (ReelNGUI reel in slot.reels) {
+				for (int k = 0; k < reel.tiles.Count; k++) {
+					Assert.Equal(reel.virtualReel[reel.virtualReel.Length - 1 - k], reel.tiles[k].symbolIndex);
+				}
+			}
+			game.Until(() => !slot.waitingForSpinResults);
+			Assert.Equal(chips - Mathf.RoundToInt(slot.engineExtension.GetTotalBet()) + slot.totalWin, user.Chips);
+		}
+	}
+
+	[Fact]
+	public void AHugeWinRunsTheBigWinCountUpAndEndsWithTheServersWallet()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = SlotTests.Open(game, "Bars(Clone)", MachineType.Bars);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			long chips = user.Chips;
+			// The engine's Random as --seed sets it: seed 13263 draws stops that pay 51 times the bet.
+			Player.RandomSeed = 13263;
+			game.Send("Slot", "Spin");
+			long bet = Mathf.RoundToInt(slot.engineExtension.GetTotalBet());
+			string won = StringUtils.FormatNumberToString(slot.totalWin);
+			Assert.True(slot.totalWin >= slot.hugeWinWinMultiplier * bet && slot.slotGotHugeWin);
+
+			// The count-up shows a part of the win on its way.
+			game.Until(() => slot.animationsEngine.isBigWinAnimationActive && GameRun.Label("bigWinCounterBox") is string shown && shown.Length > 0 && shown != "0" && shown != won);
+			game.Until(() => !slot.animationsEngine.isBigWinAnimationActive);
+
+			Assert.Equal(won, GameRun.Label("bigWinCounterBox"));
+			Assert.Equal(won, GameRun.Label("lastWinBox"));
+			Assert.Equal(chips - bet + slot.totalWin, user.Chips);
+			Assert.Equal(StringUtils.FormatNumberToString(user.Chips), GameRun.Label("coinsBox"));
+		}
+	}
+
+	[Fact]
+	public void ASpinReachingTheNextLevelsCountsUpTheGoldBonusAndShowsTheLevelUpAndUnlockPopups()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			GameServer.UserState user = game.Server.Users[long.Parse(UserManager.Instance.currentUser.userId)];
+			user.Gold = 46;
+			user.Xp = 995;
+			user.MachineXp[101] = 1995;
+			game.Restart();
+			SlotTests.Open(game, "Bars(Clone)", MachineType.Bars);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+
+			game.Send("Slot", "Spin");
+			game.Until(() => GameRun.Label("gameLevelUpAnimationGoldBarsLabel") == "5");
+			game.Until(() => GameRun.Exists("PopupLevelUp(Clone)"));
+			Assert.Equal("2", GameRun.Label("gameLevelUpAnimationNewLevelLabel"));
+			Assert.Equal(56, user.Gold);
+			Assert.Equal("56", GameRun.Label("goldBox"));
+			Assert.Equal("2", GameRun.Label("levelNumberTextLabel"));
+			Assert.Equal("2,000", GameRun.Label("bonusLabel"));
+
+			game.Send("PopupLevelUp(Clone)", "OnConfim");
+			game.Until(() => GameRun.Exists("PopupDefault(Clone)") && !GameRun.Exists("PopupLevelUp(Clone)"));
+			Assert.Equal(PopupType.CanUnlock, Object.FindObjectOfType<NGUIPopup>().model.pType);
+			game.Send("PopupDefault(Clone)", "OnConfim");
+			game.Until(() => !slot.IsSpinBlocked());
+		}
+	}
+
+	[Fact]
+	public void BackToLobbyWhileTheReelsTurnLeavesOnceTheSpinIsOver()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = SlotTests.Open(game, "Bars(Clone)", MachineType.Bars);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			long chips = user.Chips - Mathf.RoundToInt(slot.engineExtension.GetTotalBet());
+			game.Send("Slot", "Spin");
+			game.Send("Slot", "BackToLobby");
+			Assert.True(slot.isSpinning);
+
+			game.Until(() => GameRun.Exists("LobbySceneController"));
+			game.Until(() => GameRun.Label("coinsLabel") == StringUtils.FormatNumberToString(user.Chips));
+			Assert.Equal(chips + slot.totalWin, user.Chips);
+		}
+	}
+}
