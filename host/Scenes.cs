@@ -28,10 +28,13 @@ public static class Scenes
 		Popup(PopupType.ForcedUpdate);
 		Popup(PopupType.RateApp);
 		Popup(PopupType.LevelUp, typeof(LevelUpPopupController));
-		Popup(PopupType.TournamentJoin, typeof(JoinTournamentPopupController));
+		JoinTournamentPopupController join = Popup(PopupType.TournamentJoin, typeof(JoinTournamentPopupController)).GetComponent<JoinTournamentPopupController>();
+		join.timeLeftCountdown.label = join.timeLeftLabel;
 		Popup(PopupType.TournamentEnded, typeof(TournamentEndedPopupController));
 		Popup(PopupType.TournamentWon, typeof(TournamentWonPopupController));
-		Popup(PopupType.TournamentWinners, typeof(TournamentWinnersPopupController));
+		TournamentWinnersPopupController winners = Popup(PopupType.TournamentWinners, typeof(TournamentWinnersPopupController)).GetComponent<TournamentWinnersPopupController>();
+		winners.winnersLinePrefab = Player.NewAsset("TournamentWinnersLine");
+		winners.winnersLinePrefab.AddComponent<TournamentWinnersLine>();
 		Popup(PopupType.TournamentCompleted, typeof(TournamentCompletedPopupController));
 	}
 
@@ -103,7 +106,8 @@ public static class Scenes
 		lobby.lobbyElementSalePromotionPaywallReference = Tile(MachineType.INFO_PROMOTION, PromotionType.SalePaywall);
 		lobby.tournamentViewController.gameObject.AddComponent<UIPlayTween>();
 		lobby.tournamentViewController.allTournamentsLinePrefab = Player.NewAsset("AllTournamentLine");
-		lobby.tournamentViewController.allTournamentsLinePrefab.AddComponent<AllTournamentLine>();
+		AllTournamentLine line = lobby.tournamentViewController.allTournamentsLinePrefab.AddComponent<AllTournamentLine>();
+		line.timeLeftCountdown.label = line.timeLeftLabel;
 		lobby.tournamentViewController.myTournamentsLinePrefab = Player.NewAsset("MyTournamentLine");
 		lobby.tournamentViewController.myTournamentsLinePrefab.AddComponent<MyTournamentLine>();
 		Wheel(lobby);

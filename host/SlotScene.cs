@@ -34,6 +34,16 @@ public static class SlotScene
 			}
 		}
 
+		// The tournament leaderboard; its countdown shows on its time label.
+		TournamentLeaderboardController leaderboard = new GameObject("TournamentLeaderboard").AddComponent<TournamentLeaderboardController>();
+		leaderboard.timeLeftCountdown.label = leaderboard.timeLeftLabel;
+		leaderboard.leaderboardEntryPrefab = Player.NewAsset("LeaderboardEntry");
+		foreach (RoomLeaderboardEntry entry in new[] { leaderboard.userLeaderboardTopEntry, leaderboard.leaderboardEntryPrefab.AddComponent<RoomLeaderboardEntry>() }) {
+			// The entry's atlas parser sits on its background sprite.
+			Object.DestroyImmediate(entry.spriteParser.gameObject);
+			entry.spriteParser = entry.backgroundImage.gameObject.AddComponent<AtlasSpriteParser>();
+		}
+
 		SlotEngineUI ui = engine.UIEngine;
 		ui.slotEngine = engine;
 		ui.slotBonusWheels.wheels = new WheelUIController[0];

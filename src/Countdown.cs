@@ -63,7 +63,7 @@ public class Countdown : MonoBehaviour {
                 if (hideZeroValue && coutdownToMilliseconds <= 0)
                     label.text = string.Empty;
                 else
-                    label.text = string.Format(format, newTimespan.Hours, newTimespan.Minutes, newTimespan.Seconds);
+                    label.text = string.Format(format, (int)newTimespan.TotalHours, newTimespan.Minutes, newTimespan.Seconds);
             }
 
             if (newTimespan.TotalSeconds <= 0)

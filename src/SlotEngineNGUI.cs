@@ -181,6 +181,7 @@ public class SlotEngineNGUI : MonoBehaviour {
 			// A tournament is played at the machine's first bet.
 			tournamentTotalBet = Mathf.RoundToInt(engineExtension.GetTotalBet());
 			tournamentAvailableCredits = tournamentRoom.roomData.availableCredits;
+			tournamentTotalScore = tournamentRoom.participants[user.userId].totalScore;
 			isTournament = true;
 		}
 		userCouldUnlockBeforeEnteringThisSlot = user.wallet.golds >= selection.slotSettings.cheapestGoldAmountToUnlockASlot;
@@ -218,8 +219,13 @@ public class SlotEngineNGUI : MonoBehaviour {
 		UIEngine.UpdateUserCoins(true, true);
 		UIEngine.UpdateBetContainer(false);
 		UIEngine.UpdateWin(0, true, true);
+		// The scene's leaderboard shows only in a tournament, from the room that opened it.
+		TournamentLeaderboardController leaderboard = FindObjectOfType<TournamentLeaderboardController>();
 		if (isTournament) {
 			UIEngine.UpdateTournamentTotalScore(true);
+			leaderboard.UpdateWithRoom(tournamentRoom);
+		} else {
+			leaderboard.gameObject.SetActive(false);
 		}
 		UIEngine.UpdateSpinButton();
 	}
@@ -379,6 +385,9 @@ public class SlotEngineNGUI : MonoBehaviour {
 		if (!slotGotBigWin && !slotGotInLineBonus) {
 			UIEngine.UpdateLastWin();
 			UIEngine.UpdateUserCoins(false, !userMustLevelUp);
+			if (isTournament && !waitingForSpinResults) {
+				UIEngine.UpdateLeaderboardAfterSpin();
+			}
 		}
 		animationsEngine.MainWinAnimationManager();
 
@@ -487,7 +496,7 @@ public class SlotEngineNGUI : MonoBehaviour {
 
 	/// <summary>
 	/// The back button: leaves for the lobby once the machine is idle; it stops autospin. The machine's
-	/// bundle is let go, so the lobby can open the next one.
+	/// bundle and the tournament room are let go, so the lobby can open the next one.
 	/// </summary>
 	public void BackToLobby() {
 		isAutospinOn = false;
@@ -495,6 +504,11 @@ public class SlotEngineNGUI : MonoBehaviour {
 			return;
 		}
 		IZSingleton<BundleManager>.Instance.requiredGameBundle = null;
+		if (isTournament) {
+			// The room's credits and rank have changed, so the lobby fetches the player's tournaments anew.
+			IZSingleton<SlotSelectionController>.Instance.tournamentRoom = null;
+			IZSingleton<TournamentsManager>.Instance.myTournamentsResult = null;
+		}
 		Application.LoadLevelAsync("Lobby");
 	}
 
@@ -589,6 +603,9 @@ public class SlotEngineNGUI : MonoBehaviour {
 		// A reply that comes after the reels have stopped shows the wallet now.
 		if (!isSpinning && !slotGotBigWin && !slotGotInLineBonus && !freeSpinsModeActive) {
 			UIEngine.UpdateUserCoins(false, !userMustLevelUp);
+			if (isTournament) {
+				UIEngine.UpdateLeaderboardAfterSpin();
+			}
 		}
 	}
 

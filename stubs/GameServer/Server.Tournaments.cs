@@ -116,6 +116,18 @@ namespace GameServer
 			return Ok(data);
 		}
 
+		// Test hook: the tournament with this ID ends after the given seconds, and locks out by then.
+		public void EndTournamentIn(long id, double seconds)
+		{
+			lock (gate)
+			{
+				Tournament t = tournaments.Find(x => Num(x.Data, "ID") == id);
+				t.Complete = DateTime.UtcNow.AddSeconds(seconds);
+				if (t.LockOut > t.Complete)
+					t.LockOut = t.Complete;
+			}
+		}
+
 		// When a tournament's time is up: prizes by rank, and an alert for each player (won with a prize, else ended).
 		private void FinishTournaments()
 		{
