@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -41,7 +42,10 @@ public static class Program
 			if (clock.Elapsed.TotalSeconds < waitUntil || !commands.TryTake(out command)) {
 				continue;
 			}
-			string[] words = command.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+			// A name with spaces is given in quotes: send "002 - TournamentLine" JoinButtonPressed
+			string[] quoted = command.Trim().Split('"');
+			string[] words = quoted.Length == 3 ? new[] { quoted[0].Trim(), quoted[1] }.Concat(quoted[2].Split(' ', 2, StringSplitOptions.RemoveEmptyEntries)).ToArray()
+				: command.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0 || words[0].StartsWith("#")) {
 				continue;
 			}

@@ -78,7 +78,7 @@ public class AllTournamentLine : TournamentLine {
 		// A tournament without a lockout time counts as locked, with zero time left.
 		double timeToSetCountdown = 0;
 		if (tournament.lockOutTime.HasValue) {
-			timeToSetCountdown = tournament.millisecondsToLockoutTime;
+			timeToSetCountdown = (tournament.lockOutTime.Value - System.DateTime.UtcNow).TotalMilliseconds;
 			if (timeToSetCountdown < 0) {
 				timeToSetCountdown = 0;
 			}
@@ -88,7 +88,7 @@ public class AllTournamentLine : TournamentLine {
 			timeLeftCountdown.StartCountdown(timeToSetCountdown, OnCountdownEnded);
 			
 			// The completion countdown only runs while the lockout countdown does.
-			timeToSetCountdown = tournament.millisecondsToCompleteTime;
+			timeToSetCountdown = (tournament.completeTime.GetValueOrDefault() - System.DateTime.UtcNow).TotalMilliseconds;
 			completionCountdown.StartCountdown(timeToSetCountdown, OnCountdownEnded);
 			
 		} else {

@@ -86,7 +86,7 @@ public class JoinTournamentPopupController : MonoBehaviour, LobbyElementDownload
 		
 		if (tournament.completeTime.HasValue)
 		{
-			double countdownMS = tournament.millisecondsToCompleteTime;
+			double countdownMS = (tournament.completeTime.Value - DateTime.UtcNow).TotalMilliseconds;
 			// A completion time that has already passed is clamped to 0, so the countdown ends at
 			// once and closes the popup.
 			if (countdownMS < 0)

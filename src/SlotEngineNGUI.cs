@@ -512,7 +512,11 @@ public class SlotEngineNGUI : MonoBehaviour {
 		Application.LoadLevelAsync("Lobby");
 	}
 
+	/// <summary>
+	/// Free spins left when the tournament's time ends can no longer be played.
+	/// </summary>
 	public void TournamentCompletedPopupConfirmed() {
+		freeSpinsModeActive = false;
 		BackToLobby();
 	}
 	#endregion

@@ -25,6 +25,12 @@ public class TournamentTests
 		return Object.FindObjectOfType<SlotEngineNGUI>();
 	}
 
+	private static void BackToLobby(GameRun game)
+	{
+		game.Send("Slot", "BackToLobby");
+		game.Until(() => GameRun.Exists("LobbySceneController"));
+	}
+
 	private static GameServer.UserState User(GameRun game)
 	{
 		return game.Server.Users[long.Parse(UserManager.Instance.currentUser.userId)];
@@ -50,13 +56,18 @@ public class TournamentTests
 			Player.RunFor(1);
 			Assert.Empty(Player.ActiveComponents<MyTournamentLine>());
 			Join(game, BarsCup);
-			game.Send("Slot", "BackToLobby");
+			BackToLobby(game);
 			game.Send("LobbySceneController", "TournamentButtonPressed");
 			game.Send("tournamentViewController", "MyTournamentButtonPressed");
 			game.Until(() => Player.ActiveComponents<MyTournamentLine>().Count == 1 && GameRun.Label("descriptionLabel") != null);
 
 			Assert.Equal("now playing", GameRun.Label("descriptionLabel"));
 			Assert.Equal("4th", Player.ActiveComponents<MyTournamentLine>()[0].rankLabel.text);
+			// The rows shown again count down from the lockout time, not from when the list came.
+			AllTournamentLine barsCup = Row(game, BarsCup);
+			game.Until(() => barsCup.timeLeftLabel.text != null);
+			System.TimeSpan left = game.Server.Tournaments.First(t => t.Rooms.Count > 0).LockOut - System.DateTime.UtcNow;
+			Assert.InRange((left - System.TimeSpan.Parse(barsCup.timeLeftLabel.text)).TotalSeconds, -1, 1.5);
 		}
 	}
 
@@ -92,7 +103,7 @@ public class TournamentTests
 		using (GameRun game = new GameRun()) {
 			game.LoginAsGuest();
 			Join(game, BarsCup);
-			game.Send("Slot", "BackToLobby");
+			BackToLobby(game);
 			game.Server.EndTournamentIn(BarsCup, 10);
 			System.DateTime end = System.DateTime.Now.AddSeconds(10);
 			game.Send("LobbySceneController", "TournamentButtonPressed");
@@ -132,7 +143,7 @@ public class TournamentTests
 			game.LoginAsGuest();
 			Join(game, BarsCup);
 			game.Server.EndTournamentIn(BarsCup, 0);
-			game.Send("Slot", "BackToLobby");
+			BackToLobby(game);
 			game.Send("LobbySceneController", "TournamentButtonPressed");
 			game.Send("tournamentViewController", "MyTournamentButtonPressed");
 			game.Until(() => Player.ActiveComponents<MyTournamentLine>().Count == 1);
@@ -143,6 +154,7 @@ public class TournamentTests
 			game.Send("MyTournamentLine", "ResultsButtonPressed");
 			game.Send("MyTournamentLine", "ResultsButtonPressed");
 			game.Until(() => Player.ActiveComponents<TournamentWinnersLine>().Count == 4);
+			Assert.Empty(PopupManager.Instance.popupQueue);
 			Assert.Equal(new[] { "Ann 30,000", "Bob 15,000", "Cid 5,000", "ME 0" }, Player.ActiveComponents<TournamentWinnersLine>().OrderBy(w => w.rankLabel.text).Select(w => w.nameLabel.text + " " + w.prizeLabel.text));
 			PopupManager.Instance.CloseAllAndCleanQueue();
 
