@@ -99,6 +99,10 @@ public static class SlotScene
 		Tween(animations.freeSpinsCountdownLabel, 1f, animations, "FreeSpinsCounterStep");
 		Tween(animations.freeSpinsTransitionBG, 0.5f, animations, "StartFreeSpins");
 		Tween(animations.freeSpinsConclusionLabel, 3f, animations, "StopFreeSpinsAnimation");
+		// The multiplied-win popup holds its labels.
+		foreach (UILabel label in new[] { animations.freeSpinsMultipliedWinPopup_SlotWinLabel, animations.freeSpinsMultipliedWinPopup_TotalWinLabel, animations.freeSpinsMultipliedWinPopup_TotalMultiplierLabel }) {
+			label.transform.parent = animations.freeSpinsMultipliedWinPopup.transform;
+		}
 		foreach (GameObject overlay in new[] { animations.freeSpinsWelcomeBG, animations.freeSpinsWelcomeImg, animations.freeSpinsWelcomeButton, animations.freeSpinsCountdownLabel, animations.freeSpinsTransitionBG, animations.freeSpinsConclusionLabel, animations.freeSpinsMultipliedWinPopup }) {
 			overlay.SetActive(false);
 		}

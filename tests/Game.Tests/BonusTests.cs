@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class BonusTests
+{
+	[Fact]
+	public void ScattersStartFreeSpinsThatCostNoBetAndTheServerHearsTheirMultipliedTotal()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = Open(game, "Bars(Clone)", MachineType.Bars);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			SpinUntil(game, slot, () => slot.slotGotScatter);
+			long chips = user.Chips, xp = user.Xp;
+			string bet = GameRun.Label("betBox");
+
+			game.Until(() => GameRun.Label("freeSpinsWelcomeLabel") == slot.freeSpinsAmountGranted.ToString());
+			game.Send("Slot", "StartFreeSpinsTap");
+			game.Until(() => GameRun.Label("freeSpinsMultipliedWinPopup_TotalWinLabel") != null, 300);
+
+			Assert.Equal("2", GameRun.Label("freeSpinsMultipliedWinPopup_TotalMultiplierLabel"));
+			Assert.Equal(StringUtils.FormatNumberToString(slot.freeSpinsCoins / 2), GameRun.Label("freeSpinsMultipliedWinPopup_SlotWinLabel"));
+			Assert.Equal(StringUtils.FormatNumberToString(slot.freeSpinsCoins), GameRun.Label("freeSpinsMultipliedWinPopup_TotalWinLabel"));
+			Assert.Equal(chips + slot.freeSpinsCoins, user.Chips);
+			Assert.Equal(xp, user.Xp);
+			game.Until(() => !slot.freeSpinsModeActive && !slot.IsSpinBlocked());
+			Assert.Equal(bet, GameRun.Label("betBox"));
+		}
+	}
+
+	[Fact]
+	public void AWinningLinesTrailRunsOverTheTilesOfItsSymbols()
+	{
+		using (GameRun game = new GameRun()) {
+			Open(game, "Bars(Clone)", MachineType.Bars);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			SpinUntil(game, slot, () => slot.winningLines.Count > 0);
+			int line = slot.winningLines[0].lineIndex;
+			Transform trail = slot.animationsEngine.linesGameObject[line].transform;
+			Vector3[] tiles = new Vector3[slot.reels.Length];
+			for (int r = 0; r < tiles.Length; r++) {
+				tiles[r] = slot.reels[r].tiles[slot.linesRules[line][r] + 1].transform.position;
+			}
+			List<Vector3> positions = new List<Vector3>();
+			game.Until(() => { positions.Add(trail.position); return positions.Count == 20; });
+
+			Assert.True(trail.gameObject.activeInHierarchy);
+			Assert.Equal(tiles[0].y, positions[0].y, 3);
+			Assert.Equal(tiles[4].y, positions[19].y, 3);
+			Assert.True(positions[19].x > tiles[4].x);
+			// Between two reels the trail runs straight from one line tile to the next.
+			foreach (Vector3 p in positions) {
+				for (int r = 0; r < 4; r++) {
+					if (p.x >= tiles[r].x && p.x <= tiles[r + 1].x) {
+						Assert.Equal(tiles[r].y + (tiles[r + 1].y - tiles[r].y) * (p.x - tiles[r].x) / (tiles[r + 1].x - tiles[r].x), p.y, 3);
+					}
+				}
+			}
+		}
+	}
+
+	// Spins at the first bet until the spin's outcome shows what the test waits for.
+	private static void SpinUntil(GameRun game, SlotEngineNGUI slot, System.Func<bool> outcome)
+	{
+		for (int i = 0; i < 200 && !outcome(); i++) {
+			game.Until(() => !slot.IsSpinBlocked());
+			game.Send("Slot", "Spin");
+			game.Until(() => !slot.isSpinning && !slot.waitingForSpinResults);
+		}
+		Assert.True(outcome());
+	}
+
+	private static GameServer.UserState Open(GameRun game, string tile, MachineType machine)
+	{
+		game.LoginAsGuest();
+		string bundle = BundleManager.Instance.bundlesReferences[machine];
+		game.Send(tile, "ClickButton");
+		game.Until(() => Caching.IsVersionCached(bundle, BundleManager.Instance.GetBundleVersion()));
+		game.Send(tile, "ClickButton");
+		game.Until(() => GameRun.Label("coinsBox") != null);
+		return game.Server.Users[long.Parse(UserManager.Instance.currentUser.userId)];
+	}
+}
