@@ -13,7 +13,8 @@ public static class SlotScene
 	public static void Setup()
 	{
 		SlotSelectionController selection = IZSingleton<SlotSelectionController>.Instance;
-		GameObject sounds = AddMachineAssets(selection.slotSettings.SlotMachineForMachineType(selection.selectedMachineType));
+		SlotMachine machine = selection.slotSettings.SlotMachineForMachineType(selection.selectedMachineType);
+		GameObject sounds = AddMachineAssets(machine);
 		GameObject camera = new GameObject("UICamera");
 		camera.layer = LayerMask.NameToLayer("UI");
 		camera.AddComponent<Camera>();
@@ -36,7 +37,11 @@ public static class SlotScene
 
 		SlotEngineUI ui = engine.UIEngine;
 		ui.slotEngine = engine;
-		ui.slotBonusWheels.wheels = new WheelUIController[0];
+		if (machine.bonusGameType == BonusGameType.TripleWheelsBonusGame) {
+			TripleWheels(ui);
+		} else {
+			ui.slotBonusWheels.wheels = new WheelUIController[0];
+		}
 		ui.goodLuckLabel.text = "GOOD LUCK!";
 		PaytableManager paytable = engine.paytableManager;
 		paytable.name = "Paytable";
@@ -110,6 +115,48 @@ public static class SlotScene
 		Steps(animations.freeSpinsStartPlayTweenFirewolf, animations, "FreeSpinsStartAnimationStepFinishedFirewolf", 0f, 0.5f, 0.5f, 0.5f, 0.5f);
 		Steps(animations.freeSpinsRetriggerPlayTweenFirewolf, animations, "FreeSpinsRetriggerAnimationStepFinishedFirewolf", 0f, 0.5f, 0.5f);
 		Steps(animations.freeSpinsSummaryPlayTweenFirewolf, animations, "FreeSpinsSummaryAnimationStepFinishedFirewolf", 0f, 0.5f, 0.5f, 0.5f);
+	}
+
+	private const int WheelSlots = 6;
+
+	// A machine with triple wheels has them in its scene: in their container the Small, Big and Multiplier wheels with a
+	// label in each of their slots, the three header wheels and the win popup with a line per wheel. The
+	// container opens (group 1) and closes (2), the popup opens (11) and closes (12) and shows its total (17).
+	private static void TripleWheels(SlotEngineUI ui)
+	{
+		Object.DestroyImmediate(ui.slotBonusWheels.gameObject);
+		SlotBonusTripleWheelController wheels = Child(ui.transform, "slotBonusWheels", Vector3.zero).AddComponent<SlotBonusTripleWheelController>();
+		ui.slotBonusWheels = wheels;
+		GameObject container = wheels.wheelsContainerPlayTween.gameObject;
+		Tween(container, 0.5f, null, null).tweenGroup = 1;
+		Tween(container, 0.5f, null, null).tweenGroup = 2;
+		container.SetActive(false);
+		wheels.wheels = new WheelUIController[3];
+		wheels.headerWheels = new HeaderWheelController[3];
+		for (int i = 0; i < 3; i++) {
+			WheelUIController wheel = Child(container.transform, "wheel" + i, new Vector3((i - 1) * 400, 0, 0)).AddComponent<WheelUIController>();
+			wheel.wheelLabels = new UILabel[WheelSlots];
+			wheel.wheelLabelContainers = new UIWidget[WheelSlots];
+			for (int slot = 0; slot < WheelSlots; slot++) {
+				wheel.wheelLabelContainers[slot] = Child(wheel.wheel.transform, "wheelLabelContainer" + slot, Vector3.zero).AddComponent<UIWidget>();
+				wheel.wheelLabelContainers[slot].transform.localEulerAngles = new Vector3(0, 0, slot * 360f / WheelSlots);
+				wheel.wheelLabels[slot] = Child(wheel.wheelLabelContainers[slot].transform, "wheelLabel" + i + slot, Vector3.zero).AddComponent<UILabel>();
+			}
+			wheels.wheels[i] = wheel;
+			wheels.headerWheels[i] = Child(container.transform, "headerWheel" + i, new Vector3((i - 1) * 400, 300, 0)).AddComponent<HeaderWheelController>();
+		}
+		BonusWheelWinPopupController popup = wheels.winPopup;
+		popup.name = "wheelWinPopup";
+		popup.lines = new UIWidget[3];
+		popup.resultLines = new UILabel[3];
+		for (int i = 0; i < 3; i++) {
+			popup.lines[i] = Child(popup.transform, "line" + i, new Vector3(0, -100 * i, 0)).AddComponent<UIWidget>();
+			popup.resultLines[i] = Child(popup.lines[i].transform, "resultLine" + i, Vector3.zero).AddComponent<UILabel>();
+		}
+		foreach (int group in new[] { popup.openTweenGroup, popup.closeTweenGroup }) {
+			Tween(popup.visibilityPlayTween.tweenTarget, 0.5f, null, null).tweenGroup = group;
+		}
+		Tween(popup.totalWinAnimationPlayTween.tweenTarget, 0.5f, null, null).tweenGroup = popup.animateTotalWinLineTweenGroup;
 	}
 
 	// The sounds of the machine's theme (blank clips, one win sound per symbol) under the bundle's path,

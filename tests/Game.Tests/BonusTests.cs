@@ -10,7 +10,7 @@ public class BonusTests
 		using (GameRun game = new GameRun()) {
 			GameServer.UserState user = Open(game, "Bars(Clone)", MachineType.Bars);
 			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
-			SpinUntil(game, slot, () => slot.slotGotScatter);
+			SpinUntil(game, user, slot, () => slot.slotGotScatter);
 			long chips = user.Chips, xp = user.Xp;
 			string bet = GameRun.Label("betBox");
 
@@ -32,9 +32,9 @@ public class BonusTests
 	public void AWinningLinesTrailRunsOverTheTilesOfItsSymbols()
 	{
 		using (GameRun game = new GameRun()) {
-			Open(game, "Bars(Clone)", MachineType.Bars);
+			GameServer.UserState user = Open(game, "Bars(Clone)", MachineType.Bars);
 			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
-			SpinUntil(game, slot, () => slot.winningLines.Count > 0);
+			SpinUntil(game, user, slot, () => slot.winningLines.Count > 0);
 			int line = slot.winningLines[0].lineIndex;
 			Transform trail = slot.animationsEngine.linesGameObject[line].transform;
 			Vector3[] tiles = new Vector3[slot.reels.Length];
@@ -59,15 +59,43 @@ public class BonusTests
 		}
 	}
 
-	// Spins at the first bet until the spin's outcome shows what the test waits for.
-	private static void SpinUntil(GameRun game, SlotEngineNGUI slot, System.Func<bool> outcome)
+	[Fact]
+	public void Fever7sWheelsStopOnTheItemsTheServerDrewAndThePopupShowsTheirWin()
 	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = Open(game, "Fever7s(Clone)", MachineType.Fever7s);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			SlotBonusTripleWheelController wheels = (SlotBonusTripleWheelController)slot.UIEngine.slotBonusWheels;
+			long chips = SpinUntil(game, user, slot, () => slot.slotGotBonusWheelGame);
+
+			game.Until(() => wheels.fullScreenButton.gameObject.activeSelf, 60);
+			game.Send("slotBonusWheels", "FullScreenButtonPressed");
+			game.Until(() => GameRun.Label("totalWinLabel") == StringUtils.FormatNumberToString(wheels.totalWin, 0), 60);
+			game.Until(() => !slot.IsSpinBlocked(), 60);
+
+			for (int i = 0; i < 3; i++) {
+				SlotWheelItem item = wheels.wheelsResults[i];
+				float slotAngle = wheels.wheels[i].wheelLabelContainers[item.order - 1].transform.localEulerAngles.z;
+				Assert.Equal(0f, (wheels.wheels[i].wheel.transform.localEulerAngles.z + slotAngle) % 360f, 1);
+			}
+			Assert.Equal(chips - Mathf.RoundToInt(slot.engineExtension.GetTotalBet()) + slot.totalWin + (long)wheels.totalWin, user.Chips);
+		}
+	}
+
+	// Spins at the first bet until the spin's outcome shows what the test waits for; gives the server's
+	// coins before that spin.
+	private static long SpinUntil(GameRun game, GameServer.UserState user, SlotEngineNGUI slot, System.Func<bool> outcome)
+	{
+		long chips = user.Chips;
 		for (int i = 0; i < 200 && !outcome(); i++) {
-			game.Until(() => !slot.IsSpinBlocked());
+			// Free spins won on the way play by themselves.
+			game.Until(() => !slot.IsSpinBlocked() && !slot.freeSpinsModeActive, 600);
+			chips = user.Chips;
 			game.Send("Slot", "Spin");
 			game.Until(() => !slot.isSpinning && !slot.waitingForSpinResults);
 		}
 		Assert.True(outcome());
+		return chips;
 	}
 
 	private static GameServer.UserState Open(GameRun game, string tile, MachineType machine)

@@ -33,11 +33,12 @@ public class SlotTests
 			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
 			long chips = 0;
 
-			// Spins until one wins, so the win is counted too.
-			for (int i = 0; i < 50 && slot.totalWin == 0; i++) {
+			// Spins until a paid spin wins, so the win is counted too; free spins won on the way play out.
+			for (int i = 0; i < 50 && (slot.totalWin == 0 || slot.slotGotScatter); i++) {
+				game.Until(() => !slot.IsSpinBlocked() && !slot.freeSpinsModeActive, 600);
 				chips = user.Chips;
 				game.Send("Slot", "Spin");
-				game.Until(() => !slot.IsSpinBlocked() && !slot.waitingForSpinResults);
+				game.Until(() => !slot.isSpinning && !slot.waitingForSpinResults);
 			}
 
 			Assert.IsType<SlotEngineExtensionFever7s>(slot.engineExtension);
