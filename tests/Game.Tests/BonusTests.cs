@@ -60,6 +60,25 @@ public class BonusTests
 	}
 
 	[Fact]
+	public void ALineOfKingsOnRoyalReelsPlaysTheKingBonusAndPaysItsMultipliersOfTheBet()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = Open(game, "RoyalReels(Clone)", MachineType.RoyalReels);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			long chips = SpinUntil(game, user, slot, () => slot.slotGotInLineBonus);
+			long bet = Mathf.RoundToInt(slot.engineExtension.GetTotalBet());
+			Assert.True(slot.animationsEngine.isBonusGameActive);
+			game.Until(() => !slot.animationsEngine.isBonusGameActive, 60);
+
+			// The door multipliers drawn from the machine's king bonus for a line of three kings.
+			Assert.Equal(new[] { 2, 3, 5 }, slot.royalReelsBonusGameMultipliers);
+			Assert.True(slot.totalWin >= 10 * bet);
+			Assert.Equal(chips - bet + slot.totalWin, user.Chips);
+			game.Until(() => GameRun.Label("lastWinBox") == StringUtils.FormatNumberToString(slot.totalWin));
+		}
+	}
+
+	[Fact]
 	public void Fever7sWheelsStopOnTheItemsTheServerDrewAndThePopupShowsTheirWin()
 	{
 		using (GameRun game = new GameRun()) {
