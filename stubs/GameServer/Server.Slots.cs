@@ -34,7 +34,8 @@ namespace GameServer
 		}
 
 		// One item drawn per wheel list. Amounts are bets, multiplier items multiply their sum, as the client's
-		// wheels count them; the bet is the player's last one on the machine (else the level's first step), as the request has none.
+		// wheels count them; the bet is the player's last total bet on the machine (else the level's first step on
+		// every line), as the request has none.
 		private JsonObject SlotWheelSpinAndCollect(UserState user, NameValueCollection query)
 		{
 			long wheelId = Arg(query, "slotWheelId");
@@ -44,7 +45,7 @@ namespace GameServer
 			JsonArray selected = new JsonArray();
 			long sum = 0, multiplier = 0, bet;
 			if (!user.LastBet.TryGetValue(Num(machine, "Id"), out bet))
-				bet = long.Parse(Str(LevelOf(user.Xp), "BetSteps").Split(',')[0]);
+				bet = long.Parse(Str(LevelOf(user.Xp), "BetSteps").Split(',')[0]) * Load("configs/" + Str(machine, "Config"))["lines_rules"].AsArray().Count;
 			foreach (JsonNode list in machine["BonusesData"]["BonusWheelsData"]["Data"].AsArray())
 			{
 				JsonNode item = Draw(list["WheelItems"].AsArray());
