@@ -375,8 +375,9 @@ public class SlotEngineNGUI : MonoBehaviour {
 			// A big win in free spins is shown once, for the whole session, when it ends.
 			slotGotBigWin = freeSpinsEnded && freeSpinsCoins / engineExtension.GetTotalBet() >= bigWinWinMultiplier;
 		}
-		// A big win and the king bonus count the win up themselves, a game level-up the gold.
-		if (!slotGotBigWin && !slotGotInLineBonus) {
+		// A big win and the king bonus count the win up themselves, a game level-up the gold; the coins that
+		// a wheel game brings show when it ends.
+		if (!slotGotBigWin && !slotGotInLineBonus && !slotGotBonusWheelGame) {
 			UIEngine.UpdateLastWin();
 			UIEngine.UpdateUserCoins(false, !userMustLevelUp);
 		}
@@ -420,6 +421,9 @@ public class SlotEngineNGUI : MonoBehaviour {
 	/// </summary>
 	public void RepeatSpinManager() {
 		UIEngine.UpdateSpinButton();
+		if (slotGotBonusWheelGame && !animationsEngine.isBonusGameActive) {
+			UIEngine.UpdateUserCoins(false, false);
+		}
 		if ((freeSpinsModeActive && freeSpinsAmount > 0) || isAutospinOn) {
 			StopCoroutine("AutoSpinCoroutine");
 			StartCoroutine("AutoSpinCoroutine");
@@ -587,7 +591,7 @@ public class SlotEngineNGUI : MonoBehaviour {
 			animationsEngine.CheckUserLevelUp();
 		}
 		// A reply that comes after the reels have stopped shows the wallet now.
-		if (!isSpinning && !slotGotBigWin && !slotGotInLineBonus && !freeSpinsModeActive) {
+		if (!isSpinning && !slotGotBigWin && !slotGotInLineBonus && !slotGotBonusWheelGame && !freeSpinsModeActive) {
 			UIEngine.UpdateUserCoins(false, !userMustLevelUp);
 		}
 	}

@@ -88,6 +88,8 @@ public class BonusTests
 			long chips = SpinUntil(game, user, slot, () => slot.slotGotBonusWheelGame);
 
 			game.Until(() => wheels.fullScreenButton.gameObject.activeSelf, 60);
+			long bet = Mathf.RoundToInt(slot.engineExtension.GetTotalBet());
+			Assert.Equal(StringUtils.FormatNumberToString(chips - bet), GameRun.Label("coinsBox"));
 			game.Send("slotBonusWheels", "FullScreenButtonPressed");
 			game.Until(() => GameRun.Label("totalWinLabel") == StringUtils.FormatNumberToString(wheels.totalWin, 0), 60);
 			game.Until(() => !slot.IsSpinBlocked(), 60);
@@ -97,7 +99,8 @@ public class BonusTests
 				float slotAngle = wheels.wheels[i].wheelLabelContainers[item.order - 1].transform.localEulerAngles.z;
 				Assert.Equal(0f, (wheels.wheels[i].wheel.transform.localEulerAngles.z + slotAngle) % 360f, 1);
 			}
-			Assert.Equal(chips - Mathf.RoundToInt(slot.engineExtension.GetTotalBet()) + slot.totalWin + (long)wheels.totalWin, user.Chips);
+			Assert.Equal(chips - bet + slot.totalWin + (long)wheels.totalWin, user.Chips);
+			game.Until(() => GameRun.Label("coinsBox") == StringUtils.FormatNumberToString(user.Chips));
 		}
 	}
 
