@@ -119,9 +119,10 @@ public static class SlotScene
 
 	private const int WheelSlots = 6;
 
-	// A machine with triple wheels has them in its scene: in their container the Small, Big and Multiplier wheels with a
-	// label in each of their slots, the three header wheels and the win popup with a line per wheel. The
-	// container opens (group 1) and closes (2), the popup opens (11) and closes (12) and shows its total (17).
+	// A machine with triple wheels has them in its scene: in their container the Small, Big and Multiplier
+	// wheels with a label in each of their slots, the three header wheels, and the win popup with a line per
+	// wheel. The container opens (group 1) and closes (2), the popup opens (11), closes (12) and shows its
+	// total (17).
 	private static void TripleWheels(SlotEngineUI ui)
 	{
 		Object.DestroyImmediate(ui.slotBonusWheels.gameObject);

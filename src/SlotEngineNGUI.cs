@@ -416,8 +416,9 @@ public class SlotEngineNGUI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Called whenever something that held the machine ends: the next free spin or autospin follows
-	/// after its delay, once nothing holds the machine any more.
+	/// Called whenever something that held the machine ends: the coins held through a wheel game show
+	/// once it is over, and the next free spin or autospin follows after its delay, once nothing holds
+	/// the machine any more.
 	/// </summary>
 	public void RepeatSpinManager() {
 		UIEngine.UpdateSpinButton();
