@@ -554,15 +554,24 @@ public class SlotEngineNGUI : MonoBehaviour {
 	/// Sends the spin to the server, which moves the wallet by wonAmount less betAmount.
 	/// </summary>
 	public void GetSpinResult(long wonAmount, int betAmount) {
+		waitingForSpinResults = true;
+		StartCoroutine(SendSpinResult(wonAmount, betAmount, slotGotBonus || slotGotInLineBonus, slotGotHugeWin ? 2 : slotGotBigWin ? 1 : 0, freeSpinsModeActive));
+	}
+
+	/// <summary>
+	/// The server collects a bonus wheel's coins when it draws the wheel, so a spin that won the wheel is
+	/// sent once the draw has been answered: its reply then carries the wallet with the wheel's coins.
+	/// </summary>
+	private IEnumerator SendSpinResult(long wonAmount, int betAmount, bool isBonus, int winType, bool isFreeSpin) {
+		while (slotGotBonusWheelGame && slotBonusWheelGameResults == null) {
+			yield return null;
+		}
 		User user = IZSingleton<UserManager>.Instance.currentUser;
 		Connection connection = IZSingleton<Connection>.Instance;
-		bool isBonus = slotGotBonus || slotGotInLineBonus;
-		int winType = slotGotHugeWin ? 2 : slotGotBigWin ? 1 : 0;
-		waitingForSpinResults = true;
 		if (isTournament) {
-			connection.GetSpinResultTournament(SpinResultReceived, SpinResultFailed, user.appToken, user.userId, slotMachineSettings.slotID, wonAmount, betAmount, isBonus, winType, freeSpinsModeActive, roomID: tournamentRoom.roomData.roomID);
+			connection.GetSpinResultTournament(SpinResultReceived, SpinResultFailed, user.appToken, user.userId, slotMachineSettings.slotID, wonAmount, betAmount, isBonus, winType, isFreeSpin, roomID: tournamentRoom.roomData.roomID);
 		} else {
-			connection.GetSpinResult(SpinResultReceived, SpinResultFailed, user.appToken, user.userId, slotMachineSettings.slotID, wonAmount, betAmount, isBonus, winType, freeSpinsModeActive);
+			connection.GetSpinResult(SpinResultReceived, SpinResultFailed, user.appToken, user.userId, slotMachineSettings.slotID, wonAmount, betAmount, isBonus, winType, isFreeSpin);
 		}
 	}
 
