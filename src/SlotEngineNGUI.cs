@@ -381,8 +381,9 @@ public class SlotEngineNGUI : MonoBehaviour {
 			// A big win in free spins is shown once, for the whole session, when it ends.
 			slotGotBigWin = freeSpinsEnded && freeSpinsCoins / engineExtension.GetTotalBet() >= bigWinWinMultiplier;
 		}
-		// A big win and the king bonus count the win up themselves, a game level-up the gold.
-		if (!slotGotBigWin && !slotGotInLineBonus) {
+		// A big win and the king bonus count the win up themselves, a game level-up the gold; the coins that
+		// a wheel game brings show when it ends.
+		if (!slotGotBigWin && !slotGotInLineBonus && !slotGotBonusWheelGame) {
 			UIEngine.UpdateLastWin();
 			UIEngine.UpdateUserCoins(false, !userMustLevelUp);
 			if (isTournament && !waitingForSpinResults) {
@@ -424,11 +425,15 @@ public class SlotEngineNGUI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Called whenever something that held the machine ends: the next free spin or autospin follows
-	/// after its delay, once nothing holds the machine any more.
+	/// Called whenever something that held the machine ends: the coins held through a wheel game show
+	/// once it is over, and the next free spin or autospin follows after its delay, once nothing holds
+	/// the machine any more.
 	/// </summary>
 	public void RepeatSpinManager() {
 		UIEngine.UpdateSpinButton();
+		if (slotGotBonusWheelGame && !animationsEngine.isBonusGameActive) {
+			UIEngine.UpdateUserCoins(false, false);
+		}
 		if ((freeSpinsModeActive && freeSpinsAmount > 0) || isAutospinOn) {
 			StopCoroutine("AutoSpinCoroutine");
 			StartCoroutine("AutoSpinCoroutine");
@@ -572,15 +577,24 @@ public class SlotEngineNGUI : MonoBehaviour {
 	/// Sends the spin to the server, which moves the wallet by wonAmount less betAmount.
 	/// </summary>
 	public void GetSpinResult(long wonAmount, int betAmount) {
+		waitingForSpinResults = true;
+		StartCoroutine(SendSpinResult(wonAmount, betAmount, slotGotBonus || slotGotInLineBonus, slotGotHugeWin ? 2 : slotGotBigWin ? 1 : 0, freeSpinsModeActive));
+	}
+
+	/// <summary>
+	/// The server collects a bonus wheel's coins when it draws the wheel, so a spin that won the wheel is
+	/// sent once the draw has been answered: its reply then carries the wallet with the wheel's coins.
+	/// </summary>
+	private IEnumerator SendSpinResult(long wonAmount, int betAmount, bool isBonus, int winType, bool isFreeSpin) {
+		while (slotGotBonusWheelGame && slotBonusWheelGameResults == null) {
+			yield return null;
+		}
 		User user = IZSingleton<UserManager>.Instance.currentUser;
 		Connection connection = IZSingleton<Connection>.Instance;
-		bool isBonus = slotGotBonus || slotGotInLineBonus;
-		int winType = slotGotHugeWin ? 2 : slotGotBigWin ? 1 : 0;
-		waitingForSpinResults = true;
 		if (isTournament) {
-			connection.GetSpinResultTournament(SpinResultReceived, SpinResultFailed, user.appToken, user.userId, slotMachineSettings.slotID, wonAmount, betAmount, isBonus, winType, freeSpinsModeActive, roomID: tournamentRoom.roomData.roomID);
+			connection.GetSpinResultTournament(SpinResultReceived, SpinResultFailed, user.appToken, user.userId, slotMachineSettings.slotID, wonAmount, betAmount, isBonus, winType, isFreeSpin, roomID: tournamentRoom.roomData.roomID);
 		} else {
-			connection.GetSpinResult(SpinResultReceived, SpinResultFailed, user.appToken, user.userId, slotMachineSettings.slotID, wonAmount, betAmount, isBonus, winType, freeSpinsModeActive);
+			connection.GetSpinResult(SpinResultReceived, SpinResultFailed, user.appToken, user.userId, slotMachineSettings.slotID, wonAmount, betAmount, isBonus, winType, isFreeSpin);
 		}
 	}
 
@@ -610,7 +624,7 @@ public class SlotEngineNGUI : MonoBehaviour {
 			animationsEngine.CheckUserLevelUp();
 		}
 		// A reply that comes after the reels have stopped shows the wallet now.
-		if (!isSpinning && !slotGotBigWin && !slotGotInLineBonus && !freeSpinsModeActive) {
+		if (!isSpinning && !slotGotBigWin && !slotGotInLineBonus && !slotGotBonusWheelGame && !freeSpinsModeActive) {
 			UIEngine.UpdateUserCoins(false, !userMustLevelUp);
 			if (isTournament) {
 				UIEngine.UpdateLeaderboardAfterSpin();

@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class BonusTests
+{
+	[Fact]
+	public void ScattersStartFreeSpinsThatCostNoBetAndTheServerHearsTheirMultipliedTotal()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = Open(game, "Bars(Clone)", MachineType.Bars);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			SpinUntil(game, user, slot, () => slot.slotGotScatter);
+			long chips = user.Chips, xp = user.Xp;
+			string bet = GameRun.Label("betBox");
+
+			game.Until(() => GameRun.Label("freeSpinsWelcomeLabel") == slot.freeSpinsAmountGranted.ToString());
+			game.Send("Slot", "StartFreeSpinsTap");
+			game.Until(() => GameRun.Label("freeSpinsMultipliedWinPopup_TotalWinLabel") != null, 300);
+
+			Assert.Equal("2", GameRun.Label("freeSpinsMultipliedWinPopup_TotalMultiplierLabel"));
+			Assert.Equal(StringUtils.FormatNumberToString(slot.freeSpinsCoins / 2), GameRun.Label("freeSpinsMultipliedWinPopup_SlotWinLabel"));
+			Assert.Equal(StringUtils.FormatNumberToString(slot.freeSpinsCoins), GameRun.Label("freeSpinsMultipliedWinPopup_TotalWinLabel"));
+			Assert.Equal(chips + slot.freeSpinsCoins, user.Chips);
+			Assert.Equal(xp, user.Xp);
+			game.Until(() => !slot.freeSpinsModeActive && !slot.IsSpinBlocked());
+			Assert.Equal(bet, GameRun.Label("betBox"));
+		}
+	}
+
+	[Fact]
+	public void AWinningLinesTrailRunsOverTheTilesOfItsSymbols()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = Open(game, "Bars(Clone)", MachineType.Bars);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			SpinUntil(game, user, slot, () => slot.winningLines.Count > 0);
+			int line = slot.winningLines[0].lineIndex;
+			Transform trail = slot.animationsEngine.linesGameObject[line].transform;
+			Vector3[] tiles = new Vector3[slot.reels.Length];
+			for (int r = 0; r < tiles.Length; r++) {
+				tiles[r] = slot.reels[r].tiles[slot.linesRules[line][r] + 1].transform.position;
+			}
+			List<Vector3> positions = new List<Vector3>();
+			game.Until(() => { positions.Add(trail.position); return positions.Count == 20; });
+
+			Assert.True(trail.gameObject.activeInHierarchy);
+			Assert.Equal(tiles[0].y, positions[0].y, 3);
+			Assert.Equal(tiles[4].y, positions[19].y, 3);
+			Assert.True(positions[19].x > tiles[4].x);
+			// Between two reels the trail runs straight from one line tile to the next.
+			foreach (Vector3 p in positions) {
+				for (int r = 0; r < 4; r++) {
+					if (p.x >= tiles[r].x && p.x <= tiles[r + 1].x) {
+						Assert.Equal(tiles[r].y + (tiles[r + 1].y - tiles[r].y) * (p.x - tiles[r].x) / (tiles[r + 1].x - tiles[r].x), p.y, 3);
+					}
+				}
+			}
+		}
+	}
+
+	[Fact]
+	public void ALineOfKingsOnRoyalReelsPlaysTheKingBonusAndPaysItsMultipliersOfTheBet()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = Open(game, "RoyalReels(Clone)", MachineType.RoyalReels);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			long chips = SpinUntil(game, user, slot, () => slot.slotGotInLineBonus);
+			long bet = Mathf.RoundToInt(slot.engineExtension.GetTotalBet());
+			Assert.True(slot.animationsEngine.isBonusGameActive);
+			game.Until(() => !slot.animationsEngine.isBonusGameActive, 60);
+
+			// The door multipliers drawn from the machine's king bonus for a line of three kings.
+			Assert.Equal(new[] { 2, 3, 5 }, slot.royalReelsBonusGameMultipliers);
+			Assert.True(slot.totalWin >= 10 * bet);
+			Assert.Equal(chips - bet + slot.totalWin, user.Chips);
+			game.Until(() => GameRun.Label("lastWinBox") == StringUtils.FormatNumberToString(slot.totalWin));
+		}
+	}
+
+	[Fact]
+	public void Fever7sWheelsStopOnTheItemsTheServerDrewAndThePopupShowsTheirWin()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = Open(game, "Fever7s(Clone)", MachineType.Fever7s);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			SlotBonusTripleWheelController wheels = (SlotBonusTripleWheelController)slot.UIEngine.slotBonusWheels;
+			long chips = SpinUntil(game, user, slot, () => slot.slotGotBonusWheelGame);
+
+			game.Until(() => wheels.fullScreenButton.gameObject.activeSelf, 60);
+			long bet = Mathf.RoundToInt(slot.engineExtension.GetTotalBet());
+			Assert.Equal(StringUtils.FormatNumberToString(chips - bet), GameRun.Label("coinsBox"));
+			game.Send("slotBonusWheels", "FullScreenButtonPressed");
+			game.Until(() => GameRun.Label("totalWinLabel") == StringUtils.FormatNumberToString(wheels.totalWin, 0), 60);
+			game.Until(() => !slot.IsSpinBlocked(), 60);
+
+			for (int i = 0; i < 3; i++) {
+				SlotWheelItem item = wheels.wheelsResults[i];
+				float slotAngle = wheels.wheels[i].wheelLabelContainers[item.order - 1].transform.localEulerAngles.z;
+				Assert.Equal(0f, (wheels.wheels[i].wheel.transform.localEulerAngles.z + slotAngle) % 360f, 1);
+			}
+			Assert.Equal(chips - bet + slot.totalWin + (long)wheels.totalWin, user.Chips);
+			game.Until(() => GameRun.Label("coinsBox") == StringUtils.FormatNumberToString(user.Chips));
+		}
+	}
+
+	// Spins at the first bet until the spin's outcome shows what the test waits for; gives the server's
+	// coins before that spin.
+	private static long SpinUntil(GameRun game, GameServer.UserState user, SlotEngineNGUI slot, System.Func<bool> outcome)
+	{
+		long chips = user.Chips;
+		for (int i = 0; i < 200 && !outcome(); i++) {
+			// Free spins won on the way play by themselves.
+			game.Until(() => !slot.IsSpinBlocked() && !slot.freeSpinsModeActive, 600);
+			chips = user.Chips;
+			game.Send("Slot", "Spin");
+			game.Until(() => !slot.isSpinning && !slot.waitingForSpinResults);
+		}
+		Assert.True(outcome());
+		return chips;
+	}
+
+	private static GameServer.UserState Open(GameRun game, string tile, MachineType machine)
+	{
+		game.LoginAsGuest();
+		string bundle = BundleManager.Instance.bundlesReferences[machine];
+		game.Send(tile, "ClickButton");
+		game.Until(() => Caching.IsVersionCached(bundle, BundleManager.Instance.GetBundleVersion()));
+		game.Send(tile, "ClickButton");
+		game.Until(() => GameRun.Label("coinsBox") != null);
+		return game.Server.Users[long.Parse(UserManager.Instance.currentUser.userId)];
+	}
+}
