@@ -16,6 +16,7 @@ public static class GameHost
 		int port = 0;
 		string refusedPath = null;
 		(int, long)? alert = null;
+		long? gold = null;
 		Player.DataFolder = Path.Combine(Environment.CurrentDirectory, ".player-data");
 		for (int i = 0; i < args.Length; i++) {
 			switch (args[i]) {
@@ -27,6 +28,7 @@ public static class GameHost
 			case "--fb-cancel": Facebook.Unity.FB.CancelLogin = true; break;
 			case "--refuse": refusedPath = args[++i]; break;
 			case "--alert": alert = (int.Parse(args[++i]), long.Parse(args[++i])); break;
+			case "--gold": gold = long.Parse(args[++i]); break;
 			}
 		}
 		if (server != null) {
@@ -43,12 +45,13 @@ public static class GameHost
 		}
 		server.RefusedPath = refusedPath;
 		server.NewUserAlert = alert;
+		server.NewUserGold = gold;
 		Player.HostMap.Clear();
 		foreach (string host in ServerHosts) {
 			Player.HostMap[host] = "127.0.0.1:" + port;
 		}
 		Scenes.Register();
-		Player.LoadScene(0);
+		Application.LoadLevel(0);
 		return server;
 	}
 }

@@ -5,8 +5,9 @@
 //   wait <seconds>                      lets frames run
 //   show                                prints the active labels' text
 //   pause <seconds>                     sends the app to the background for that long
+//   seed <n>                            seeds the engine's Random from here on
 //   quit
-// Options: --port N, --data FOLDER, --seed N, --android, --obb FOLDER, --fb-cancel, --refuse PATH, --alert KEY PRIZE.
+// Options: --port N, --data FOLDER, --seed N, --android, --obb FOLDER, --fb-cancel, --refuse PATH, --alert KEY PRIZE, --gold N.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -64,6 +65,9 @@ public static class Program
 					}
 				}
 				break;
+			case "seed":
+				Player.RandomSeed = int.Parse(words[1]);
+				break;
 			case "pause":
 				Player.Pause(true);
 				Thread.Sleep(TimeSpan.FromSeconds(double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)));
@@ -99,7 +103,7 @@ public static class Program
 		}
 		bool sent = false;
 		foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>()) {
-			MethodInfo m = FindMethod(behaviour.GetType(), method, argument == null ? 0 : 1);
+			MethodInfo m = Player.FindMethod(behaviour.GetType(), method, argument == null ? 0 : 1);
 			if (m == null) {
 				continue;
 			}
@@ -116,17 +120,5 @@ public static class Program
 		if (!sent) {
 			Console.WriteLine(objectName + " has no method " + method);
 		}
-	}
-
-	private static MethodInfo FindMethod(Type type, string name, int parameterCount)
-	{
-		for (; type != null; type = type.BaseType) {
-			foreach (MethodInfo m in type.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
-				if (m.Name == name && m.GetParameters().Length == parameterCount) {
-					return m;
-				}
-			}
-		}
-		return null;
 	}
 }

@@ -25,8 +25,10 @@ public static class Scenes
 		Popup(PopupType.WelcomeBonus);
 		Paywall(Popup(PopupType.Paywall, typeof(PaywallController)).GetComponent<PaywallController>());
 		Popup(PopupType.ProfileSettings);
-		Popup(PopupType.ForcedUpdate);
-		Popup(PopupType.RateApp);
+		// These popups' texts are the prefabs' own; NGUIPopup fills in only the Normal and WelcomeBonus ones.
+		Label(Popup(PopupType.ForcedUpdate), "A new version is out: please update the game.");
+		Label(Popup(PopupType.RateApp), "Enjoying the game? Please rate us!");
+		Label(Popup(PopupType.CanUnlock), "You have enough gold to unlock a new slot machine!");
 		Popup(PopupType.LevelUp, typeof(LevelUpPopupController));
 		JoinTournamentPopupController join = Popup(PopupType.TournamentJoin, typeof(JoinTournamentPopupController)).GetComponent<JoinTournamentPopupController>();
 		join.timeLeftCountdown.label = join.timeLeftLabel;
@@ -50,7 +52,7 @@ public static class Scenes
 		return popup;
 	}
 
-	private static void UICamera()
+	internal static void UICamera()
 	{
 		GameObject camera = new GameObject("UICamera");
 		camera.layer = LayerMask.NameToLayer("UI");

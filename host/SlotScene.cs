@@ -15,9 +15,7 @@ public static class SlotScene
 		SlotSelectionController selection = IZSingleton<SlotSelectionController>.Instance;
 		SlotMachine machine = selection.slotSettings.SlotMachineForMachineType(selection.selectedMachineType);
 		GameObject sounds = AddMachineAssets(machine);
-		GameObject camera = new GameObject("UICamera");
-		camera.layer = LayerMask.NameToLayer("UI");
-		camera.AddComponent<Camera>();
+		Scenes.UICamera();
 
 		GameObject slot = new GameObject("Slot");
 		SlotEngineNGUI engine = slot.AddComponent<SlotEngineNGUI>();

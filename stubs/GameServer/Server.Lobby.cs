@@ -39,7 +39,7 @@ namespace GameServer
 		{
 			JsonNode start = init["StartWallet"];
 			UserState user = new UserState { Id = NextId(), AppToken = Guid.NewGuid().ToString("N"), NextFreeSpin = DateTime.UtcNow,
-				Chips = Num(start, "Chips"), Gold = Num(start, "Gold"), Spins = Num(start, "Spins") };
+				Chips = Num(start, "Chips"), Gold = NewUserGold ?? Num(start, "Gold"), Spins = Num(start, "Spins") };
 			user.Name = name + " " + user.Id;
 			users.Add(user.Id, user);
 			if (NewUserAlert.HasValue)

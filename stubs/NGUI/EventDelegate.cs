@@ -32,15 +32,11 @@ public class EventDelegate
 	{
 		if (target == null)
 			return;
-		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		MethodInfo method = Player.FindMethod(target.GetType(), methodName, 0);
+		if (method != null)
 		{
-			MethodInfo method = t.GetMethod(methodName, flags, null, Type.EmptyTypes, null);
-			if (method != null)
-			{
-				method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null);
-				return;
-			}
+			method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null);
+			return;
 		}
 		Debug.LogError("EventDelegate: " + target.GetType().Name + " has no method " + methodName + "()");
 	}

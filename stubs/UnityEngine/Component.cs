@@ -18,20 +18,9 @@ namespace UnityEngine
 			get { return owner.transform; }
 		}
 
-		public string tag
-		{
-			get { return owner.tag; }
-			set { owner.tag = value; }
-		}
-
 		public T GetComponent<T>()
 		{
 			return owner.GetComponent<T>();
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return owner.GetComponents<T>();
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)

@@ -1,6 +1,5 @@
 // Stand-in for Unity's light components and assets: Collider, ParticleSystem, AnimationCurve, TextAsset.
 using System;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -14,56 +13,22 @@ namespace UnityEngine
 		public bool enableEmission = true;
 	}
 
+	// A blank asset: nothing ships a text asset here.
 	public sealed class TextAsset : Object
 	{
-		private readonly string contents;
-
-		public TextAsset(string text)
-		{
-			contents = text;
-		}
-
 		public byte[] bytes
 		{
-			get { return Encoding.UTF8.GetBytes(contents); }
+			get { return new byte[0]; }
 		}
 	}
 
-	[Serializable]
-	public struct Keyframe
-	{
-		public float time, value;
-
-		public Keyframe(float time, float value)
-		{
-			this.time = time;
-			this.value = value;
-		}
-	}
-
+	// A blank curve: nothing builds one here.
 	[Serializable]
 	public class AnimationCurve
 	{
-		private readonly Keyframe[] keys;
-
-		public AnimationCurve(params Keyframe[] keys)
-		{
-			this.keys = keys;
-		}
-
 		public float Evaluate(float time)
 		{
-			if (keys.Length == 0)
-				return 0f;
-			if (time <= keys[0].time)
-				return keys[0].value;
-			for (int i = 1; i < keys.Length; i++)
-				if (time < keys[i].time)
-				{
-					float s = (time - keys[i - 1].time) / (keys[i].time - keys[i - 1].time);
-					return keys[i - 1].value + (keys[i].value - keys[i - 1].value) * s * s * (3 - 2 * s);
-				}
-			return keys[keys.Length - 1].value;
+			return 0f;
 		}
 	}
 }

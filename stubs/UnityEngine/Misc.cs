@@ -36,8 +36,6 @@ namespace UnityEngine
 
 	public enum ConnectionTesterStatus
 	{
-		Error = -2,
-		Undetermined = -1,
 		PublicIPIsConnectable = 2
 	}
 

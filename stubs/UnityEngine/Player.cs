@@ -44,11 +44,6 @@ namespace UnityEngine
 			scenes.Add((index, name, setup));
 		}
 
-		public static void LoadScene(int index)
-		{
-			Application.LoadLevel(index);
-		}
-
 		public static GameObject NewAsset(string name)
 		{
 			GameObject go = new GameObject(name);
@@ -80,12 +75,6 @@ namespace UnityEngine
 				foreach (Object o in batch)
 					DestroyNow(o);
 			}
-		}
-
-		public static void Frames(int n)
-		{
-			for (int i = 0; i < n; i++)
-				Frame();
 		}
 
 		public static void RunFor(float seconds)
@@ -191,7 +180,7 @@ namespace UnityEngine
 				op.isDone = true;
 		}
 
-		internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
+		public static MethodInfo FindMethod(Type type, string name, int parameterCount)
 		{
 			if (methods.TryGetValue((type, name, parameterCount), out MethodInfo found))
 				return found;

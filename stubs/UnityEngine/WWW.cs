@@ -21,10 +21,6 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 
-		public WWW(string url) : this(url, null, null)
-		{
-		}
-
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;

@@ -36,7 +36,7 @@ public class EngineTests
 			}
 			loading.playTween.onFinished = new List<EventDelegate> { new EventDelegate(loading, "AnimationStepFinished") };
 		});
-		Player.LoadScene(0);
+		Application.LoadLevel(0);
 		Player.Frame();
 		Assert.Equal(1, loading.currentAnimationStep);
 

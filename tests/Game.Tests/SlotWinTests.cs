@@ -77,9 +77,9 @@ public class SlotWinTests
 			Assert.Equal("2,000", GameRun.Label("bonusLabel"));
 
 			game.Send("PopupLevelUp(Clone)", "OnConfim");
-			game.Until(() => GameRun.Exists("PopupDefault(Clone)") && !GameRun.Exists("PopupLevelUp(Clone)"));
+			game.Until(() => GameRun.Exists("PopupCanUnlock(Clone)") && !GameRun.Exists("PopupLevelUp(Clone)"));
 			Assert.Equal(PopupType.CanUnlock, Object.FindObjectOfType<NGUIPopup>().model.pType);
-			game.Send("PopupDefault(Clone)", "OnConfim");
+			game.Send("PopupCanUnlock(Clone)", "OnConfim");
 			game.Until(() => !slot.IsSpinBlocked());
 		}
 	}
