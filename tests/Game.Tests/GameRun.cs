@@ -20,6 +20,10 @@ public sealed class GameRun : IDisposable
 	private GameServer.Server Start(string[] args, GameServer.Server server)
 	{
 		Player.Reset();
+		// The billing SDK's events start empty, as in a new process: no store handlers of an earlier run.
+		foreach (string handlers in new[] { "onPurchaseCompleteEvent", "onPurchaseFailed" }) {
+			typeof(Unibill.Unibiller).GetField(handlers, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		}
 		Player.Platform = RuntimePlatform.LinuxPlayer;
 		Facebook.Unity.FB.CancelLogin = false;
 		GooglePlayDownloader.ExpansionFolder = null;

@@ -143,6 +143,25 @@ public class SlotTests
 		}
 	}
 
+	[Fact]
+	public void ASpinWithoutTheCoinsForTheBetShowsTheOutOfCoinsPopup()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = Open(game, "Bars(Clone)", MachineType.Bars);
+			user.Chips = 5;
+			game.Restart();
+			game.LoginAsGuest();
+			game.Send("Bars(Clone)", "ClickButton");
+			game.Until(() => GameRun.Label("coinsBox") != null);
+
+			game.Send("Slot", "Spin");
+			game.Until(() => GameRun.Label("contentMessage") != null);
+
+			Assert.Equal(StringUtils.OutOfCoins.contentText, GameRun.Label("contentMessage"));
+			Assert.Equal(5, user.Chips);
+		}
+	}
+
 	internal static GameServer.UserState Open(GameRun game, string tile, MachineType machine)
 	{
 		game.LoginAsGuest();

@@ -30,6 +30,23 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void AnUnpaidPurchaseShowsThePurchaseErrorAndCreditsNothing()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			GameServer.UserState user = game.Server.Users.Values.Single();
+			long chips = user.Chips;
+			game.Send("LobbySceneController", "OpenPaywallPopup");
+			game.Send("PopupPaywall(Clone)", "BuyButtonRow0Pressed");
+			game.Send("PopupPaywall(Clone)", "OnCancel");
+			game.Until(() => GameRun.Label("contentMessage") == StringUtils.PurchaseError);
+
+			Assert.Equal(chips, user.Chips);
+			Assert.Equal(StringUtils.FormatNumberToString(chips), GameRun.Label("coinsLabel"));
+		}
+	}
+
+	[Fact]
 	public void UnlockingAMachineSpendsTheServersGoldAndTooLittleGoldShowsThePopup()
 	{
 		using (GameRun game = new GameRun()) {
