@@ -47,6 +47,8 @@ public static class SlotScene
 		ui.slotEngine = engine;
 		if (machine.bonusGameType == BonusGameType.TripleWheelsBonusGame) {
 			TripleWheels(ui);
+		} else if (machine.bonusGameType == BonusGameType.SingleWheelsBonusGame) {
+			SingleWheel(ui);
 		} else {
 			ui.slotBonusWheels.wheels = new WheelUIController[0];
 		}
@@ -127,32 +129,15 @@ public static class SlotScene
 
 	private const int WheelSlots = 6;
 
-	// A machine with triple wheels has them in its scene: in their container the Small, Big and Multiplier
-	// wheels with a label in each of their slots, the three header wheels, and the win popup with a line per
-	// wheel. The container opens (group 1) and closes (2), the popup opens (11), closes (12) and shows its
+	// A machine with triple wheels has in its container the Small, Big and Multiplier wheels and the three
+	// header wheels, and the win popup with a line per wheel. The popup opens (11), closes (12) and shows its
 	// total (17).
 	private static void TripleWheels(SlotEngineUI ui)
 	{
-		Object.DestroyImmediate(ui.slotBonusWheels.gameObject);
-		SlotBonusTripleWheelController wheels = Child(ui.transform, "slotBonusWheels", Vector3.zero).AddComponent<SlotBonusTripleWheelController>();
-		ui.slotBonusWheels = wheels;
-		GameObject container = wheels.wheelsContainerPlayTween.gameObject;
-		Tween(container, 0.5f, null, null).tweenGroup = 1;
-		Tween(container, 0.5f, null, null).tweenGroup = 2;
-		container.SetActive(false);
-		wheels.wheels = new WheelUIController[3];
+		SlotBonusTripleWheelController wheels = Wheels<SlotBonusTripleWheelController>(ui, 3);
 		wheels.headerWheels = new HeaderWheelController[3];
 		for (int i = 0; i < 3; i++) {
-			WheelUIController wheel = Child(container.transform, "wheel" + i, new Vector3((i - 1) * 400, 0, 0)).AddComponent<WheelUIController>();
-			wheel.wheelLabels = new UILabel[WheelSlots];
-			wheel.wheelLabelContainers = new UIWidget[WheelSlots];
-			for (int slot = 0; slot < WheelSlots; slot++) {
-				wheel.wheelLabelContainers[slot] = Child(wheel.wheel.transform, "wheelLabelContainer" + slot, Vector3.zero).AddComponent<UIWidget>();
-				wheel.wheelLabelContainers[slot].transform.localEulerAngles = new Vector3(0, 0, slot * 360f / WheelSlots);
-				wheel.wheelLabels[slot] = Child(wheel.wheelLabelContainers[slot].transform, "wheelLabel" + i + slot, Vector3.zero).AddComponent<UILabel>();
-			}
-			wheels.wheels[i] = wheel;
-			wheels.headerWheels[i] = Child(container.transform, "headerWheel" + i, new Vector3((i - 1) * 400, 300, 0)).AddComponent<HeaderWheelController>();
+			wheels.headerWheels[i] = Child(wheels.wheelsContainerPlayTween.transform, "headerWheel" + i, new Vector3((i - 1) * 400, 300, 0)).AddComponent<HeaderWheelController>();
 		}
 		BonusWheelWinPopupController popup = wheels.winPopup;
 		popup.name = "wheelWinPopup";
@@ -166,6 +151,47 @@ public static class SlotScene
 			Tween(popup.visibilityPlayTween.tweenTarget, 0.5f, null, null).tweenGroup = group;
 		}
 		Tween(popup.totalWinAnimationPlayTween.tweenTarget, 0.5f, null, null).tweenGroup = popup.animateTotalWinLineTweenGroup;
+	}
+
+	// A machine with a single wheel has it in its container with the spin hint, and its win popup holding the
+	// win label; the popup opens and closes by its tween groups.
+	private static void SingleWheel(SlotEngineUI ui)
+	{
+		SlotBonusSingleWheelController wheels = Wheels<SlotBonusSingleWheelController>(ui, 1);
+		wheels.spinSprite.transform.parent = wheels.wheelsContainerPlayTween.transform;
+		GameObject popup = wheels.winPopupPlayTween.gameObject;
+		popup.name = "wheelWinPopup";
+		wheels.winLabel.transform.parent = popup.transform;
+		foreach (int group in new[] { wheels.openWinPopupTweenGroup, wheels.closeWinPopupTweenGroup }) {
+			Tween(popup, 0.5f, null, null).tweenGroup = group;
+		}
+		popup.SetActive(false);
+	}
+
+	// The scene's wheels controller of that kind: its container, which opens (group 1) and closes (2), holds
+	// that many wheels side by side with a label in each of their slots.
+	private static T Wheels<T>(SlotEngineUI ui, int count) where T : SlotBonusWheelsController
+	{
+		Object.DestroyImmediate(ui.slotBonusWheels.gameObject);
+		T wheels = Child(ui.transform, "slotBonusWheels", Vector3.zero).AddComponent<T>();
+		ui.slotBonusWheels = wheels;
+		GameObject container = wheels.wheelsContainerPlayTween.gameObject;
+		Tween(container, 0.5f, null, null).tweenGroup = 1;
+		Tween(container, 0.5f, null, null).tweenGroup = 2;
+		container.SetActive(false);
+		wheels.wheels = new WheelUIController[count];
+		for (int i = 0; i < count; i++) {
+			WheelUIController wheel = Child(container.transform, "wheel" + i, new Vector3((i - (count - 1) / 2f) * 400, 0, 0)).AddComponent<WheelUIController>();
+			wheel.wheelLabels = new UILabel[WheelSlots];
+			wheel.wheelLabelContainers = new UIWidget[WheelSlots];
+			for (int slot = 0; slot < WheelSlots; slot++) {
+				wheel.wheelLabelContainers[slot] = Child(wheel.wheel.transform, "wheelLabelContainer" + slot, Vector3.zero).AddComponent<UIWidget>();
+				wheel.wheelLabelContainers[slot].transform.localEulerAngles = new Vector3(0, 0, slot * 360f / WheelSlots);
+				wheel.wheelLabels[slot] = Child(wheel.wheelLabelContainers[slot].transform, "wheelLabel" + i + slot, Vector3.zero).AddComponent<UILabel>();
+			}
+			wheels.wheels[i] = wheel;
+		}
+		return wheels;
 	}
 
 	// The sounds of the machine's theme (blank clips, one win sound per symbol) under the bundle's path,

@@ -169,7 +169,9 @@ public class SlotEngineNGUI : MonoBehaviour {
 
 		if (slotEngineMode == (int)SlotEngineMode.SPINNING) {
 			engineExtension = new SlotEngineExtensionFirewolf(this);
-		} else if (slotMachineSettings.machineType == MachineType.Fever7s) {
+		} else if (slotMachineSettings.machineType == MachineType.Fever7s || slotMachineSettings.bonusGameType == BonusGameType.SingleWheelsBonusGame) {
+			// The Fever7s extension is the one that draws a wheel game from the server, so a machine with a single
+			// wheel runs it too.
 			engineExtension = new SlotEngineExtensionFever7s(this);
 		} else {
 			engineExtension = new SlotEngineExtensionClassic(this);

@@ -104,6 +104,32 @@ public class BonusTests
 		}
 	}
 
+	[Fact]
+	public void ASingleWheelStopsOnTheItemTheServerDrewAndItsPopupShowsTheWin()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = Open(game, "Carmen(Clone)", MachineType.Carmen);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			SlotBonusSingleWheelController wheel = (SlotBonusSingleWheelController)slot.UIEngine.slotBonusWheels;
+			// A seed whose spins reach the wheel, with a line win, before any free spins.
+			Player.RandomSeed = 4;
+			long chips = SpinUntil(game, user, slot, () => slot.slotGotBonusWheelGame);
+			long bet = Mathf.RoundToInt(slot.engineExtension.GetTotalBet());
+
+			game.Until(() => wheel.fullScreenButton.gameObject.activeSelf, 60);
+			game.Send("slotBonusWheels", "FullScreenButtonPressed");
+			game.Until(() => GameRun.Label("winLabel") == StringUtils.FormatNumberToString(wheel.totalWin, 0), 60);
+			game.Until(() => !slot.IsSpinBlocked(), 60);
+
+			SlotWheelItem item = wheel.wheelsResults[0];
+			float slotAngle = wheel.wheels[0].wheelLabelContainers[item.order - 1].transform.localEulerAngles.z;
+			Assert.Equal(0f, (wheel.wheels[0].wheel.transform.localEulerAngles.z + slotAngle) % 360f, 1);
+			Assert.Equal(item.amount * bet, wheel.totalWin);
+			Assert.Equal(chips - bet + slot.totalWin + (long)wheel.totalWin, user.Chips);
+			game.Until(() => GameRun.Label("coinsBox") == StringUtils.FormatNumberToString(user.Chips));
+		}
+	}
+
 	// Spins at the first bet until the spin's outcome shows what the test waits for; gives the server's
 	// coins before that spin.
 	private static long SpinUntil(GameRun game, GameServer.UserState user, SlotEngineNGUI slot, System.Func<bool> outcome)
