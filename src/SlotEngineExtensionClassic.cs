@@ -460,11 +460,11 @@ public class SlotEngineExtensionClassic : SlotEngineExtension
                     selectedBonus = bonuses[UnityEngine.Random.Range(0, bonuses.Count)];
                 }
                 Debug.Log("Selected bonus multipliers: " + selectedBonus.multipliers + "bigwin: " + selectedBonus.isBigWin);
-                // The first selected bonus keeps its multipliers array by reference, so adding
-                // later bonuses changes that array in place.
+                // The game's multipliers start as a copy of the first selected bonus's, so adding
+                // later bonuses leaves the machine's bonus data as they are.
                 if (slotEngine.royalReelsBonusGameMultipliers == null)
                 {
-                    slotEngine.royalReelsBonusGameMultipliers = selectedBonus.multipliers;
+                    slotEngine.royalReelsBonusGameMultipliers = (int[])selectedBonus.multipliers.Clone();
                 }
                 else
                 {

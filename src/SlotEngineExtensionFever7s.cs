@@ -426,7 +426,7 @@ public class SlotEngineExtensionFever7s : SlotEngineExtension {
                     Debug.Log("Selected bonus multipliers: " + b.multipliers + "bigwin: " + b.isBigWin);
 
                     //Finally adding the multipliers
-                    if (slotEngine.royalReelsBonusGameMultipliers == null) slotEngine.royalReelsBonusGameMultipliers = b.multipliers;
+                    if (slotEngine.royalReelsBonusGameMultipliers == null) slotEngine.royalReelsBonusGameMultipliers = (int[])b.multipliers.Clone();
                     else {
                         for (int m = 0; m < slotEngine.royalReelsBonusGameMultipliers.Length; m++) {
                             

@@ -584,8 +584,8 @@ public class SlotEngineNGUI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The server collects a bonus wheel's coins when it draws the wheel, so a spin that won the wheel is
-	/// sent once the draw has been answered: its reply then carries the wallet with the wheel's coins.
+	/// The server pays a drawn bonus wheel with the next spin it hears, at that spin's bet, so a spin that won
+	/// the wheel is sent once the draw has been answered: its reply then carries the wallet with the wheel's coins.
 	/// </summary>
 	private IEnumerator SendSpinResult(long wonAmount, int betAmount, bool isBonus, int winType, bool isFreeSpin) {
 		while (slotGotBonusWheelGame && slotBonusWheelGameResults == null) {

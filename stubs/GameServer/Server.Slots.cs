@@ -1,4 +1,5 @@
 // Stand-in for the game's server: slot spins, the slot bonus wheels, and the player's XP, levels and machine levels.
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -17,9 +18,7 @@ namespace GameServer
 			if (bet > user.Chips)
 				return Fail(NotEnoughChips, "Not enough chips");
 			long machineId = Num(machine, "Id"), oldGameLevel = GameLevel(user, machine);
-			user.Chips += won - bet;
-			if (bet > 0)
-				user.LastBet[machineId] = bet;
+			user.Chips += won - bet + TakeWheels(user, machineId, bet);
 			user.MachineXp[machineId] = MachineXp(user, machineId) + bet;
 			long goldBonus = (GameLevel(user, machine) - oldGameLevel) * Num(machine, "GameLevelGoldBonus");
 			user.Gold += goldBonus;
@@ -34,8 +33,7 @@ namespace GameServer
 		}
 
 		// One item drawn per wheel list. Amounts are bets, multiplier items multiply their sum, as the client's
-		// wheels count them; the bet is the player's last total bet on the machine (else the level's first step on
-		// every line), as the request has none.
+		// wheels count them; the request has no bet, so the draw is paid with the next spin heard on the machine.
 		private JsonObject SlotWheelSpinAndCollect(UserState user, NameValueCollection query)
 		{
 			long wheelId = Arg(query, "slotWheelId");
@@ -43,20 +41,27 @@ namespace GameServer
 			if (machine == null)
 				return Fail(BadRequest, "Unknown slotWheelId");
 			JsonArray selected = new JsonArray();
-			long sum = 0, multiplier = 0, bet;
-			if (!user.LastBet.TryGetValue(Num(machine, "Id"), out bet))
-				bet = long.Parse(Str(LevelOf(user.Xp), "BetSteps").Split(',')[0]) * Load("configs/" + Str(machine, "Config"))["lines_rules"].AsArray().Count;
+			long sum = 0, multiplier = 0, machineId = Num(machine, "Id");
 			foreach (JsonNode list in machine["BonusesData"]["BonusWheelsData"]["Data"].AsArray())
 			{
 				JsonNode item = Draw(list["WheelItems"].AsArray());
 				if (Num(item, "WheelType") == 4)
 					multiplier += Num(item, "Amount");
 				else
-					sum += Num(item, "Amount") * bet;
+					sum += Num(item, "Amount");
 				selected.Add(item.DeepClone());
 			}
-			user.Chips += sum * (multiplier == 0 ? 1 : multiplier);
+			user.WheelBets[machineId] = user.WheelBets.GetValueOrDefault(machineId) + sum * (multiplier == 0 ? 1 : multiplier);
 			return Ok(new JsonObject { ["SelectedItems"] = selected });
+		}
+
+		// The coins of the wheels drawn since the machine's last spin, at this spin's bet; a free-spins total
+		// comes with no bet and already holds them.
+		private static long TakeWheels(UserState user, long machineId, long bet)
+		{
+			long bets;
+			user.WheelBets.Remove(machineId, out bets);
+			return bets * bet;
 		}
 
 		private JsonNode Machine(string key, long value)

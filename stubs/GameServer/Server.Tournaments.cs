@@ -100,13 +100,15 @@ namespace GameServer
 			if (me == null)
 				return Fail(BadRequest, "Not a participant of this roomid");
 			long won = Arg(query, "wonAmount"), bet = Arg(query, "betAmount");
+			JsonNode machine = Machine("MachineType", Num(room.Tournament.Data, "GameTypeID"));
+			long wheels = TakeWheels(user, Num(machine, "Id"), bet);
 			int play = room.Tournament.Finished ? PlayEnded : bet > me.Credits ? PlayNotEnoughCredits : PlayOk;
 			if (play == PlayOk)
 			{
-				me.Credits += won - bet;
+				me.Credits += won - bet + wheels;
 				me.Score += won;
 			}
-			JsonObject data = SpinData("SpinResultTournament", user, Machine("MachineType", Num(room.Tournament.Data, "GameTypeID")), 0, null);
+			JsonObject data = SpinData("SpinResultTournament", user, machine, 0, null);
 			data["Credits"] = me.Credits;
 			data["TournamentPlayResultStatus"] = play;
 			data["TotalScore"] = me.Score;

@@ -18,7 +18,8 @@ namespace GameServer
 		public DateTime NextFreeSpin;
 		public readonly HashSet<long> UnlockedMachines = new HashSet<long>();
 		public readonly Dictionary<long, long> MachineXp = new Dictionary<long, long>();
-		public readonly Dictionary<long, long> LastBet = new Dictionary<long, long>();
+		// Per machine, the bets that the wheels drawn since its last spin pay.
+		public readonly Dictionary<long, long> WheelBets = new Dictionary<long, long>();
 		public readonly List<AlertState> Alerts = new List<AlertState>();
 	}
 

@@ -60,21 +60,26 @@ public class BonusTests
 	}
 
 	[Fact]
-	public void ALineOfKingsOnRoyalReelsPlaysTheKingBonusAndPaysItsMultipliersOfTheBet()
+	public void EachKingGameOnRoyalReelsPaysTheDoorsDrawnForItsOwnLinesOfKings()
 	{
 		using (GameRun game = new GameRun()) {
 			GameServer.UserState user = Open(game, "RoyalReels(Clone)", MachineType.RoyalReels);
 			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
-			long chips = SpinUntil(game, user, slot, () => slot.slotGotInLineBonus);
 			long bet = Mathf.RoundToInt(slot.engineExtension.GetTotalBet());
-			Assert.True(slot.animationsEngine.isBonusGameActive);
-			game.Until(() => !slot.animationsEngine.isBonusGameActive, 60);
+			// A seed whose spin gives two lines of kings, each drawing the doors x1, x2, x3, then one with one such line.
+			foreach ((int seed, int[] doors) in new[] { (18, new[] { 2, 4, 6 }), (10, new[] { 1, 2, 3 }) }) {
+				game.Until(() => !slot.IsSpinBlocked());
+				long chips = user.Chips;
+				Player.RandomSeed = seed;
+				game.Send("Slot", "Spin");
+				game.Until(() => slot.animationsEngine.isBonusGameActive, 60);
+				game.Until(() => !slot.animationsEngine.isBonusGameActive, 60);
 
-			// The door multipliers drawn from the machine's king bonus for a line of three kings.
-			Assert.Equal(new[] { 2, 3, 5 }, slot.royalReelsBonusGameMultipliers);
-			Assert.True(slot.totalWin >= 10 * bet);
-			Assert.Equal(chips - bet + slot.totalWin, user.Chips);
-			game.Until(() => GameRun.Label("lastWinBox") == StringUtils.FormatNumberToString(slot.totalWin));
+				Assert.Equal(doors, slot.royalReelsBonusGameMultipliers);
+				Assert.True(slot.totalWin >= (doors[0] + doors[1] + doors[2]) * bet);
+				Assert.Equal(chips - bet + slot.totalWin, user.Chips);
+				game.Until(() => GameRun.Label("lastWinBox") == StringUtils.FormatNumberToString(slot.totalWin));
+			}
 		}
 	}
 
@@ -85,7 +90,8 @@ public class BonusTests
 			GameServer.UserState user = Open(game, "Fever7s(Clone)", MachineType.Fever7s);
 			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
 			SlotBonusTripleWheelController wheels = (SlotBonusTripleWheelController)slot.UIEngine.slotBonusWheels;
-			long chips = SpinUntil(game, user, slot, () => slot.slotGotBonusWheelGame);
+			// Each spin at another bet than the one before it, so the wheel is won at a bet the server last heard for another spin.
+			long chips = SpinUntil(game, user, slot, () => slot.slotGotBonusWheelGame, () => game.Send("Slot", slot.betStepsIndex == 0 ? "BetUp" : "BetDown"));
 
 			game.Until(() => wheels.fullScreenButton.gameObject.activeSelf, 60);
 			long bet = Mathf.RoundToInt(slot.engineExtension.GetTotalBet());
@@ -130,15 +136,16 @@ public class BonusTests
 		}
 	}
 
-	// Spins at the first bet until the spin's outcome shows what the test waits for; gives the server's
-	// coins before that spin.
-	private static long SpinUntil(GameRun game, GameServer.UserState user, SlotEngineNGUI slot, System.Func<bool> outcome)
+	// Spins at the first bet (or as beforeSpin sets it) until the spin's outcome shows what the test waits for;
+	// gives the server's coins before that spin.
+	private static long SpinUntil(GameRun game, GameServer.UserState user, SlotEngineNGUI slot, System.Func<bool> outcome, System.Action beforeSpin = null)
 	{
 		long chips = user.Chips;
 		for (int i = 0; i < 200 && !outcome(); i++) {
 			// Free spins won on the way play by themselves.
 			game.Until(() => !slot.IsSpinBlocked() && !slot.freeSpinsModeActive, 600);
 			chips = user.Chips;
+			beforeSpin?.Invoke();
 			game.Send("Slot", "Spin");
 			game.Until(() => !slot.isSpinning && !slot.waitingForSpinResults);
 		}

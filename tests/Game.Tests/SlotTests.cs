@@ -90,7 +90,7 @@ public class SlotTests
 
 			game.Send("Slot", "Spin");
 			game.Until(() => !slot.isSpinning && !slot.waitingForSpinResults);
-			Assert.Equal(bet, user.LastBet[101]);
+			Assert.Equal(bet, user.MachineXp[101]);
 			game.Send("Slot", "BetDown");
 			game.Send("Slot", "BetDown");
 			Assert.Equal(StringUtils.FormatNumberToString(firstBet), GameRun.Label("betBox"));
