@@ -17,6 +17,7 @@ public static class GameHost
 		string refusedPath = null;
 		(int, long)? alert = null;
 		long? gold = null;
+		string minVersion = null;
 		Player.DataFolder = Path.Combine(Environment.CurrentDirectory, ".player-data");
 		for (int i = 0; i < args.Length; i++) {
 			switch (args[i]) {
@@ -29,6 +30,7 @@ public static class GameHost
 			case "--refuse": refusedPath = args[++i]; break;
 			case "--alert": alert = (int.Parse(args[++i]), long.Parse(args[++i])); break;
 			case "--gold": gold = long.Parse(args[++i]); break;
+			case "--min-version": minVersion = args[++i]; break;
 			}
 		}
 		if (server != null) {
@@ -46,6 +48,7 @@ public static class GameHost
 		server.RefusedPath = refusedPath;
 		server.NewUserAlert = alert;
 		server.NewUserGold = gold;
+		server.MinVersion = minVersion;
 		Player.HostMap.Clear();
 		foreach (string host in ServerHosts) {
 			Player.HostMap[host] = "127.0.0.1:" + port;

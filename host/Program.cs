@@ -7,7 +7,7 @@
 //   pause <seconds>                     sends the app to the background for that long
 //   seed <n>                            seeds the engine's Random from here on
 //   quit
-// Options: --port N, --data FOLDER, --seed N, --android, --obb FOLDER, --fb-cancel, --refuse PATH, --alert KEY PRIZE, --gold N.
+// Options: --port N, --data FOLDER, --seed N, --android, --obb FOLDER, --fb-cancel, --refuse PATH, --alert KEY PRIZE, --gold N, --min-version V.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -111,7 +111,12 @@ public static class Program
 			object[] values = argument == null ? new object[0] : new object[] {
 				parameterType.IsEnum ? Enum.Parse(parameterType, argument) : Convert.ChangeType(argument, parameterType, System.Globalization.CultureInfo.InvariantCulture)
 			};
-			object result = m.Invoke(behaviour, values);
+			object result = null;
+			try {
+				result = m.Invoke(behaviour, values);
+			} catch (TargetInvocationException e) {
+				UnityEngine.Debug.LogError(e.InnerException); // as Unity logs a handler's exception and runs on
+			}
 			if (result is System.Collections.IEnumerator routine) {
 				behaviour.StartCoroutine(routine);
 			}

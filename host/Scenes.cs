@@ -106,7 +106,8 @@ public static class Scenes
 		lobby.lobbyElementInfoPromotionReference = Tile(MachineType.INFO_PROMOTION, PromotionType.Info);
 		lobby.lobbyElementSalePromotionDirectReference = Tile(MachineType.INFO_PROMOTION, PromotionType.SaleDirect);
 		lobby.lobbyElementSalePromotionPaywallReference = Tile(MachineType.INFO_PROMOTION, PromotionType.SalePaywall);
-		lobby.tournamentViewController.gameObject.AddComponent<UIPlayTween>();
+		// The panel opens and closes through its play-tween's groups 1 and 2.
+		Steps(lobby.tournamentViewController.gameObject.AddComponent<UIPlayTween>(), 2);
 		lobby.tournamentViewController.allTournamentsLinePrefab = Player.NewAsset("AllTournamentLine");
 		AllTournamentLine line = lobby.tournamentViewController.allTournamentsLinePrefab.AddComponent<AllTournamentLine>();
 		line.timeLeftCountdown.label = line.timeLeftLabel;

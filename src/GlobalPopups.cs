@@ -76,7 +76,8 @@ public static class GlobalPopups
             Application.OpenURL("market://details?id=" + GlobalConfig.androidPackage);
         };
          
-        PopupModel popupModel = new PopupModel(8128374, PopupType.ForcedUpdate, null, confirmedCallback, null);    
+        PopupModel popupModel = new PopupModel(8128374, PopupType.ForcedUpdate, null, null, null);    
+        popupModel.popupConfirmedCallback = confirmedCallback;
         IZSingleton<PopupManager>.Instance.AddPopup(popupModel, true);        
     }
 

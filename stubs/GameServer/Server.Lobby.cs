@@ -47,9 +47,11 @@ namespace GameServer
 			return user;
 		}
 
-		private JsonObject GetInitData()
+		// A client older than the minimum version is told to update.
+		private JsonObject GetInitData(NameValueCollection query)
 		{
-			return Ok(new JsonObject { ["ForceUpdate"] = false, ["ResendFailedCalls"] = false, ["IsDownToMaintenance"] = false,
+			bool forceUpdate = Version.Parse(query["version"]) < Version.Parse(MinVersion ?? Str(init, "MinVersion"));
+			return Ok(new JsonObject { ["ForceUpdate"] = forceUpdate, ["ResendFailedCalls"] = false, ["IsDownToMaintenance"] = false,
 				["MaxRetriesForDynamicLoading"] = Num(init, "MaxRetriesForDynamicLoading"), ["SupportAddress"] = Str(init, "SupportAddress") });
 		}
 

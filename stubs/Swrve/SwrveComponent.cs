@@ -23,6 +23,12 @@ public class SwrveComponent : MonoBehaviour
 		Console.WriteLine("Swrve: Init app " + appId + ", version " + Config.AppVersion);
 	}
 
+	// What an in-app message's custom button does when pressed: hands its action text to the game's listener.
+	public void PressCustomButton(string action)
+	{
+		SDK.GlobalCustomButtonListener.OnAction(action);
+	}
+
 	internal static void Record(string e)
 	{
 		Events.Add(e);

@@ -24,6 +24,8 @@ public sealed class GameRun : IDisposable
 		foreach (string handlers in new[] { "onPurchaseCompleteEvent", "onPurchaseFailed" }) {
 			typeof(Unibill.Unibiller).GetField(handlers, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
+		// Analytics start once per process: each run's SDK component gets the game's listeners, as in a new process.
+		typeof(Analytics).GetField("initialised", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		Player.Platform = RuntimePlatform.LinuxPlayer;
 		Facebook.Unity.FB.CancelLogin = false;
 		GooglePlayDownloader.ExpansionFolder = null;
@@ -67,6 +69,17 @@ public sealed class GameRun : IDisposable
 		Until(() => Exists("UserSelectionController"));
 		Send("UserSelectionController", "DidSelectGuestUser");
 		Until(() => Label("coinsLabel") != null);
+		if (UserManager.Instance.currentUser.isFirstTimeLogin) {
+			CollectWelcomeBonus();
+		}
+	}
+
+	// A new user's wallet shows once the welcome popup's Collect is pressed.
+	public void CollectWelcomeBonus()
+	{
+		Until(() => Exists("PopupWelcomeBonus(Clone)"));
+		Send("PopupWelcomeBonus(Clone)", "OnConfim");
+		Until(() => Label("coinsLabel") == StringUtils.FormatNumberToString(Server.Users[long.Parse(UserManager.Instance.currentUser.userId)].Chips));
 	}
 
 	public void Dispose()

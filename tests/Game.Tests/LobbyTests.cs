@@ -73,7 +73,9 @@ public class LobbyTests
 	{
 		using (GameRun game = new GameRun()) {
 			game.LoginAsGuest();
-			new SwrveCustomButtonListener().OnAction("paywall/spins"); // as an in-app message button would
+			// A product the store doesn't have: the handler's exception is logged and the game runs on.
+			game.Send("SwrveComponent", "PressCustomButton", "direct/999");
+			game.Send("SwrveComponent", "PressCustomButton", "paywall/spins");
 
 			Assert.Equal("spins_tab_on", Object.FindObjectOfType<PaywallController>().spinsBtnSprite.normalSprite);
 
@@ -97,7 +99,11 @@ public class LobbyTests
 	{
 		using (GameRun game = new GameRun()) {
 			PlayerPrefs.SetInt("CurrentUserSessionNumber", 3);
-			game.LoginAsGuest();
+			game.Until(() => GameRun.Exists("UserSelectionController"));
+			game.Send("UserSelectionController", "DidSelectGuestUser");
+			// The rate popup comes after the welcome bonus's, and holds the coins' count-up.
+			game.Until(() => GameRun.Exists("PopupWelcomeBonus(Clone)"));
+			game.Send("PopupWelcomeBonus(Clone)", "OnConfim");
 			game.Until(() => GameRun.Exists("PopupRateApp(Clone)"));
 			Object.FindObjectOfType<NGUIPopup>().OnConfim();
 

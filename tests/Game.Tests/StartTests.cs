@@ -17,6 +17,25 @@ public class StartTests
 	}
 
 	[Fact]
+	public void AClientBelowTheServersMinimumVersionIsAskedToUpdateAndTheOKOpensTheStore()
+	{
+		using (GameRun game = new GameRun("--min-version", "1.0.1")) {
+			game.Until(() => GameRun.Exists("PopupForcedUpdate(Clone)"));
+			System.IO.TextWriter console = System.Console.Out;
+			StringWriter output = new StringWriter();
+			System.Console.SetOut(output);
+			try {
+				game.Send("PopupForcedUpdate(Clone)", "OnConfim");
+			} finally {
+				System.Console.SetOut(console);
+			}
+
+			Assert.Contains("OpenURL: market://details?id=" + GlobalConfig.androidPackage, output.ToString());
+			Assert.False(GameRun.Exists("UserSelectionController"));
+		}
+	}
+
+	[Fact]
 	public void OnAndroidTheBootLoadsTheExpansionFile()
 	{
 		string folder = Directory.CreateTempSubdirectory("obb").FullName;
@@ -44,21 +63,25 @@ public class StartTests
 	}
 
 	[Fact]
-	public void GuestLoginShowsTheServersWalletAndASecondStartKeepsTheUser()
+	public void AFirstGuestLoginCollectsTheWelcomeBonusIntoTheServersWalletAndASecondStartKeepsTheUser()
 	{
 		using (GameRun game = new GameRun()) {
-			game.LoginAsGuest();
-			long userId = long.Parse(UserManager.Instance.currentUser.userId);
-			GameServer.UserState user = game.Server.Users[userId];
+			game.Until(() => GameRun.Exists("UserSelectionController"));
+			game.Send("UserSelectionController", "DidSelectGuestUser");
+			game.Until(() => GameRun.Exists("PopupWelcomeBonus(Clone)"));
 
-			Assert.Equal(StringUtils.FormatNumberToString(user.Chips), GameRun.Label("coinsLabel"));
-			Assert.Equal(user.Gold.ToString(), GameRun.Label("goldsLabel"));
+			Assert.Equal("0", GameRun.Label("coinsLabel"));
+			Assert.Equal("Welcome! Enjoy 50,000 free coins.", GameRun.Label("contentMessage"));
+			game.CollectWelcomeBonus();
+			long userId = long.Parse(UserManager.Instance.currentUser.userId);
+			Assert.Equal(game.Server.Users[userId].Gold.ToString(), GameRun.Label("goldsLabel"));
 
 			game.Restart();
 			game.LoginAsGuest();
 
 			Assert.Equal(userId.ToString(), UserManager.Instance.currentUser.userId);
 			Assert.Single(game.Server.Users);
+			Assert.False(GameRun.Exists("PopupWelcomeBonus(Clone)"));
 		}
 	}
 

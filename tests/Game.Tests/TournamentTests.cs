@@ -6,10 +6,12 @@ public class TournamentTests
 {
 	private const long BarsCup = 2001, WolfNight = 2003;
 
-	// Opens the lobby's tournament panel and gives the row of that tournament once the list is in.
+	// Opens the lobby's tournament panel (the button toggles it) and gives the row of that tournament once the list is in.
 	private static AllTournamentLine Row(GameRun game, long tournamentId)
 	{
-		game.Send("LobbySceneController", "TournamentButtonPressed");
+		if (!Object.FindObjectOfType<TournamentViewController>().isOpen) {
+			game.Send("LobbySceneController", "TournamentButtonPressed");
+		}
 		AllTournamentLine row = null;
 		game.Until(() => (row = Player.ActiveComponents<AllTournamentLine>().Find(l => l.tournament != null && l.tournament.tournamentID == tournamentId.ToString())) != null);
 		return row;
@@ -42,7 +44,13 @@ public class TournamentTests
 		using (GameRun game = new GameRun()) {
 			game.LoginAsGuest();
 			AllTournamentLine wolfNight = Row(game, WolfNight);
-			game.Until(() => wolfNight.timeLeftLabel.text != null);
+			TournamentViewController panel = Object.FindObjectOfType<TournamentViewController>();
+			game.Until(() => panel.isOpen && wolfNight.timeLeftLabel.text != null);
+			// Closed from its button, the panel opens again from the lobby's.
+			game.Send("tournamentViewController", "TournamentCloseButtonPressed");
+			Player.RunFor(1);
+			game.Send("LobbySceneController", "TournamentButtonPressed");
+			game.Until(() => panel.isOpen);
 
 			Assert.Equal(3, Player.ActiveComponents<AllTournamentLine>().Count);
 			Assert.Equal("100,000", wolfNight.entryCostLabel.text);
