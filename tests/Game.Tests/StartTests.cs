@@ -21,7 +21,7 @@ public class StartTests
 	{
 		using (GameRun game = new GameRun("--min-version", "1.0.1")) {
 			game.Until(() => GameRun.Exists("PopupForcedUpdate(Clone)"));
-			System.IO.TextWriter console = System.Console.Out;
+			TextWriter console = System.Console.Out;
 			StringWriter output = new StringWriter();
 			System.Console.SetOut(output);
 			try {
