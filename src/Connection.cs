@@ -10,8 +10,8 @@ public class Connection : IZSingleton<Connection>
 {
     private Dictionary<string, string> headers = null;
 
-    private string rootURL = "http://balancer.example:3511/";
-	private string secondaryURL = "http://staging-balancer.example:3511/";
+    private string rootURL = "https://balancer.example:3511/";
+	private string secondaryURL = "https://staging-balancer.example:3511/";
 
     public float defaultTimeoutMilliseconds = 10000;
 
@@ -38,11 +38,11 @@ public class Connection : IZSingleton<Connection>
 		ConnectionTesterStatus connStatus = Network.TestConnection();
 
 		switch(connStatus) {
-		case ConnectionTesterStatus.PublicIPIsConnectable:
-			isConnected = true;
+		case ConnectionTesterStatus.Error:
+			Debug.Log("not connected, got " + connStatus);
 			break;
 		default:
-			Debug.Log("not connected, got " + connStatus);
+			isConnected = true;
 			break;
 		}
 

@@ -36,14 +36,20 @@ namespace UnityEngine
 
 	public enum ConnectionTesterStatus
 	{
-		PublicIPIsConnectable = 2
+		Error = -2,
+		Undetermined = -1,
+		PublicIPIsConnectable = 2,
+		LimitedNATPunchthroughPortRestricted = 5
 	}
 
 	public static class Network
 	{
+		// What the device's connection test answers: a device behind NAT, or one whose test is still running, answers otherwise.
+		public static ConnectionTesterStatus Status = ConnectionTesterStatus.PublicIPIsConnectable;
+
 		public static ConnectionTesterStatus TestConnection()
 		{
-			return ConnectionTesterStatus.PublicIPIsConnectable;
+			return Status;
 		}
 	}
 

@@ -17,6 +17,28 @@ public class StartTests
 	}
 
 	[Fact]
+	public void TheServerIsCalledOverHttpsAndADeviceBehindNATOrStillTestingIsOnline()
+	{
+		using (GameRun game = new GameRun()) {
+			string url = null;
+			Connection.Instance.GetInitData(www => url = www.url);
+			game.Until(() => url != null);
+
+			Assert.StartsWith("https://balancer.example", url);
+			try {
+				foreach (ConnectionTesterStatus status in new[] { ConnectionTesterStatus.LimitedNATPunchthroughPortRestricted, ConnectionTesterStatus.Undetermined }) {
+					Network.Status = status;
+					Assert.True(Connection.Instance.isDeviceOnline());
+				}
+				Network.Status = ConnectionTesterStatus.Error;
+				Assert.False(Connection.Instance.isDeviceOnline());
+			} finally {
+				Network.Status = ConnectionTesterStatus.PublicIPIsConnectable;
+			}
+		}
+	}
+
+	[Fact]
 	public void AClientBelowTheServersMinimumVersionIsAskedToUpdateAndTheOKOpensTheStore()
 	{
 		using (GameRun game = new GameRun("--min-version", "1.0.1")) {
