@@ -206,7 +206,7 @@ public static class Analytics
 		Dictionary<string,string> eventParams = new Dictionary<string, string>();
 		
 		eventParams.Add("af_currency", "USD");
-		eventParams.Add("af_revenue", Math.Round(price,2, MidpointRounding.AwayFromZero).ToString());
+		eventParams.Add("af_revenue", Math.Round(price,2, MidpointRounding.AwayFromZero).ToString(System.Globalization.CultureInfo.InvariantCulture));
 		eventParams.Add("af_quantity", amount.ToString()); 
 		
 		AppsFlyer.trackRichEvent("af_purchase", eventParams);

@@ -87,10 +87,10 @@ public class Connection : IZSingleton<Connection>
 		if (!www.isDone) {
 			defaultFailureCallback(www, failureCallback);
 
-			www.Dispose();
-
 			Debug.LogError("www is not done " + www.error + " url " + loggableURL(url));
             GlobalPopups.ShowGenericErrorPopup();
+
+			www.Dispose();
 		}
 		else {
 			bool success = (www != null && string.IsNullOrEmpty(www.error));
@@ -117,10 +117,10 @@ public class Connection : IZSingleton<Connection>
 		if (!www.isDone) {
 			defaultFailureCallback(www, failureCallback);
 
-			www.Dispose();
-			 
 			Debug.LogError("www is not done " + www.error + " url " + loggableURL(url));
             GlobalPopups.ShowGenericErrorPopup();
+			 
+			www.Dispose();
 		}
 		else {
 			bool success = (www != null && string.IsNullOrEmpty(www.error));

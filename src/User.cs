@@ -337,14 +337,15 @@ public class User
 	/// <param name="www">W.</param>
 	public void CollectRewardSuccess(WWW www)
 	{
-		// The reply is read as ASCII before it is parsed into a wallet.
-		string collectRewardResultStr = Encoding.ASCII.GetString(www.bytes);
+		// The reply is read as UTF-8 before it is parsed into a wallet.
+		string collectRewardResultStr = Encoding.UTF8.GetString(www.bytes);
 		Wallet collectedWalletRes = new Wallet(collectRewardResultStr);
 		UpdateWithWallet(collectedWalletRes);
 
-		// Find returns null if the object is missing, and GetComponent on it then throws before
-		// the null check.
-		LobbySceneController lobbyController = GameObject.Find ("LobbySceneController").GetComponent<LobbySceneController> ();
+		// Find returns null if the object is missing, e.g. in a slot scene; the lobby is then not
+		// updated.
+		GameObject lobbyObject = GameObject.Find ("LobbySceneController");
+		LobbySceneController lobbyController = lobbyObject != null ? lobbyObject.GetComponent<LobbySceneController> () : null;
 		if (lobbyController != null) {
 			lobbyController.UpdateUserCoins(false);
 		}

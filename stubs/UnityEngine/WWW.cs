@@ -15,6 +15,7 @@ namespace UnityEngine
 	{
 		private static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false, AllowAutoRedirect = false });
 		private volatile bool done;
+		private bool disposed;
 		private byte[] data = new byte[0];
 		private string failure;
 		private AssetBundle bundle;
@@ -62,12 +63,12 @@ namespace UnityEngine
 
 		public string error
 		{
-			get { return done ? failure : null; }
+			get { return Live().done ? failure : null; }
 		}
 
 		public byte[] bytes
 		{
-			get { return done ? data : new byte[0]; }
+			get { return Live().done ? data : new byte[0]; }
 		}
 
 		public string text
@@ -84,14 +85,23 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (bundle == null && done && failure == null)
+				if (Live().bundle == null && done && failure == null)
 					bundle = new AssetBundle();
 				return bundle;
 			}
 		}
 
+		// As in Unity, a disposed WWW's results can no longer be read.
 		public void Dispose()
 		{
+			disposed = true;
+		}
+
+		private WWW Live()
+		{
+			if (disposed)
+				throw new ArgumentNullException("WWW class has already been disposed.");
+			return this;
 		}
 
 		private void Begin(byte[] postData, Dictionary<string, string> headers, Action<byte[]> store)

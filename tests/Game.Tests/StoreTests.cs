@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -26,6 +28,83 @@ public class StoreTests
 
 			Assert.Equal(280, user.Gold);
 			Assert.Equal(158000, user.Chips);
+		}
+	}
+
+	[Fact]
+	public void APurchaseOnACommaDecimalDeviceReportsItsRevenueWithADecimalPoint()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try {
+			using (GameRun game = new GameRun()) {
+				game.LoginAsGuest();
+				game.Send("LobbySceneController", "OpenPaywallPopup");
+				AppsFlyer.Calls.Clear();
+
+				Unibill.Unibiller.PayNextPurchase();
+				game.Send("PopupPaywall(Clone)", "BuyButtonRow0Pressed");
+				game.Until(() => AppsFlyer.Calls.Any(call => call.StartsWith("trackRichEvent af_purchase")));
+
+				Assert.Contains("trackRichEvent af_purchase af_currency=USD, af_revenue=0.99, af_quantity=1", AppsFlyer.Calls);
+			}
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
+	public void AGetAndAPostThatTimeOutShowTheErrorPopup()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			Tile(game, MachineType.FireWolf);
+			Connection connection = Connection.Instance;
+
+			connection.defaultTimeoutMilliseconds = 0;
+			game.Send("FireWolf(Clone)", "ClickButton");
+			connection.defaultTimeoutMilliseconds = 10000;
+			game.Until(() => GameRun.Label("contentMessage") == StringUtils.ErrorOpsMessage);
+			game.Send("PopupDefault(Clone)", "OnConfim");
+			game.Until(() => !GameRun.Exists("PopupDefault(Clone)"));
+
+			game.Send("LobbySceneController", "OpenPaywallPopup");
+			Unibill.Unibiller.PayNextPurchase();
+			connection.defaultTimeoutMilliseconds = 0;
+			game.Send("PopupPaywall(Clone)", "BuyButtonRow0Pressed");
+			connection.defaultTimeoutMilliseconds = 10000;
+			game.Send("PopupPaywall(Clone)", "OnCancel");
+			game.Until(() => GameRun.Label("contentMessage") == StringUtils.ErrorOpsMessage);
+		}
+	}
+
+	[Fact]
+	public void AVideoRewardCollectedInAMachineGoesIntoTheWallet()
+	{
+		using (GameRun game = new GameRun()) {
+			GameServer.UserState user = SlotTests.Open(game, "Bars(Clone)", MachineType.Bars);
+			user.Chips = 5;
+			game.Restart();
+			game.LoginAsGuest();
+			game.Send("Bars(Clone)", "ClickButton");
+			game.Until(() => GameRun.Label("coinsBox") != null);
+			game.Send("Slot", "Spin");
+			game.Until(() => GameRun.Exists("PopupDefault(Clone)"));
+			game.Send("PopupDefault(Clone)", "OnConfim");
+			game.Until(() => GameRun.Exists("PopupPaywall(Clone)"));
+
+			TextWriter console = System.Console.Out;
+			StringWriter output = new StringWriter();
+			System.Console.SetOut(output);
+			try {
+				game.Send("PopupPaywall(Clone)", "GetFreeCoinsButtonPressed");
+				game.Until(() => UserManager.Instance.currentUser.wallet.chips == 505);
+			} finally {
+				System.Console.SetOut(console);
+			}
+
+			Assert.Equal(505, user.Chips);
+			Assert.DoesNotContain("NullReferenceException", output.ToString());
 		}
 	}
 
