@@ -115,7 +115,7 @@ public class AlertHelper
 
 	void AcceptAlertSuccess(WWW www)
 	{
-		string jsonString = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string jsonString = System.Text.Encoding.UTF8.GetString(www.bytes);
 		
 		AcceptAlertResult acceptAlertResult = new AcceptAlertResult(jsonString);
 		
@@ -239,7 +239,7 @@ public class AlertHelper
 	
 	void GetAlertsSuccess(WWW www)
 	{
-		string jsonString = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string jsonString = System.Text.Encoding.UTF8.GetString(www.bytes);
 		
 		GetAlertsResult getAlertsResult = new GetAlertsResult(jsonString);
 		

@@ -141,7 +141,7 @@ public class Connection : IZSingleton<Connection>
             return;
         }
 
-        string rawData = System.Text.Encoding.ASCII.GetString(www.bytes);
+        string rawData = System.Text.Encoding.UTF8.GetString(www.bytes);
 
         JSONObject responseObj = new JSONObject(rawData, -2, false, false);
 

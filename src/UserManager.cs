@@ -77,7 +77,7 @@ public class UserManager : IZSingleton<UserManager>
     
     private void GetAuthenticatedAnonymousUserSuccess(WWW www)
     {
-        string userResponse = System.Text.Encoding.ASCII.GetString(www.bytes);
+        string userResponse = System.Text.Encoding.UTF8.GetString(www.bytes);
 		currentUser = new User();
         currentUser.initWithAuthenticationResponse(userResponse, true);
         Debug.Log("Loaded User:" + currentUser);
@@ -149,7 +149,7 @@ public class UserManager : IZSingleton<UserManager>
 
     private void GetAuthenticatedFacebookUserSuccess(WWW www)
     {
-        string userResponse = System.Text.Encoding.ASCII.GetString(www.bytes);
+        string userResponse = System.Text.Encoding.UTF8.GetString(www.bytes);
         Debug.Log("GetAuthenticatedFacebookUserSuccess: " + userResponse);
         
         // Handle Facebook Exception lost token
@@ -229,7 +229,7 @@ public class UserManager : IZSingleton<UserManager>
 	void GetSlotSettingsSuccess(WWW www)
 	{
 		Debug.Log("AAA: GetSlotSettings - Success");
-		string slotConfigurationString = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string slotConfigurationString = System.Text.Encoding.UTF8.GetString(www.bytes);
 		LoadSlotSettings(slotConfigurationString);
 
 		// The loading chain runs paywalls, then slot settings, then profile. The profile is
@@ -275,7 +275,7 @@ public class UserManager : IZSingleton<UserManager>
 	#region callbacks
 	void GetProfileResponseSuccess(WWW www)
 	{
-		string profileResponseString = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string profileResponseString = System.Text.Encoding.UTF8.GetString(www.bytes);
 		ProfileResponse profileResponse = new ProfileResponse(profileResponseString);
 		Debug.Log("Loaded ProfileResponse:" + profileResponse);
 
@@ -322,7 +322,7 @@ public class UserManager : IZSingleton<UserManager>
 	#region callbacks
 	void GetBonusWheelItemsSuccess(WWW www)
 	{
-		string bonusWheelItemsString = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string bonusWheelItemsString = System.Text.Encoding.UTF8.GetString(www.bytes);
 		BonusWheelItems wheelItems = new BonusWheelItems(bonusWheelItemsString);
 		Debug.Log("Loaded wheelItems:" + wheelItems);
 
@@ -348,7 +348,7 @@ public class UserManager : IZSingleton<UserManager>
 	#region callbacks
 	void GetPlayingUserSuccess(WWW www)
 	{
-		string playingUserResponse = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string playingUserResponse = System.Text.Encoding.UTF8.GetString(www.bytes);
 
 		PlayingUser playingUser = new PlayingUser(playingUserResponse);
 		Debug.Log("Loaded PlayingUser:" + playingUser);
@@ -390,7 +390,7 @@ public class UserManager : IZSingleton<UserManager>
 	#region callbacks
 	void GetLevelsSuccess(WWW www)
 	{
-		string levelsString = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string levelsString = System.Text.Encoding.UTF8.GetString(www.bytes);
 		Levels levels = new Levels(levelsString);
 		Debug.Log("Loaded Levels:" + levels);
 
@@ -453,7 +453,7 @@ public class UserManager : IZSingleton<UserManager>
 	#region callbacks
 	private void GetPaywallDataSuccess(WWW www)
 	{
-		string response = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string response = System.Text.Encoding.UTF8.GetString(www.bytes);
 		JSONObject responseObj = new JSONObject(response);
 
 		// The Status value is logged when it is not Success, but processing still continues with

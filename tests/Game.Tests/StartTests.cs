@@ -98,10 +98,12 @@ public class StartTests
 			long userId = long.Parse(UserManager.Instance.currentUser.userId);
 			Assert.Equal(game.Server.Users[userId].Gold.ToString(), GameRun.Label("goldsLabel"));
 
+			game.Server.Users[userId].Name = "Zoë";
 			game.Restart();
 			game.LoginAsGuest();
 
 			Assert.Equal(userId.ToString(), UserManager.Instance.currentUser.userId);
+			Assert.Equal("Zoë", UserManager.Instance.currentUser.avatar.name);
 			Assert.Single(game.Server.Users);
 			Assert.False(GameRun.Exists("PopupWelcomeBonus(Clone)"));
 		}
