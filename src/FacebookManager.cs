@@ -50,7 +50,10 @@ public class FacebookManager : IZSingleton<FacebookManager>
     /// </summary>
     private void InitOnlyDelegate()
     {
-        successCallback(null);
+        if(successCallback != null)
+        {
+            successCallback(null);
+        }
         successCallback = null;
     }
 

@@ -157,7 +157,14 @@ public class UserManager : IZSingleton<UserManager>
         {
             IZSingleton<FacebookManager>.Instance.DeleteFBAccessToken(true);
             Debug.Log("GetAuthenticatedFacebookUserSuccess - FacebookOAuthException");
-            this.userSelectionController.HandleFacebookExceptionFromServer();
+            if (this.userSelectionController != null)
+            {
+                this.userSelectionController.HandleFacebookExceptionFromServer();
+            }
+            else if (this.facebookSeamlessLoginFailureCB != null)
+            {
+                this.facebookSeamlessLoginFailureCB(ErrorTypes.FBTokenExpired);
+            }
             return;
         }
         
@@ -205,6 +212,8 @@ public class UserManager : IZSingleton<UserManager>
         Debug.LogError("GetAuthenticatedFacebookUserFailure" + parsedError);
 		// Any authentication failure also discards the stored Facebook access token.
 		IZSingleton<FacebookManager>.Instance.DeleteFBAccessToken(true);
+		if (this.userSelectionController == null && this.facebookSeamlessLoginFailureCB != null)
+			this.facebookSeamlessLoginFailureCB(parsedError);
 		GlobalPopups.ShowGenericErrorPopup(StringUtils.ErrorTryAgainMessage, true);
     }
     #endregion
@@ -217,6 +226,7 @@ public class UserManager : IZSingleton<UserManager>
 			Debug.LogWarning("GetSlotSettings: Warning DEBUG MODE ACTIVE");
 			string slotConfigurationString = System.Text.Encoding.ASCII.GetString(defaultSlotConfiguration.bytes);
 			LoadSlotSettings(slotConfigurationString);
+			GetProfileResponse();
 		}
 		else
 		{

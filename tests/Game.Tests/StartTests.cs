@@ -122,6 +122,29 @@ public class StartTests
 	}
 
 	[Fact]
+	public void ASeamlessFacebookLoginWhoseTokenExpiredIsToldSoAndAnInitWithoutCallbackRuns()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			int? failed = null;
+			bool succeeded = false;
+			UserManager.Instance.facebookSeamlessLoginSuccessCB = result => succeeded = true;
+			UserManager.Instance.facebookSeamlessLoginFailureCB = error => failed = error;
+			string reply = Path.Combine(game.DataFolder, "oauth.json");
+			File.WriteAllText(reply, "{\"Status\":1,\"Error\":\"FacebookOAuthException: the token has expired\",\"Data\":null}");
+			WWW www = new WWW("file://" + reply, null, null);
+			game.Until(() => www.isDone);
+
+			// The server's answer to the seamless login's request, as Connection hands it over.
+			typeof(UserManager).GetMethod("GetAuthenticatedFacebookUserSuccess", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(UserManager.Instance, new object[] { www });
+			FacebookManager.Instance.FBInitOnly();
+
+			Assert.Equal(ErrorTypes.FBTokenExpired, failed);
+			Assert.False(succeeded);
+		}
+	}
+
+	[Fact]
 	public void ACancelledFacebookLoginShowsTheError()
 	{
 		using (GameRun game = new GameRun("--fb-cancel")) {
