@@ -46,8 +46,8 @@ public class Level {
         wheelMultiplier = (float)jsonObj["WheelMultiplier"].n;
         
         // BetSteps arrives as one comma-separated string; for example "1,5,10" gives {1, 5, 10}.
-        // Parsing uses the current culture, and an empty string throws.
-        betSteps = Array.ConvertAll(jsonObj["BetSteps"].str.Split(','), Convert.ToSingle);
+        // Parsing uses the invariant culture, and an empty string throws.
+        betSteps = Array.ConvertAll(jsonObj["BetSteps"].str.Split(','), step => Convert.ToSingle(step, System.Globalization.CultureInfo.InvariantCulture));
     }
 
     public override string ToString() {

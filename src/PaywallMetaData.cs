@@ -11,10 +11,11 @@ public class PaywallMetaData
 
     public PaywallMetaData(JSONObject jsonObj)
     {
-        // A null object is only logged; the reads below still run on it.
+        // A null object is only logged, and every tab stays hidden.
         if (jsonObj == null)
         {
             Debug.LogError("Paywallmetadata initWithJSONObject: jsonObj null");
+            return;
         }
 
         // The server field is named DisplayChipsTab and is stored as displayCoinsTab.

@@ -23,6 +23,30 @@ public class EngineTests
 	}
 
 	[Fact]
+	public void FractionalBetStepsReadTheSameOnACommaDecimalDevice()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try {
+			Levels levels = new Levels("{\"Status\":1,\"Error\":null,\"Data\":{\"Levels\":[{\"Name\":\"One\",\"FromXP\":0,\"UpToXP\":500,\"Number\":1,\"WheelMultiplier\":1,\"BetSteps\":\"0.5,1,2.5\"}]}}");
+
+			Assert.Equal(new float[] { 0.5f, 1, 2.5f }, levels.levelsDictionary[1].betSteps);
+		} finally {
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
+	public void APlayingUserReplyWithoutPaywallMetaDataIsReadWithTheStoreTabsHidden()
+	{
+		PlayingUser user = new PlayingUser("{\"Status\":1,\"Error\":null,\"Data\":{\"Avatar\":{\"ImageURL\":null,\"UserId\":1,\"Name\":\"A\",\"IsFBUser\":false},\"Wallet\":{\"Chips\":5,\"Gold\":1,\"Spins\":0},\"UserAppProgressData\":{\"LevelNumber\":1,\"LevelProgressPercent\":0},\"WelcomeBonusChips\":0,\"AdsDetails\":{\"AdsTimings\":[],\"AdConfigBehaviours\":[]},\"Alerts\":[]}}");
+
+		Assert.True(user.IsValid());
+		Assert.Equal(5, user.wallet.chips);
+		Assert.False(user.paywallMetaData.displayCoinsTab);
+	}
+
+	[Fact]
 	public void LoadingAnimationStepsFollowTheirTweensAcrossFrames()
 	{
 		LoadingAnimationController loading = null;
