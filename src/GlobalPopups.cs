@@ -73,7 +73,10 @@ public static class GlobalPopups
     public static void ShowForceUpdatePopup() 
     {
         Action confirmedCallback = delegate {
-            Application.OpenURL("market://details?id=" + GlobalConfig.androidPackage);
+            if (Application.platform == RuntimePlatform.IPhonePlayer)
+                Application.OpenURL("itms-apps://itunes.apple.com/app/id" + GlobalConfig.itunesID);
+            else
+                Application.OpenURL("market://details?id=" + GlobalConfig.androidPackage);
         };
          
         PopupModel popupModel = new PopupModel(8128374, PopupType.ForcedUpdate, null, null, null);    

@@ -5,6 +5,7 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
+		IPhonePlayer = 8,
 		LinuxPlayer = 13,
 		Android = 11
 	}

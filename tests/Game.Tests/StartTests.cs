@@ -58,6 +58,25 @@ public class StartTests
 	}
 
 	[Fact]
+	public void OnIOSTheForcedUpdatesOKOpensTheAppStore()
+	{
+		using (GameRun game = new GameRun("--min-version", "1.0.1")) {
+			Player.Platform = RuntimePlatform.IPhonePlayer;
+			game.Until(() => GameRun.Exists("PopupForcedUpdate(Clone)"));
+			TextWriter console = System.Console.Out;
+			StringWriter output = new StringWriter();
+			System.Console.SetOut(output);
+			try {
+				game.Send("PopupForcedUpdate(Clone)", "OnConfim");
+			} finally {
+				System.Console.SetOut(console);
+			}
+
+			Assert.Contains("OpenURL: itms-apps://itunes.apple.com/app/id" + GlobalConfig.itunesID, output.ToString());
+		}
+	}
+
+	[Fact]
 	public void OnAndroidTheBootLoadsTheExpansionFile()
 	{
 		string folder = Directory.CreateTempSubdirectory("obb").FullName;
