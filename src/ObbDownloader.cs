@@ -52,8 +52,6 @@ public class ObbDownloader : MonoBehaviour {
 		else
 		{
 			runningOnAndroid = false;
-			if (debugMode)
-				GUI.Label (new Rect(10, 10, Screen.width - 10, 20), "Use GooglePlayDownloader only on Android device!");
 		}
 	}
 	
@@ -62,10 +60,15 @@ public class ObbDownloader : MonoBehaviour {
 	void OnGUI()
 	{
 		if (!runningOnAndroid)
+		{
+			// GUI calls work only inside OnGUI.
+			if (debugMode)
+				GUI.Label (new Rect(10, 10, Screen.width - 10, 20), "Use GooglePlayDownloader only on Android device!");
 			return;
+		}
 		
-		// www is assigned before the coroutine's first yield, in the same call that sets
-		// downloadStarted, so it is non-null here.
+		// www is assigned in the same coroutine step that sets downloadStarted, so it is
+		// non-null here.
 		if (downloadStarted)
 			_progress = www.progress;
 		
@@ -119,6 +122,10 @@ public class ObbDownloader : MonoBehaviour {
 
     private IEnumerator LoadLevel()
     {
+        // A load started before the expansion file is there waits until OnGUI finds it.
+        while (mainPath == null)
+            yield return null;
+
         // Calls after the first do nothing.
         if (!downloadStarted)
         {

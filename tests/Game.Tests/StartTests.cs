@@ -104,6 +104,32 @@ public class StartTests
 	}
 
 	[Fact]
+	public void OnAndroidALoadStartedBeforeTheExpansionFileArrivesLoadsItOnceItIsThere()
+	{
+		// The boot scene alone: the start moves on to the login scene once the file is reported missing.
+		string folder = Directory.CreateTempSubdirectory("obb").FullName;
+		bool loaded = false;
+		ObbDownloader.onLoadSuccessful += () => loaded = true;
+		Player.Reset();
+		Player.DataFolder = folder;
+		Player.Platform = RuntimePlatform.Android;
+		GooglePlayDownloader.ExpansionFolder = folder;
+		try {
+			ObbDownloader obb = new GameObject("ObbDownloader").AddComponent<ObbDownloader>();
+			Player.RunFor(0.2f);
+
+			obb.StartCoroutine("LoadLevel"); // as the debug screen's download button does
+			Player.RunFor(0.2f);
+			File.WriteAllText(Path.Combine(folder, "main.1.com.example.game.obb"), "expansion");
+
+			Assert.True(Player.RunUntil(() => loaded, 5));
+		} finally {
+			Player.Platform = RuntimePlatform.LinuxPlayer;
+			GooglePlayDownloader.ExpansionFolder = null;
+		}
+	}
+
+	[Fact]
 	public void AFirstGuestLoginCollectsTheWelcomeBonusIntoTheServersWalletAndASecondStartKeepsTheUser()
 	{
 		using (GameRun game = new GameRun()) {
