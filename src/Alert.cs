@@ -22,11 +22,11 @@ public class Alert
 	{
 		get
 		{
-			// Stays -1 when the ID is null; a failed TryParse writes 0 instead.
+			// Stays -1 when the ID is null or not a number.
 			long id = -1;
-			if (alertID != null)
+			if (alertID != null && !long.TryParse(alertID, out id))
 			{
-				long.TryParse(alertID, out id);
+				id = -1;
 			}
 			return id;
 		}

@@ -16,6 +16,7 @@ public class InitItem {
 		public InitItem(JSONObject jsonObj) {
 			if (jsonObj == null) {
 				Debug.LogError("InitItem: jsonObj null");
+				return;
 			}
             string error = jsonObj["Error"].str;
 

@@ -77,6 +77,6 @@ public class PlayingUser {
     }
 
 	public override string ToString() {
-		return "[PlayingUser] {name:" + avatar.name + "\n" + avatar+ "\n" + wallet + "}";
+		return "[PlayingUser] {name:" + (avatar != null ? avatar.name : "null") + "\n" + avatar+ "\n" + wallet + "}";
 	}
 }

@@ -46,6 +46,6 @@ public class Promotions {
 		}
 
     public override string ToString() {
-			return "[Promotions] info["+ infoPromotions.Count +"] sales["+ salesPromotions.Count +"] /n" + infoPromotions + salesPromotions;
+			return "[Promotions] info["+ infoPromotions.Count +"] sales["+ salesPromotions.Count +"] \n" + infoPromotions + salesPromotions;
 		}
 }
