@@ -10,8 +10,8 @@ public class Connection : IZSingleton<Connection>
 {
     private Dictionary<string, string> headers = null;
 
-    private string rootURL = "http://balancer.example:3511/";
-	private string secondaryURL = "http://staging-balancer.example:3511/";
+    private string rootURL = "https://balancer.example:3511/";
+	private string secondaryURL = "https://staging-balancer.example:3511/";
 
     public float defaultTimeoutMilliseconds = 10000;
 
@@ -38,11 +38,11 @@ public class Connection : IZSingleton<Connection>
 		ConnectionTesterStatus connStatus = Network.TestConnection();
 
 		switch(connStatus) {
-		case ConnectionTesterStatus.PublicIPIsConnectable:
-			isConnected = true;
+		case ConnectionTesterStatus.Error:
+			Debug.Log("not connected, got " + connStatus);
 			break;
 		default:
-			Debug.Log("not connected, got " + connStatus);
+			isConnected = true;
 			break;
 		}
 
@@ -87,10 +87,10 @@ public class Connection : IZSingleton<Connection>
 		if (!www.isDone) {
 			defaultFailureCallback(www, failureCallback);
 
-			www.Dispose();
-
 			Debug.LogError("www is not done " + www.error + " url " + loggableURL(url));
             GlobalPopups.ShowGenericErrorPopup();
+
+			www.Dispose();
 		}
 		else {
 			bool success = (www != null && string.IsNullOrEmpty(www.error));
@@ -117,10 +117,10 @@ public class Connection : IZSingleton<Connection>
 		if (!www.isDone) {
 			defaultFailureCallback(www, failureCallback);
 
-			www.Dispose();
-			 
 			Debug.LogError("www is not done " + www.error + " url " + loggableURL(url));
             GlobalPopups.ShowGenericErrorPopup();
+			 
+			www.Dispose();
 		}
 		else {
 			bool success = (www != null && string.IsNullOrEmpty(www.error));
@@ -141,7 +141,7 @@ public class Connection : IZSingleton<Connection>
             return;
         }
 
-        string rawData = System.Text.Encoding.ASCII.GetString(www.bytes);
+        string rawData = System.Text.Encoding.UTF8.GetString(www.bytes);
 
         JSONObject responseObj = new JSONObject(rawData, -2, false, false);
 

@@ -77,7 +77,7 @@ public class UserManager : IZSingleton<UserManager>
     
     private void GetAuthenticatedAnonymousUserSuccess(WWW www)
     {
-        string userResponse = System.Text.Encoding.ASCII.GetString(www.bytes);
+        string userResponse = System.Text.Encoding.UTF8.GetString(www.bytes);
 		currentUser = new User();
         currentUser.initWithAuthenticationResponse(userResponse, true);
         Debug.Log("Loaded User:" + currentUser);
@@ -149,7 +149,7 @@ public class UserManager : IZSingleton<UserManager>
 
     private void GetAuthenticatedFacebookUserSuccess(WWW www)
     {
-        string userResponse = System.Text.Encoding.ASCII.GetString(www.bytes);
+        string userResponse = System.Text.Encoding.UTF8.GetString(www.bytes);
         Debug.Log("GetAuthenticatedFacebookUserSuccess: " + userResponse);
         
         // Handle Facebook Exception lost token
@@ -157,7 +157,14 @@ public class UserManager : IZSingleton<UserManager>
         {
             IZSingleton<FacebookManager>.Instance.DeleteFBAccessToken(true);
             Debug.Log("GetAuthenticatedFacebookUserSuccess - FacebookOAuthException");
-            this.userSelectionController.HandleFacebookExceptionFromServer();
+            if (this.userSelectionController != null)
+            {
+                this.userSelectionController.HandleFacebookExceptionFromServer();
+            }
+            else if (this.facebookSeamlessLoginFailureCB != null)
+            {
+                this.facebookSeamlessLoginFailureCB(ErrorTypes.FBTokenExpired);
+            }
             return;
         }
         
@@ -205,6 +212,8 @@ public class UserManager : IZSingleton<UserManager>
         Debug.LogError("GetAuthenticatedFacebookUserFailure" + parsedError);
 		// Any authentication failure also discards the stored Facebook access token.
 		IZSingleton<FacebookManager>.Instance.DeleteFBAccessToken(true);
+		if (this.userSelectionController == null && this.facebookSeamlessLoginFailureCB != null)
+			this.facebookSeamlessLoginFailureCB(parsedError);
 		GlobalPopups.ShowGenericErrorPopup(StringUtils.ErrorTryAgainMessage, true);
     }
     #endregion
@@ -217,6 +226,7 @@ public class UserManager : IZSingleton<UserManager>
 			Debug.LogWarning("GetSlotSettings: Warning DEBUG MODE ACTIVE");
 			string slotConfigurationString = System.Text.Encoding.ASCII.GetString(defaultSlotConfiguration.bytes);
 			LoadSlotSettings(slotConfigurationString);
+			GetProfileResponse();
 		}
 		else
 		{
@@ -229,7 +239,7 @@ public class UserManager : IZSingleton<UserManager>
 	void GetSlotSettingsSuccess(WWW www)
 	{
 		Debug.Log("AAA: GetSlotSettings - Success");
-		string slotConfigurationString = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string slotConfigurationString = System.Text.Encoding.UTF8.GetString(www.bytes);
 		LoadSlotSettings(slotConfigurationString);
 
 		// The loading chain runs paywalls, then slot settings, then profile. The profile is
@@ -275,7 +285,7 @@ public class UserManager : IZSingleton<UserManager>
 	#region callbacks
 	void GetProfileResponseSuccess(WWW www)
 	{
-		string profileResponseString = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string profileResponseString = System.Text.Encoding.UTF8.GetString(www.bytes);
 		ProfileResponse profileResponse = new ProfileResponse(profileResponseString);
 		Debug.Log("Loaded ProfileResponse:" + profileResponse);
 
@@ -322,7 +332,7 @@ public class UserManager : IZSingleton<UserManager>
 	#region callbacks
 	void GetBonusWheelItemsSuccess(WWW www)
 	{
-		string bonusWheelItemsString = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string bonusWheelItemsString = System.Text.Encoding.UTF8.GetString(www.bytes);
 		BonusWheelItems wheelItems = new BonusWheelItems(bonusWheelItemsString);
 		Debug.Log("Loaded wheelItems:" + wheelItems);
 
@@ -348,7 +358,7 @@ public class UserManager : IZSingleton<UserManager>
 	#region callbacks
 	void GetPlayingUserSuccess(WWW www)
 	{
-		string playingUserResponse = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string playingUserResponse = System.Text.Encoding.UTF8.GetString(www.bytes);
 
 		PlayingUser playingUser = new PlayingUser(playingUserResponse);
 		Debug.Log("Loaded PlayingUser:" + playingUser);
@@ -390,7 +400,7 @@ public class UserManager : IZSingleton<UserManager>
 	#region callbacks
 	void GetLevelsSuccess(WWW www)
 	{
-		string levelsString = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string levelsString = System.Text.Encoding.UTF8.GetString(www.bytes);
 		Levels levels = new Levels(levelsString);
 		Debug.Log("Loaded Levels:" + levels);
 
@@ -453,7 +463,7 @@ public class UserManager : IZSingleton<UserManager>
 	#region callbacks
 	private void GetPaywallDataSuccess(WWW www)
 	{
-		string response = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string response = System.Text.Encoding.UTF8.GetString(www.bytes);
 		JSONObject responseObj = new JSONObject(response);
 
 		// The Status value is logged when it is not Success, but processing still continues with

@@ -17,6 +17,28 @@ public class StartTests
 	}
 
 	[Fact]
+	public void TheServerIsCalledOverHttpsAndADeviceBehindNATOrStillTestingIsOnline()
+	{
+		using (GameRun game = new GameRun()) {
+			string url = null;
+			Connection.Instance.GetInitData(www => url = www.url);
+			game.Until(() => url != null);
+
+			Assert.StartsWith("https://balancer.example", url);
+			try {
+				foreach (ConnectionTesterStatus status in new[] { ConnectionTesterStatus.LimitedNATPunchthroughPortRestricted, ConnectionTesterStatus.Undetermined }) {
+					Network.Status = status;
+					Assert.True(Connection.Instance.isDeviceOnline());
+				}
+				Network.Status = ConnectionTesterStatus.Error;
+				Assert.False(Connection.Instance.isDeviceOnline());
+			} finally {
+				Network.Status = ConnectionTesterStatus.PublicIPIsConnectable;
+			}
+		}
+	}
+
+	[Fact]
 	public void AClientBelowTheServersMinimumVersionIsAskedToUpdateAndTheOKOpensTheStore()
 	{
 		using (GameRun game = new GameRun("--min-version", "1.0.1")) {
@@ -32,6 +54,25 @@ public class StartTests
 
 			Assert.Contains("OpenURL: market://details?id=" + GlobalConfig.androidPackage, output.ToString());
 			Assert.False(GameRun.Exists("UserSelectionController"));
+		}
+	}
+
+	[Fact]
+	public void OnIOSTheForcedUpdatesOKOpensTheAppStore()
+	{
+		using (GameRun game = new GameRun("--min-version", "1.0.1")) {
+			Player.Platform = RuntimePlatform.IPhonePlayer;
+			game.Until(() => GameRun.Exists("PopupForcedUpdate(Clone)"));
+			TextWriter console = System.Console.Out;
+			StringWriter output = new StringWriter();
+			System.Console.SetOut(output);
+			try {
+				game.Send("PopupForcedUpdate(Clone)", "OnConfim");
+			} finally {
+				System.Console.SetOut(console);
+			}
+
+			Assert.Contains("OpenURL: itms-apps://itunes.apple.com/app/id" + GlobalConfig.itunesID, output.ToString());
 		}
 	}
 
@@ -63,6 +104,32 @@ public class StartTests
 	}
 
 	[Fact]
+	public void OnAndroidALoadStartedBeforeTheExpansionFileArrivesLoadsItOnceItIsThere()
+	{
+		// The boot scene alone: the start moves on to the login scene once the file is reported missing.
+		string folder = Directory.CreateTempSubdirectory("obb").FullName;
+		bool loaded = false;
+		ObbDownloader.onLoadSuccessful += () => loaded = true;
+		Player.Reset();
+		Player.DataFolder = folder;
+		Player.Platform = RuntimePlatform.Android;
+		GooglePlayDownloader.ExpansionFolder = folder;
+		try {
+			ObbDownloader obb = new GameObject("ObbDownloader").AddComponent<ObbDownloader>();
+			Player.RunFor(0.2f);
+
+			obb.StartCoroutine("LoadLevel"); // as the debug screen's download button does
+			Player.RunFor(0.2f);
+			File.WriteAllText(Path.Combine(folder, "main.1.com.example.game.obb"), "expansion");
+
+			Assert.True(Player.RunUntil(() => loaded, 5));
+		} finally {
+			Player.Platform = RuntimePlatform.LinuxPlayer;
+			GooglePlayDownloader.ExpansionFolder = null;
+		}
+	}
+
+	[Fact]
 	public void AFirstGuestLoginCollectsTheWelcomeBonusIntoTheServersWalletAndASecondStartKeepsTheUser()
 	{
 		using (GameRun game = new GameRun()) {
@@ -76,10 +143,12 @@ public class StartTests
 			long userId = long.Parse(UserManager.Instance.currentUser.userId);
 			Assert.Equal(game.Server.Users[userId].Gold.ToString(), GameRun.Label("goldsLabel"));
 
+			game.Server.Users[userId].Name = "Zoë";
 			game.Restart();
 			game.LoginAsGuest();
 
 			Assert.Equal(userId.ToString(), UserManager.Instance.currentUser.userId);
+			Assert.Equal("Zoë", UserManager.Instance.currentUser.avatar.name);
 			Assert.Single(game.Server.Users);
 			Assert.False(GameRun.Exists("PopupWelcomeBonus(Clone)"));
 		}
@@ -94,6 +163,29 @@ public class StartTests
 			game.Until(() => GameRun.Label("coinsLabel") != null);
 
 			Assert.Equal(UserManager.Instance.currentUser.userId, game.Server.Users.Values.Single(u => u.FacebookToken != null).Id.ToString());
+		}
+	}
+
+	[Fact]
+	public void ASeamlessFacebookLoginWhoseTokenExpiredIsToldSoAndAnInitWithoutCallbackRuns()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			int? failed = null;
+			bool succeeded = false;
+			UserManager.Instance.facebookSeamlessLoginSuccessCB = result => succeeded = true;
+			UserManager.Instance.facebookSeamlessLoginFailureCB = error => failed = error;
+			string reply = Path.Combine(game.DataFolder, "oauth.json");
+			File.WriteAllText(reply, "{\"Status\":1,\"Error\":\"FacebookOAuthException: the token has expired\",\"Data\":null}");
+			WWW www = new WWW("file://" + reply, null, null);
+			game.Until(() => www.isDone);
+
+			// The server's answer to the seamless login's request, as Connection hands it over.
+			typeof(UserManager).GetMethod("GetAuthenticatedFacebookUserSuccess", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(UserManager.Instance, new object[] { www });
+			FacebookManager.Instance.FBInitOnly();
+
+			Assert.Equal(ErrorTypes.FBTokenExpired, failed);
+			Assert.False(succeeded);
 		}
 	}
 
