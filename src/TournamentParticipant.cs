@@ -32,9 +32,9 @@ public class TournamentParticipant
 		alertID              = data["AlertID"].originalNumber;
 		credits              = (int)data["Credits"].n;
 		isWinning            = data["IsWinning"].b;
-		totalScore           = (long)data["TotalScore"].f;
+		totalScore           = (long)data["TotalScore"].n;
 		rank                 = (int)data["Rank"].n;
-		wonPrize             = (long)data["WonPrize"].f;
+		wonPrize             = (long)data["WonPrize"].n;
 		// The short form is built from the same JSON, so its score is read separately as an int.
 		shortParticipant     = new TournamentParticipantShort(data);
 	}

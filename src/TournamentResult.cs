@@ -51,9 +51,7 @@ public class TournamentResult
 		// Every field is read from the nested Results object, not from the Data object that was
 		// passed in.
 		JSONObject data = jsonObject["Results"];
-		// The prize pool is read as a float, so values above about 16.7 million can lose their
-		// lower digits before the cast to long.
-		prizePool = (long)(data["PrizePool"].f);
+		prizePool = (long)(data["PrizePool"].n);
 		roomID = data["RoomID"].originalNumber;
 		tournamentStatus = (TournamentStatus)((int)data["TournamentStatus"].n);
 		tournamentID =  data["TournamentID"].originalNumber;

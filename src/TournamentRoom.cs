@@ -37,7 +37,7 @@ public class TournamentRoom
 		entryCost                    = (long)data["EntryCost"].n;
 		gameCategoryName             = data["GameCategoryName"].str;
 		inProgressTournamentsCount   = (int)data["InProgressTournamentsCount"].n;
-		prizePool                    = (long)data["PrizePool"].f;
+		prizePool                    = (long)data["PrizePool"].n;
 
 		JSONObject roomDataObj   = data["Data"];
 		roomData = new TournamentRoomData(roomDataObj);

@@ -62,7 +62,7 @@ public class TournamentWinnersPopupController : MonoBehaviour
 	
 	public void UpdateTournamentResultsSuccess(WWW www)
 	{
-		string responseString = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string responseString = System.Text.Encoding.UTF8.GetString(www.bytes);
 		TournamentResult tournamentResult = new TournamentResult(responseString);
 		
 		if (tournamentResult.isValid == false)

@@ -4,7 +4,7 @@ using Xunit;
 
 public class TournamentTests
 {
-	private const long BarsCup = 2001, WolfNight = 2003;
+	private const long BarsCup = 2001, FeverSprint = 2002, WolfNight = 2003;
 
 	// Opens the lobby's tournament panel (the button toggles it) and gives the row of that tournament once the list is in.
 	private static AllTournamentLine Row(GameRun game, long tournamentId)
@@ -176,6 +176,27 @@ public class TournamentTests
 			game.Until(() => Player.ActiveComponents<TournamentWinnersLine>().Count == 4);
 			Assert.True(User(game).Alerts.Single().Accepted);
 			Assert.Equal("ME", Player.ActiveComponents<TournamentWinnersLine>().Find(w => w.rankLabel.text == "4").nameLabel.text);
+		}
+	}
+
+	[Fact]
+	public void APrizePoolPastAFloatsRangeAndAnAccentedNameShowAsTheServerSentThem()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			SlotEngineNGUI slot = Join(game, FeverSprint);
+			Assert.Equal(20005001, slot.tournamentRoom.prizePool);
+			Assert.Equal("20,005,001", GameRun.Label("prizePoolLabel"));
+
+			game.Server.EndTournamentIn(FeverSprint, 0);
+			BackToLobby(game);
+			game.Send("LobbySceneController", "TournamentButtonPressed");
+			game.Send("tournamentViewController", "MyTournamentButtonPressed");
+			game.Until(() => Player.ActiveComponents<MyTournamentLine>().Count == 1);
+			game.Send("MyTournamentLine", "ResultsButtonPressed");
+			game.Until(() => Player.ActiveComponents<TournamentWinnersLine>().Count == 3);
+			Assert.Equal(20005001, Object.FindObjectOfType<TournamentWinnersPopupController>().tournamentResults.prizePool);
+			Assert.Equal(new[] { "Zoë 20,000,001", "Eli 5,000", "ME 0" }, Player.ActiveComponents<TournamentWinnersLine>().OrderBy(w => w.rankLabel.text).Select(w => w.nameLabel.text + " " + w.prizeLabel.text));
 		}
 	}
 }
