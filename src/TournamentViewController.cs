@@ -403,8 +403,11 @@ public class TournamentViewController : MonoBehaviour, AllTournamentLineDelegate
 	//TournamentLine callbacks
 	public void TournamentLineCompletedDownload(TournamentLine line, bool success) {
 		
-		// Called once the row's machine download ends, and it enters the tournament whether or not
-		// the download succeeded.
+		// Called once the row's machine download ends; it enters the tournament only when the
+		// download succeeded.
+		if (!success) {
+			return;
+		}
 		if (line is MyTournamentLine) {
 			MyTournamentLine myLine = line as MyTournamentLine;
 			EnterTournament(myLine.myTournament.tournamentID, myLine.myTournament.roomID, myLine.myTournament.gameTypeID);
@@ -441,19 +444,18 @@ public class TournamentViewController : MonoBehaviour, AllTournamentLineDelegate
 			return;
 		}
 		
-		targetLobbyElement = null;
-		targetLobbyElement = lsc.lobbyDepthManager.LobbyElementForMachineType(gameTypeID);
+		LobbyElement lobbyElement = lsc.lobbyDepthManager.LobbyElementForMachineType(gameTypeID);
 		
-		if (targetLobbyElement == null) {
+		if (lobbyElement == null) {
 			Debug.LogError("targetLobbyElement not found");
 			return;
 		}
 		
-		if (!targetLobbyElement.IsDownloadedMachine()) {
+		if (!lobbyElement.IsDownloadedMachine()) {
 			Debug.LogWarning ("the machine is not downloaded");
 			// The row hears about download progress, and its end leads to
 			// TournamentLineCompletedDownload to finish entering.
-			targetLobbyElement.DownloadAndCacheNotifiyingDelegate(line);
+			lobbyElement.DownloadAndCacheNotifiyingDelegate(line);
 		} else {
 			
 			EnterTournament(tournamentID, tournamentRoomID, gameTypeID);
@@ -474,6 +476,8 @@ public class TournamentViewController : MonoBehaviour, AllTournamentLineDelegate
 		
 		enteringTournament = true;
 		enterTournamentResult = null;
+		// Set past the guard, so a tap while a request is pending keeps the machine its reply opens.
+		targetLobbyElement = GameObject.Find("LobbySceneController").GetComponent<LobbySceneController>().lobbyDepthManager.LobbyElementForMachineType(gameTypeID);
 		
 		Connection.Instance.EnterTournament(EnterTournamentSuccess, EnterTournamentFailure, UserManager.Instance.currentUser.appToken, UserManager.Instance.currentUser.userId, tournamentRoomID);
 	}
@@ -481,7 +485,7 @@ public class TournamentViewController : MonoBehaviour, AllTournamentLineDelegate
 	private void EnterTournamentSuccess(WWW www) {
 		enteringTournament = false;
 		
-		string result = Encoding.ASCII.GetString(www.bytes);
+		string result = Encoding.UTF8.GetString(www.bytes);
 		TournamentEnterResult tournamentEnterResult = new TournamentEnterResult(result);
 		
 		if (!tournamentEnterResult.isValid || tournamentEnterResult.room == null) {

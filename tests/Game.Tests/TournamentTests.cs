@@ -180,6 +180,28 @@ public class TournamentTests
 	}
 
 	[Fact]
+	public void TwoRowsPressedBeforeTheEnterReplyOpenTheFirstRowsMachineWithItsRoom()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			Join(game, BarsCup);
+			BackToLobby(game);
+			Join(game, FeverSprint);
+			BackToLobby(game);
+			game.Send("LobbySceneController", "TournamentButtonPressed");
+			game.Send("tournamentViewController", "MyTournamentButtonPressed");
+			game.Until(() => Player.ActiveComponents<MyTournamentLine>().Count == 2);
+			MyTournament first = Player.ActiveComponents<MyTournamentLine>()[0].myTournament;
+
+			game.Send(Player.ActiveComponents<MyTournamentLine>()[0].name, "NowPlayingPressed");
+			game.Send(Player.ActiveComponents<MyTournamentLine>()[1].name, "NowPlayingPressed");
+			game.Until(() => GameRun.Label("tournamentTotalScoreBox") != null);
+			Assert.Equal(first.roomID, Object.FindObjectOfType<SlotEngineNGUI>().tournamentRoom.roomData.roomID);
+			Assert.Equal(first.gameTypeID, SlotSelectionController.Instance.selectedMachineType);
+		}
+	}
+
+	[Fact]
 	public void APrizePoolPastAFloatsRangeAndAnAccentedNameShowAsTheServerSentThem()
 	{
 		using (GameRun game = new GameRun()) {
