@@ -68,7 +68,7 @@ public class TournamentsManager : IZSingleton<TournamentsManager> {
 	
 	private void UpdateAllTournamentsSuccess(WWW www) {
 		updatingAllTournaments = false;
-		string result = Encoding.ASCII.GetString(www.bytes);
+		string result = Encoding.UTF8.GetString(www.bytes);
 		allTournamentsResult = new GetAllTournamentsResult(result);
 		CallUpdateAllTournamentsCallbacks(true);
 	}
@@ -83,14 +83,16 @@ public class TournamentsManager : IZSingleton<TournamentsManager> {
 	}
 	
 	private void CallUpdateAllTournamentsCallbacks(bool success) {
-		foreach (var callback in updateAllTournamentsCallbacks) {
+		// The waiting callbacks are taken out first, so a callback that calls UpdateAllTournaments
+		// again is queued in a new list and served by its own update.
+		List<Action<bool>> callbacks = updateAllTournamentsCallbacks;
+		updateAllTournamentsCallbacks = new List<Action<bool>>();
+		foreach (var callback in callbacks) {
 			if (callback != null) {
 				callback(success);
 			}
 		}
-		// Clearing after the loop means a callback that calls UpdateAllTournaments again is queued
-		// and then cleared here, so it is never called.
-		updateAllTournamentsCallbacks.Clear();
+		callbacks.Clear();
 	}
 	
 	public void UpdateMyTournaments(Action<bool> callback){
@@ -112,7 +114,7 @@ public class TournamentsManager : IZSingleton<TournamentsManager> {
 	
 	private void UpdateMyTournamentsSuccess(WWW www) {
 		updatingMyTournaments = false;
-		string result = Encoding.ASCII.GetString(www.bytes);
+		string result = Encoding.UTF8.GetString(www.bytes);
 		myTournamentsResult = new GetMyTournamentsResult(result);
 		CallUpdateMyTournamentsCallbacks(true);
 	}
@@ -125,12 +127,14 @@ public class TournamentsManager : IZSingleton<TournamentsManager> {
 	}	
 	
 	private void CallUpdateMyTournamentsCallbacks(bool success) {
-		foreach (var callback in updateMyTournamentsCallbacks) {
+		List<Action<bool>> callbacks = updateMyTournamentsCallbacks;
+		updateMyTournamentsCallbacks = new List<Action<bool>>();
+		foreach (var callback in callbacks) {
 			if (callback != null) {
 				callback(success);
 			}
 		}
-		updateMyTournamentsCallbacks.Clear();
+		callbacks.Clear();
 	}
 	
 }

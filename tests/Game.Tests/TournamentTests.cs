@@ -46,6 +46,10 @@ public class TournamentTests
 			AllTournamentLine wolfNight = Row(game, WolfNight);
 			TournamentViewController panel = Object.FindObjectOfType<TournamentViewController>();
 			game.Until(() => panel.isOpen && wolfNight.timeLeftLabel.text != null);
+			// A callback that asks again for the list just fetched is served at once, with no error.
+			int served = 0;
+			TournamentsManager.Instance.UpdateAllTournaments(ok => { if (served++ == 0) TournamentsManager.Instance.UpdateAllTournaments(again => served++); });
+			Assert.Equal(2, served);
 			// Closed from its button, the panel opens again from the lobby's.
 			game.Send("tournamentViewController", "TournamentCloseButtonPressed");
 			Player.RunFor(1);
