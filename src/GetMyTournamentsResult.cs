@@ -70,12 +70,12 @@ public class GetMyTournamentsResult
 	}
 
 	/// <summary>
-	/// The key is plain concatenation without a separator. For example, tournament "12" with room
-	/// "3" and tournament "1" with room "23" both give "123".
+	/// The tournament and room ids joined with a separator, so tournament "12" with room "3" gives
+	/// "12-3" and tournament "1" with room "23" gives "1-23".
 	/// </summary>
 	public static string UserTournamentKeyForMyTournament(MyTournament t)
 	{
-		return t.tournamentID + t.roomID;
+		return t.tournamentID + "-" + t.roomID;
 	}
 
 

@@ -41,12 +41,12 @@ public class TournamentInProgressCountResult
 	}
 	
 	/// <summary>
-	/// Only this method sets tournamentsCount. It does not touch isValid, so isValid stays false
-	/// after a successful parse too.
+	/// Only this method sets tournamentsCount, and it sets isValid once the count is read.
 	/// </summary>
 	public void InitWithJSONObject(JSONObject data)
 	{
 		tournamentsCount = (int)data["TournamentsCount"].n;
+		isValid = true;
 	}
 	
 	#endregion

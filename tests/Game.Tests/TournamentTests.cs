@@ -106,6 +106,11 @@ public class TournamentTests
 			Assert.Equal(10000, slot.tournamentAvailableCredits);
 			Assert.Equal(user.Id.ToString(), slot.tournamentRoom.participants.Keys.Last());
 			Assert.Equal(4, slot.tournamentRoom.participants.Count);
+			TournamentInProgressCountResult inProgress = null;
+			Connection.Instance.GetTournamentInProgressCount(www => inProgress = new TournamentInProgressCountResult(www.text), null, UserManager.Instance.currentUser.appToken, UserManager.Instance.currentUser.userId);
+			game.Until(() => inProgress != null);
+			Assert.True(inProgress.isValid);
+			Assert.Equal(1, inProgress.tournamentsCount);
 		}
 	}
 
@@ -224,5 +229,14 @@ public class TournamentTests
 			Assert.Equal(20005001, Object.FindObjectOfType<TournamentWinnersPopupController>().tournamentResults.prizePool);
 			Assert.Equal(new[] { "Zoë 20,000,001", "Eli 5,000", "ME 0" }, Player.ActiveComponents<TournamentWinnersLine>().OrderBy(w => w.rankLabel.text).Select(w => w.nameLabel.text + " " + w.prizeLabel.text));
 		}
+	}
+
+	[Fact]
+	public void MyTournamentsWhoseIdsJoinToTheSameTextAreBothKept()
+	{
+		string mine = "{{\"TournamentID\":{0},\"RoomID\":{1},\"TournamentStatus\":1,\"CompletionTime\":\"2030-01-01T00:00:00Z\",\"MillisToCompleteTime\":0,\"GameLevelID\":1,\"GameTypeID\":9,\"Name\":\"Cup\",\"AvailableCredits\":0,\"Rank\":1}}";
+		GetMyTournamentsResult result = new GetMyTournamentsResult("{\"Status\":1,\"Error\":null,\"Data\":{\"Tournaments\":[" + string.Format(mine, 12, 3) + "," + string.Format(mine, 1, 23) + "]}}");
+		Assert.True(result.isValid);
+		Assert.Equal(2, result.userTournamentsDictionary.Count);
 	}
 }
