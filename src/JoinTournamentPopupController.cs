@@ -228,7 +228,7 @@ public class JoinTournamentPopupController : MonoBehaviour, LobbyElementDownload
 	{
 		joiningTournament = false;
 		
-		string responseString = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string responseString = System.Text.Encoding.UTF8.GetString(www.bytes);
 
 		TournamentJoinResult joinResult = new TournamentJoinResult(responseString);
 		// Locked and NotEnoughCash replies are still processed even when the result is flagged
@@ -348,7 +348,7 @@ public class JoinTournamentPopupController : MonoBehaviour, LobbyElementDownload
 	{
 		enteringTournament = false;
 
-		string responseString = System.Text.Encoding.ASCII.GetString(www.bytes);
+		string responseString = System.Text.Encoding.UTF8.GetString(www.bytes);
 		
 		TournamentEnterResult enterResult = new TournamentEnterResult(responseString);
 		// Unlike the join case, every status needs a valid result with a room. Otherwise the

@@ -41,6 +41,8 @@ public class RoomLeaderboardEntry : MonoBehaviour
 		this.gameObject.transform.name = "LeaderboardEntry - Placeholder" + " - " + rank.ToString ("000");
 		
 		avatarTexture.mainTexture = null;
+		// The blanked avatar is downloaded again for the next participant, even with the same URL.
+		avatarTextureUrl = null;
 		
 		UpdateBg(rank);
 	}
@@ -150,6 +152,11 @@ public class RoomLeaderboardEntry : MonoBehaviour
 	
 	private void GetTextureImageSuccess(WWW www)
 	{
+		// A download for an earlier participant's URL is dropped, so it does not replace the avatar.
+		if (avatarTextureUrl == null || www.url != avatarTextureUrl.Replace("\\", string.Empty))
+		{
+			return;
+		}
 		Texture2D newTexture = www.texture;
 		
 		if (newTexture==null)

@@ -24,7 +24,6 @@ public class TournamentWonAlert : TournamentAlert
 	public override void InitWithJSONObject(JSONObject data)
 	{
 		base.InitWithJSONObject(data);
-		// The prize is read as a float and cut to a long.
-		this.prize = (long)data["Prize"].f;
+		this.prize = (long)data["Prize"].n;
 	}
 }
