@@ -4,7 +4,7 @@ using Xunit;
 
 public class TournamentTests
 {
-	private const long BarsCup = 2001, WolfNight = 2003;
+	private const long BarsCup = 2001, FeverSprint = 2002, WolfNight = 2003;
 
 	// Opens the lobby's tournament panel (the button toggles it) and gives the row of that tournament once the list is in.
 	private static AllTournamentLine Row(GameRun game, long tournamentId)
@@ -46,6 +46,10 @@ public class TournamentTests
 			AllTournamentLine wolfNight = Row(game, WolfNight);
 			TournamentViewController panel = Object.FindObjectOfType<TournamentViewController>();
 			game.Until(() => panel.isOpen && wolfNight.timeLeftLabel.text != null);
+			// A callback that asks again for the list just fetched is served at once, with no error.
+			int served = 0;
+			TournamentsManager.Instance.UpdateAllTournaments(ok => { if (served++ == 0) TournamentsManager.Instance.UpdateAllTournaments(again => served++); });
+			Assert.Equal(2, served);
 			// Closed from its button, the panel opens again from the lobby's.
 			game.Send("tournamentViewController", "TournamentCloseButtonPressed");
 			Player.RunFor(1);
@@ -102,6 +106,11 @@ public class TournamentTests
 			Assert.Equal(10000, slot.tournamentAvailableCredits);
 			Assert.Equal(user.Id.ToString(), slot.tournamentRoom.participants.Keys.Last());
 			Assert.Equal(4, slot.tournamentRoom.participants.Count);
+			TournamentInProgressCountResult inProgress = null;
+			Connection.Instance.GetTournamentInProgressCount(www => inProgress = new TournamentInProgressCountResult(www.text), null, UserManager.Instance.currentUser.appToken, UserManager.Instance.currentUser.userId);
+			game.Until(() => inProgress != null);
+			Assert.True(inProgress.isValid);
+			Assert.Equal(1, inProgress.tournamentsCount);
 		}
 	}
 
@@ -177,5 +186,57 @@ public class TournamentTests
 			Assert.True(User(game).Alerts.Single().Accepted);
 			Assert.Equal("ME", Player.ActiveComponents<TournamentWinnersLine>().Find(w => w.rankLabel.text == "4").nameLabel.text);
 		}
+	}
+
+	[Fact]
+	public void TwoRowsPressedBeforeTheEnterReplyOpenTheFirstRowsMachineWithItsRoom()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			Join(game, BarsCup);
+			BackToLobby(game);
+			Join(game, FeverSprint);
+			BackToLobby(game);
+			game.Send("LobbySceneController", "TournamentButtonPressed");
+			game.Send("tournamentViewController", "MyTournamentButtonPressed");
+			game.Until(() => Player.ActiveComponents<MyTournamentLine>().Count == 2);
+			MyTournament first = Player.ActiveComponents<MyTournamentLine>()[0].myTournament;
+
+			game.Send(Player.ActiveComponents<MyTournamentLine>()[0].name, "NowPlayingPressed");
+			game.Send(Player.ActiveComponents<MyTournamentLine>()[1].name, "NowPlayingPressed");
+			game.Until(() => GameRun.Label("tournamentTotalScoreBox") != null);
+			Assert.Equal(first.roomID, Object.FindObjectOfType<SlotEngineNGUI>().tournamentRoom.roomData.roomID);
+			Assert.Equal(first.gameTypeID, SlotSelectionController.Instance.selectedMachineType);
+		}
+	}
+
+	[Fact]
+	public void APrizePoolPastAFloatsRangeAndAnAccentedNameShowAsTheServerSentThem()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			SlotEngineNGUI slot = Join(game, FeverSprint);
+			Assert.Equal(20005001, slot.tournamentRoom.prizePool);
+			Assert.Equal("20,005,001", GameRun.Label("prizePoolLabel"));
+
+			game.Server.EndTournamentIn(FeverSprint, 0);
+			BackToLobby(game);
+			game.Send("LobbySceneController", "TournamentButtonPressed");
+			game.Send("tournamentViewController", "MyTournamentButtonPressed");
+			game.Until(() => Player.ActiveComponents<MyTournamentLine>().Count == 1);
+			game.Send("MyTournamentLine", "ResultsButtonPressed");
+			game.Until(() => Player.ActiveComponents<TournamentWinnersLine>().Count == 3);
+			Assert.Equal(20005001, Object.FindObjectOfType<TournamentWinnersPopupController>().tournamentResults.prizePool);
+			Assert.Equal(new[] { "Zoë 20,000,001", "Eli 5,000", "ME 0" }, Player.ActiveComponents<TournamentWinnersLine>().OrderBy(w => w.rankLabel.text).Select(w => w.nameLabel.text + " " + w.prizeLabel.text));
+		}
+	}
+
+	[Fact]
+	public void MyTournamentsWhoseIdsJoinToTheSameTextAreBothKept()
+	{
+		string mine = "{{\"TournamentID\":{0},\"RoomID\":{1},\"TournamentStatus\":1,\"CompletionTime\":\"2030-01-01T00:00:00Z\",\"MillisToCompleteTime\":0,\"GameLevelID\":1,\"GameTypeID\":9,\"Name\":\"Cup\",\"AvailableCredits\":0,\"Rank\":1}}";
+		GetMyTournamentsResult result = new GetMyTournamentsResult("{\"Status\":1,\"Error\":null,\"Data\":{\"Tournaments\":[" + string.Format(mine, 12, 3) + "," + string.Format(mine, 1, 23) + "]}}");
+		Assert.True(result.isValid);
+		Assert.Equal(2, result.userTournamentsDictionary.Count);
 	}
 }
