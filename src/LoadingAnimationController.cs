@@ -67,6 +67,7 @@ public class LoadingAnimationController : MonoBehaviour
 
         if(!animated) { 
             containerTweenAlpha.@from = show? 1 : 0;
+            containerTweenAlpha.to = containerTweenAlpha.@from;
             // ResetToBeginning applies the alpha at once; with no tween playing, the finish
             // handler is called directly.
             containerTweenAlpha.ResetToBeginning();

@@ -549,13 +549,13 @@ public class LobbySceneController : MonoBehaviour, AlertAcceptResponseDelegate
 			if (expiredLobbyElement.name.Equals(lobbyDepthManager.lobbyElements[i].gameObject.name)) {
 				lobbyDepthManager.lobbyElements.RemoveAt(i);
 				DestroyImmediate(expiredLobbyElement, allowDestroyingAssets: false);
-			}
 
-			// do the initial sort
-			lobbyElementsWrapper.SortAlphabetically();
-			// do the initial sort
-			UICenterOnChild center = lobbyElementsWrapper.GetComponent <UICenterOnChild>();
-			center.CenterOn(lobbyDepthManager.lobbyElements [i].transform);
+				// do the initial sort
+				lobbyElementsWrapper.SortAlphabetically();
+				// do the initial sort
+				UICenterOnChild center = lobbyElementsWrapper.GetComponent <UICenterOnChild>();
+				center.CenterOn(lobbyDepthManager.lobbyElements [Mathf.Min (i, lobbyDepthManager.lobbyElements.Count - 1)].transform);
+			}
 
 		}
 	}

@@ -84,7 +84,7 @@ public class SlotMachinesSettings {
 
 	public SlotMachine SlotMachineForSlotName (string slotName) 
 	{
-		if ((slotConfigurations == null) || (!slotConfigurations.ContainsKey(slotName))) 
+		if ((slotConfigurations == null) || (slotName == null) || (!slotConfigurations.ContainsKey(slotName))) 
 		{
 			Debug.LogError("no slot for name "+slotName);
 			return null;
@@ -110,7 +110,9 @@ public class SlotMachinesSettings {
 
 	public void UnlockSlotMachine(MachineType machineType){
 		SlotMachine selectedSlot = SlotMachineForMachineType (machineType);
-		// This throws if the type is unknown, because the lookup returns null.
+		// An unknown type is logged by the lookup, which returns null; nothing is unlocked.
+		if (selectedSlot == null)
+			return;
 		selectedSlot.isLocked = false;
 		slotConfigurations[GetSlotNameForMachineType(machineType)]=selectedSlot;
 

@@ -28,6 +28,7 @@ public class EngineTests
 		LoadingAnimationController loading = null;
 		Player.RegisterScene(0, "Loading", delegate {
 			loading = new GameObject("Loading").AddComponent<LoadingAnimationController>();
+			loading.visibleByDefault = true; // the loop runs while the container shows
 			for (int group = 1; group <= 2; group++) {
 				TweenAlpha step = loading.playTween.gameObject.AddComponent<TweenAlpha>();
 				step.tweenGroup = group;

@@ -95,6 +95,33 @@ public class LobbyTests
 	}
 
 	[Fact]
+	public void TheSlotLoaderStartsIdleExpiredTilesGoAndAnUnknownMachineIsNotFound()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			LobbySceneController lobby = Object.FindObjectOfType<LobbySceneController>();
+			UICenterOnChild center = lobby.lobbyElementsWrapper.GetComponent<UICenterOnChild>();
+			game.Until(() => center.centeredObject != null);
+			// Hidden without animation at its start, the slot loader runs no loop.
+			Assert.False(lobby.slotLoadingAnimationController.isAnimationActive);
+
+			// An expired tile goes and the lobby centers on the one in its place, or before it when it was last.
+			LobbyDepthManager depth = lobby.lobbyDepthManager;
+			LobbyElement next = depth.lobbyElements[5];
+			lobby.RemoveLobbyElement(depth.lobbyElements[4].gameObject);
+			Assert.Same(next.gameObject, center.centeredObject);
+			LobbyElement beforeLast = depth.lobbyElements[depth.lobbyElements.Count - 2];
+			lobby.RemoveLobbyElement(depth.lobbyElements[depth.lobbyElements.Count - 1].gameObject);
+			Assert.Same(beforeLast.gameObject, center.centeredObject);
+			Assert.Equal(7, depth.lobbyElements.Count);
+
+			// A machine type the server did not send is logged and not found.
+			Assert.Null(SlotSelectionController.Instance.slotSettings.SlotMachineForMachineType(MachineType.Mozart));
+			SlotSelectionController.Instance.slotSettings.UnlockSlotMachine(MachineType.Mozart);
+		}
+	}
+
+	[Fact]
 	public void TheThirdSessionAsksForARatingOnceAndALongStayInTheBackgroundRestartsAtTheLogin()
 	{
 		using (GameRun game = new GameRun()) {
