@@ -407,7 +407,10 @@ public class LobbyElement : MonoBehaviour
         if(isConnectionWorking)
         {
             isDownloading = false;
-            downloadProgress.gameObject.SetActive(false);
+            if(downloadProgress != null)
+            {
+                downloadProgress.gameObject.SetActive(false);
+            }
             mainButton.isEnabled = true;
 
             if(ProfileSettingsManager.SoundsActive)
@@ -430,8 +433,11 @@ public class LobbyElement : MonoBehaviour
 
         isConnectionWorking = false;
         isDownloading = false;
-        downloadProgress.value = 0f;
-        downloadProgress.gameObject.SetActive(false);
+        if(downloadProgress != null)
+        {
+            downloadProgress.value = 0f;
+            downloadProgress.gameObject.SetActive(false);
+        }
         mainButton.isEnabled = true;
 
         if(downloadDelegate != null)
@@ -501,11 +507,17 @@ public class LobbyElement : MonoBehaviour
             if(previousDownloadProgress == 0 && Mathf.Abs(previousDownloadProgress - newProgress) >= 0.1f)
             {
                 Debug.LogWarning("preventing newProgress" + newProgress + " value to appear");
-                downloadProgress.value = 0;
+                if(downloadProgress != null)
+                {
+                    downloadProgress.value = 0;
+                }
             }
             else
             {
-                downloadProgress.value = newProgress;
+                if(downloadProgress != null)
+                {
+                    downloadProgress.value = newProgress;
+                }
                 previousDownloadProgress = newProgress;
             }
 
@@ -513,7 +525,7 @@ public class LobbyElement : MonoBehaviour
 
             if(downloadDelegate != null)
             {
-                downloadDelegate.OnDownloadUpdatedProgress(downloadProgress.value);
+                downloadDelegate.OnDownloadUpdatedProgress(previousDownloadProgress);
             }
         }
 
@@ -669,9 +681,9 @@ public class LobbyElement : MonoBehaviour
                         && !Caching.IsVersionCached(IZSingleton<BundleManager>.Instance.bundlesReferences[machineType], IZSingleton<BundleManager>.Instance.GetBundleVersion()))
                     {
 
-                        // Starts a download only when a progress bar exists; without one, the
-                        // click does nothing for an uncached machine.
-                        if(downloadProgress != null)
+                        // Starts a download only when a progress bar exists and no download is
+                        // running; otherwise the click does nothing for an uncached machine.
+                        if(downloadProgress != null && !isDownloading)
                         {
                             downloadProgress.gameObject.SetActive(true);
                             downloadProgress.value = 0f;

@@ -88,6 +88,47 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void ASecondClickWhileTheDownloadRunsStartsNoOther()
+	{
+		using (GameRun game = new GameRun("--refuse", "bundles/1000e/fever7s.android.unity3d")) {
+			game.LoginAsGuest();
+			LobbyElement fever = Tile(game, MachineType.Fever7s);
+			BundleManager bundles = BundleManager.Instance;
+
+			game.Send("Fever7s(Clone)", "ClickButton");
+			WWW download = (WWW)typeof(LobbyElement).GetField("www", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fever);
+			System.Threading.SpinWait.SpinUntil(() => download.isDone, 10000); // the refusal is in; the server then serves the file again
+			game.Server.RefusedPath = null;
+			game.Send("Fever7s(Clone)", "ClickButton");
+			game.Until(() => GameRun.Label("contentMessage") != null);
+			Player.RunFor(1);
+
+			Assert.Equal(StringUtils.ErrorTryAgainMessage, GameRun.Label("contentMessage"));
+			Assert.False(Caching.IsVersionCached(bundles.bundlesReferences[MachineType.Fever7s], bundles.GetBundleVersion()));
+		}
+	}
+
+	[Fact]
+	public void ATournamentsDownloadOnATileWithoutAProgressBarEndsAndAFailureShowsTheError()
+	{
+		using (GameRun game = new GameRun("--refuse", "bundles/1000b/barsandsevens.android.unity3d")) {
+			game.LoginAsGuest();
+			LobbyElement bars = Tile(game, MachineType.Bars);
+			bars.downloadProgress = null;
+			game.Send("LobbySceneController", "TournamentButtonPressed");
+			AllTournamentLine barsCup = null;
+			game.Until(() => (barsCup = Player.ActiveComponents<AllTournamentLine>().Find(l => l.tournament != null && l.tournament.tournamentID == "2001")) != null);
+			game.Send(barsCup.name, "JoinButtonPressed");
+			game.Until(() => GameRun.Exists("PopupTournamentJoin(Clone)"));
+			game.Send("PopupTournamentJoin(Clone)", "JoinButtonPressed");
+			// The failed download re-enables the tile, and the error shows once the join popup is closed.
+			game.Until(() => bars.mainButton.isEnabled, 10);
+			game.Send("PopupTournamentJoin(Clone)", "OnCancel");
+			game.Until(() => GameRun.Label("contentMessage") == StringUtils.ErrorTryAgainMessage);
+		}
+	}
+
+	[Fact]
 	public void AcceptingATournamentWonAlertPaysThePrizeIntoTheWallet()
 	{
 		using (GameRun game = new GameRun("--alert", "1", "5000")) {
