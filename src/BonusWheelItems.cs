@@ -24,7 +24,7 @@ public class BonusWheelItems {
         }
 
         List<JSONObject> rawItemsList = dataJsonObj["BonusWheelItems"].list;
-        // An empty list is only logged; the later orderedItems[0] read then throws.
+        // An empty list is only logged and leaves orderedItems empty.
         if(rawItemsList.Count == 0)
             Debug.LogError("no BonusWheelItems were returned from the server");
         orderedItems = new List<WheelItem>();
@@ -43,7 +43,7 @@ public class BonusWheelItems {
             return 0;
         });
         // Index 0 is expected to hold the item with order 0; a different value is logged but kept.
-        if (orderedItems[0].order != 0)
+        if (orderedItems.Count > 0 && orderedItems[0].order != 0)
             Debug.LogError("BonusWheelItems: the 0 element is not the rare one (order != 0): " + orderedItems[0]);
 
 		// The ID is kept as the original number text so large values are not rounded through a

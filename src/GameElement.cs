@@ -68,6 +68,7 @@ public class GameElement : MonoBehaviour
         else
         {
             crownTexture.mainTexture = null;
+            crownTextureUrl = null;
         }
 
 

@@ -484,6 +484,7 @@ public class LobbyElement : MonoBehaviour
 
             StartCoroutine( PlayGameWalkinAnimation(openSlotScene) );
         }
+        temWWW.Dispose();
     }
    
     void Update()
@@ -935,6 +936,7 @@ public class LobbyElement : MonoBehaviour
         bool centering = CenterOnThisElement();
 
         // Starts fading in the slideshow cover, which then stops the slideshow.
+        slideshowTimer = 0f;
         slideshowState = LobbyElementSlideshowState.Cover;
 
         if(centering)

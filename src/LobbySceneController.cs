@@ -428,8 +428,8 @@ public class LobbySceneController : MonoBehaviour, AlertAcceptResponseDelegate
 			slotIndex++;
 
 			// Once the saved machine type is found, it is replaced by that machine's position in
-			// the list. Placing a machine never compares against -1.
-			if (targetElementIndex != -1 && (int)slot.machineType == targetElementIndex) {
+			// the list. Later machines are still compared with the saved type, not that position.
+			if (targetElementIndex != -1 && (int)slot.machineType == IZSingleton<UserManager>.Instance.currentUser.lastLobbyFocusElement) {
 				targetElementIndex = progressiveIndex - 1;
 			}
 
@@ -1551,8 +1551,8 @@ public class LobbySceneController : MonoBehaviour, AlertAcceptResponseDelegate
 			}
 		}
 		
-		// The container uses the win popup's open/close group numbers.
-		wheelContainerPlayTween.tweenGroup = (open) ? openWinPopupTweenGroup : closeWinPopupTweenGroup;
+		// The container uses its own open/close group numbers.
+		wheelContainerPlayTween.tweenGroup = (open) ? openWheelContainerTweenGroup : closeWheelContainerTweenGroup;
 		
 		animatingWheelContainer = true;
 		// While animating, this flag holds the opposite of the target state. The finished

@@ -37,6 +37,7 @@ public class ScrollViewResizer : MonoBehaviour
 		else
 		{
 			Debug.LogError("ScrollViewCamera == null");
+			return;
 		}
 
 		this.ResizeScrollView();
@@ -44,7 +45,7 @@ public class ScrollViewResizer : MonoBehaviour
 
 	private void LateUpdate ()
 	{
-		if(this.resizeOnUpdate)
+		if(this.resizeOnUpdate && scrollViewCamera != null)
 		{
 			if(this.IsChanged())
 			{

@@ -44,7 +44,7 @@ public class WheelArrowClicker : MonoBehaviour {
             }
         }
 
-        int randomIndex = UnityEngine.Random.Range(0, wheelMusicSources.Length-1);
+        int randomIndex = UnityEngine.Random.Range(0, wheelMusicSources.Length);
         return wheelMusicSources[randomIndex];
 
     }
