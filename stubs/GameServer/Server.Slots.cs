@@ -41,14 +41,15 @@ namespace GameServer
 			if (machine == null)
 				return Fail(BadRequest, "Unknown slotWheelId");
 			JsonArray selected = new JsonArray();
-			long sum = 0, multiplier = 0, machineId = Num(machine, "Id");
+			double sum = 0, multiplier = 0;
+			long machineId = Num(machine, "Id");
 			foreach (JsonNode list in machine["BonusesData"]["BonusWheelsData"]["Data"].AsArray())
 			{
 				JsonNode item = Draw(list["WheelItems"].AsArray());
 				if (Num(item, "WheelType") == 4)
-					multiplier += Num(item, "Amount");
+					multiplier += Dbl(item, "Amount");
 				else
-					sum += Num(item, "Amount");
+					sum += Dbl(item, "Amount");
 				selected.Add(item.DeepClone());
 			}
 			user.WheelBets[machineId] = user.WheelBets.GetValueOrDefault(machineId) + sum * (multiplier == 0 ? 1 : multiplier);
@@ -59,9 +60,9 @@ namespace GameServer
 		// comes with no bet and already holds them.
 		private static long TakeWheels(UserState user, long machineId, long bet)
 		{
-			long bets;
+			double bets;
 			user.WheelBets.Remove(machineId, out bets);
-			return bets * bet;
+			return (long)System.Math.Round(bets * bet);
 		}
 
 		private JsonNode Machine(string key, long value)

@@ -153,7 +153,7 @@ namespace GameServer
 		private JsonObject RoomJson(Room room, UserState user)
 		{
 			Tournament t = room.Tournament;
-			return new JsonObject { ["ConversionRate"] = 1, ["EntryCost"] = Num(t.Data, "EntryCost"), ["GameCategoryName"] = t.Category,
+			return new JsonObject { ["ConversionRate"] = t.Data["ConversionRate"] == null ? 1 : Dbl(t.Data, "ConversionRate"), ["EntryCost"] = Num(t.Data, "EntryCost"), ["GameCategoryName"] = t.Category,
 				["InProgressTournamentsCount"] = InProgress(user), ["PrizePool"] = Prizes(t), ["MaxPlayers"] = Num(t.Data, "MaxPlayers"),
 				["Data"] = RoomData(room, room.Find(user.Id)), ["Participants"] = Participants(room),
 				["UserInGameProgressData"] = GameProgress(user, Machine("MachineType", Num(t.Data, "GameTypeID")), 0) };

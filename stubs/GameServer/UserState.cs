@@ -19,7 +19,7 @@ namespace GameServer
 		public readonly HashSet<long> UnlockedMachines = new HashSet<long>();
 		public readonly Dictionary<long, long> MachineXp = new Dictionary<long, long>();
 		// Per machine, the bets that the wheels drawn since its last spin pay.
-		public readonly Dictionary<long, long> WheelBets = new Dictionary<long, long>();
+		public readonly Dictionary<long, double> WheelBets = new Dictionary<long, double>();
 		public readonly List<AlertState> Alerts = new List<AlertState>();
 	}
 
