@@ -40,6 +40,8 @@ public class BonusWheelWinPopupController : MonoBehaviour {
 	private bool currentLabelAnimationEnded;
 
 	LabelAnimationParams[] wheelLabelAnimations = new LabelAnimationParams[3];
+	// Each line's running count, kept so that a new result can stop it.
+	Coroutine[] labelTweens = new Coroutine[3];
 	[HideInInspector]
 	public bool[] linesVisibility = new bool[]{true, true, true};
 	[HideInInspector]
@@ -184,10 +186,12 @@ public class BonusWheelWinPopupController : MonoBehaviour {
 	private void WinPopupClosed(){
 		wheelWinPopupOpen = false;
 		animatingWheelWinPopup = false;
-		// The callback is cleared before the next open so it runs only once.
+		// The callback is cleared before it runs, so it runs only once and one that it passes to a new
+		// open is kept for the next close.
 		if (onCloseCallback != null) {
-			onCloseCallback ();
+			System.Action callback = onCloseCallback;
 			onCloseCallback = null;
+			callback ();
 		}
 	}
 
@@ -247,15 +251,15 @@ public class BonusWheelWinPopupController : MonoBehaviour {
 			if(animatingLabel){
 				switch (labelIndex) {
 				case 0:
-					// StopCoroutine by name only stops coroutines started by name. These tweens
-					// are started from an IEnumerator, so this call may not stop them.
-					StopCoroutine ("TweenLabel1Value");
+					// These tweens are started from an IEnumerator, so each is stopped through the
+					// coroutine kept when it started.
+					StopCoroutine (labelTweens[0]);
 					break;
 				case 1:
-					StopCoroutine ("TweenLabel2Value");
+					StopCoroutine (labelTweens[1]);
 					break;
 				case 2:
-					StopCoroutine ("TweenLabel3Value");
+					StopCoroutine (labelTweens[2]);
 					break;
 				default:
 					break;
@@ -292,7 +296,7 @@ public class BonusWheelWinPopupController : MonoBehaviour {
 						linesAnimationPlayTween.onFinished = null;
 						linesAnimationPlayTween.Play(true);
 					}
-						StartCoroutine (TweenLabel2Value (lparams.shownValue, lparams.targetValue, Mathf.Min (span * animationSpeed, lparams.animationMaxTime), multiplierResult[labelIndex]));
+						labelTweens[1] = StartCoroutine (TweenLabel2Value (lparams.shownValue, lparams.targetValue, Mathf.Min (span * animationSpeed, lparams.animationMaxTime), multiplierResult[labelIndex]));
 						break;
 					case 2:
 					if(linesVisibility[1]){
@@ -300,10 +304,10 @@ public class BonusWheelWinPopupController : MonoBehaviour {
 						linesAnimationPlayTween.onFinished = null;
 						linesAnimationPlayTween.Play(true);
 					}
-						StartCoroutine (TweenLabel3Value (lparams.shownValue, lparams.targetValue, Mathf.Min (span * animationSpeed, lparams.animationMaxTime), multiplierResult[labelIndex]));
+						labelTweens[2] = StartCoroutine (TweenLabel3Value (lparams.shownValue, lparams.targetValue, Mathf.Min (span * animationSpeed, lparams.animationMaxTime), multiplierResult[labelIndex]));
 						break;
 					case 0:
-						StartCoroutine (TweenLabel1Value (lparams.shownValue, lparams.targetValue, Mathf.Min (span * animationSpeed, lparams.animationMaxTime), multiplierResult[labelIndex]));
+						labelTweens[0] = StartCoroutine (TweenLabel1Value (lparams.shownValue, lparams.targetValue, Mathf.Min (span * animationSpeed, lparams.animationMaxTime), multiplierResult[labelIndex]));
 						break;
 					default:
 						break;
@@ -348,6 +352,7 @@ public class BonusWheelWinPopupController : MonoBehaviour {
 		if(isMultiplier)
 			finalText = "X" + finalText;
 		label.text = finalText;
+		animationParams.shownValue = numberToReach;
 		// This flag is picked up by Update, which moves on to the next line.
 		currentLabelAnimationEnded = true;
 	}
@@ -381,6 +386,7 @@ public class BonusWheelWinPopupController : MonoBehaviour {
 		if(isMultiplier)
 			finalText = "X" + finalText;
 		label.text = finalText;
+		animationParams.shownValue = numberToReach;
 		currentLabelAnimationEnded = true;
 	}
 
@@ -413,6 +419,7 @@ public class BonusWheelWinPopupController : MonoBehaviour {
 		if(isMultiplier)
 			finalText = "X" + finalText;
 		label.text = finalText;
+		animationParams.shownValue = numberToReach;
 		currentLabelAnimationEnded = true;
 	}
 

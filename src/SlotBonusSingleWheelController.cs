@@ -21,6 +21,7 @@ public class SlotBonusSingleWheelController : SlotBonusWheelsController
 	private bool animatingWheelWinPopup;
 	private bool wheelWinPopupOpen;
 	private LabelAnimationParams winPopupLabelAnimationParams;
+	private Coroutine winPopupLabelTween;
 	private bool animatingLabel;
 
 	protected override void Update()
@@ -123,12 +124,11 @@ public class SlotBonusSingleWheelController : SlotBonusWheelsController
 				Debug.LogError("wrong items length for wheelItemsType: "+type);
 			}
 			for(int itemIndex = 0; wheelController != null && itemIndex < list.wheelItems.Count; itemIndex++) {
-				// Server amounts are rounded to whole units before scaling. For example, amount
-				// 2.6 with bet 50 and rate 1 shows 150 (3 x 50).
+				// Amounts are scaled and rounded as SetupSpin pays them. For example, amount 2.6
+				// with bet 50 and rate 1 shows 130.
 				long amount = (long)Mathf.Round(Mathf.Abs(list.wheelItems[itemIndex].amount));
 				if(useMultipliedAmountDirectly == false) {
-					amount *= currentTotalBet;
-					amount *= Mathf.RoundToInt(tournamentConversionRate);
+					amount = (long)Mathf.Round(Mathf.Round(Mathf.Abs(list.wheelItems[itemIndex].amount * currentTotalBet)) * tournamentConversionRate);
 				}
 				list.wheelItems[itemIndex].multipliedAmount = amount;
 				string amountString = Utilities.FormatNumberMBK((ulong)Mathf.Round(Mathf.Abs(amount)),true,useMultipliedAmountDirectly ? 2 : 5,useMultipliedAmountDirectly,100000);
@@ -315,9 +315,9 @@ public class SlotBonusSingleWheelController : SlotBonusWheelsController
 		if(animationParams.targetValue != totalWinTarget || (animatingCurrently && instant))
 		{
 			if(animatingCurrently) {
-				// StopCoroutine by name does not stop a coroutine started from an IEnumerator, as
-				// at the call below, so the old tween may keep running alongside the new one.
-				StopCoroutine("TweenLabelValue");
+				// The tween is started from an IEnumerator, as at the call below, so it is stopped
+				// through the coroutine kept when it started.
+				StopCoroutine(winPopupLabelTween);
 				string amount = StringUtils.FormatNumberToString(animationParams.targetValue,0);
 				if(isMultiplier) {
 					amount = "X" + amount;
@@ -338,7 +338,7 @@ public class SlotBonusSingleWheelController : SlotBonusWheelsController
 			} else {
 				float numberDifference = Mathf.Abs(animationParams.targetValue - animationParams.shownValue);
 				float animationSpeed = animationParams.animationSpeed;
-				StartCoroutine(
+				winPopupLabelTween = StartCoroutine(
 					TweenLabelValue(
 						animationParams.shownValue, 
 						animationParams.targetValue, 
@@ -384,6 +384,7 @@ public class SlotBonusSingleWheelController : SlotBonusWheelsController
 			lastText = "X" + lastText;
 		}
 		label.text = lastText;
+		animationParams.shownValue = numberToReach;
 		LabelAnimationEnded();
 	}
 	private void LabelAnimationEnded()

@@ -135,8 +135,7 @@ public class SlotBonusTripleWheelController : SlotBonusWheelsController
 			for(int itemIndex = 0; wheelController != null && itemIndex < list.wheelItems.Count; itemIndex++) {
 				long amount = (long)Mathf.Round(Mathf.Abs(list.wheelItems[itemIndex].amount));
 				if(useMultipliedAmountDirectly == false) {
-					amount *= currentTotalBet;
-					amount *= Mathf.RoundToInt(tournamentConversionRate);
+					amount = (long)Mathf.Round(Mathf.Round(Mathf.Abs(list.wheelItems[itemIndex].amount * currentTotalBet)) * tournamentConversionRate);
 				}
 				list.wheelItems[itemIndex].multipliedAmount = amount;
 				string amountString = Utilities.FormatNumberMBK((ulong)Mathf.Round(Mathf.Abs(amount)),true,useMultipliedAmountDirectly ? 2 : 5,useMultipliedAmountDirectly,100000);

@@ -165,11 +165,10 @@ public class SlotBonusWheelsController : MonoBehaviour
 	
 	public void OpenWinPopup (bool delayed) 
 	{
-		// Stopping by name cancels an earlier delayed open that was started through
-		// StartCoroutine.
+		// Stopping by name cancels an earlier delayed open, which is started by name for that.
 		StopCoroutine("DelayedOpenWinPopup");
 		if(delayed) {
-			StartCoroutine(DelayedOpenWinPopup());
+			StartCoroutine("DelayedOpenWinPopup");
 		} else {
 			NotDelayedOpenWinPopup();
 		}

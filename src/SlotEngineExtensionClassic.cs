@@ -580,9 +580,9 @@ public class SlotEngineExtensionClassic : SlotEngineExtension
 
         if (slotEngine.isTournament)
         {
-            // The conversion rate is rounded to a whole number first, so a rate of 1.4 multiplies
-            // by 1.
-            slotEngine.totalWin *= Mathf.RoundToInt(slotEngine.tournamentRoom.conversionRate);
+            // The win is converted at the rate itself and then rounded, so a rate of 1.4 turns 10
+            // into 14.
+            slotEngine.totalWin = (long)Mathf.Round(slotEngine.totalWin * slotEngine.tournamentRoom.conversionRate);
         }
 
         if (slotEngine.freeSpinsModeActive)

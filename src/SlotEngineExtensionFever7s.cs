@@ -610,9 +610,9 @@ public class SlotEngineExtensionFever7s : SlotEngineExtension {
 
         if (slotEngine.isTournament) {
 
-            // The conversion rate is rounded to a whole number first. Example: 1.4 becomes 1, so
-            // the win does not change.
-            slotEngine.totalWin = slotEngine.totalWin * Mathf.RoundToInt(slotEngine.tournamentRoom.conversionRate);
+            // The win is converted at the rate itself and then rounded. Example: 1.4 turns a win
+            // of 10 into 14.
+            slotEngine.totalWin = (long)Mathf.Round(slotEngine.totalWin * slotEngine.tournamentRoom.conversionRate);
 
         }
 

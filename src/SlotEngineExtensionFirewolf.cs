@@ -346,7 +346,7 @@ public class SlotEngineExtensionFirewolf : SlotEngineExtension
         {
             // Tournament wins are scaled into tournament credits. The big-win checks below divide
             // by the conversion rate again to compare against the bet.
-            slotEngine.totalWin *= Mathf.RoundToInt(slotEngine.tournamentRoom.conversionRate);
+            slotEngine.totalWin = (long)Mathf.Round(slotEngine.totalWin * slotEngine.tournamentRoom.conversionRate);
         }
 
         if ((slotEngine.simulatorMode && slotEngine.slotSimulator.freeSpinsModeOn) || (!slotEngine.simulatorMode && slotEngine.freeSpinsModeActive))

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -97,8 +98,21 @@ public class BonusTests
 			long bet = Mathf.RoundToInt(slot.engineExtension.GetTotalBet());
 			Assert.Equal(StringUtils.FormatNumberToString(chips - bet), GameRun.Label("coinsBox"));
 			game.Send("slotBonusWheels", "FullScreenButtonPressed");
+			// A line given a new result while it counts goes on to that result alone: the total shows once each
+			// line shows its own.
+			BonusWheelWinPopupController popup = wheels.winPopup;
+			game.Until(() => popup.resultLines[0].text != "" && popup.resultLines[0].text != StringUtils.FormatNumberToString(popup.results[0], 0), 60);
+			popup.results[0] += 5;
+			popup.UpdateWheelLabel(0, false);
 			game.Until(() => GameRun.Label("totalWinLabel") == StringUtils.FormatNumberToString(wheels.totalWin, 0), 60);
+			for (int i = 0; i < 3; i++) {
+				Assert.Equal((popup.multiplierResult[i] ? "X" : "") + StringUtils.FormatNumberToString(popup.results[i], 0), popup.resultLines[i].text);
+			}
 			game.Until(() => !slot.IsSpinBlocked(), 60);
+			// Opened again once the game is over, the popup counts its lines to the same results and closes itself.
+			game.Send("wheelWinPopup", "ToggleWheelPopup");
+			game.Until(() => popup.isVisible);
+			game.Until(() => !popup.isVisible);
 
 			for (int i = 0; i < 3; i++) {
 				SlotWheelItem item = wheels.wheelsResults[i];
@@ -123,7 +137,19 @@ public class BonusTests
 			long bet = Mathf.RoundToInt(slot.engineExtension.GetTotalBet());
 
 			game.Until(() => wheel.fullScreenButton.gameObject.activeSelf, 60);
+			// Each slot holds what its item pays at the spin's bet, the item of 1.5 bets too.
+			foreach (SlotWheelItem slotItem in wheel.configuration.wheelItemsLists[0].wheelItems) {
+				Assert.Equal((long)Mathf.Round(slotItem.amount * bet), slotItem.multipliedAmount);
+			}
 			game.Send("slotBonusWheels", "FullScreenButtonPressed");
+			// Once the wheel stops, its popup is due; asked to open at once in the meantime, it opens once.
+			game.Until(() => !wheel.spinSprite.gameObject.activeSelf && wheel.wheelsAnimationTimers[0] <= 0, 60);
+			game.Send("slotBonusWheels", "OpenWinPopup", "false");
+			UITweener opening = wheel.winPopupPlayTween.tweenTarget.GetComponents<UITweener>().First(t => t.tweenGroup == wheel.openWinPopupTweenGroup);
+			int opens = 0;
+			bool playing = false;
+			Player.RunUntil(() => { opens += opening.enabled && !playing ? 1 : 0; playing = opening.enabled; return false; }, 2);
+			Assert.Equal(1, opens);
 			game.Until(() => GameRun.Label("winLabel") == StringUtils.FormatNumberToString(wheel.totalWin, 0), 60);
 			game.Until(() => !slot.IsSpinBlocked(), 60);
 

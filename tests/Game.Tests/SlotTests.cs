@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -159,6 +160,41 @@ public class SlotTests
 
 			Assert.Equal(StringUtils.OutOfCoins.contentText, GameRun.Label("contentMessage"));
 			Assert.Equal(5, user.Chips);
+		}
+	}
+
+	[Fact]
+	public void AFever7sTournamentAtAFractionalRateConvertsTheWinAndTheWheelLabelsAtThatRate()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			game.Send("LobbySceneController", "TournamentButtonPressed");
+			AllTournamentLine row = null;
+			game.Until(() => (row = Player.ActiveComponents<AllTournamentLine>().Find(l => l.tournament != null && l.tournament.tournamentID == "2002")) != null);
+			game.Send(row.name, "JoinButtonPressed");
+			game.Until(() => GameRun.Exists("PopupTournamentJoin(Clone)"));
+			game.Send("PopupTournamentJoin(Clone)", "JoinButtonPressed");
+			game.Until(() => GameRun.Label("tournamentTotalScoreBox") != null);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			SlotBonusWheelsController wheels = slot.UIEngine.slotBonusWheels;
+			float rate = slot.tournamentRoom.conversionRate;
+			Assert.Equal(0.4f, rate);
+
+			// A wheel's slot holds what the wheel pays for it: the amount at the bet, converted at the room's rate.
+			foreach (SlotWheelItemList list in wheels.configuration.wheelItemsLists.Where(l => l.wheelItemsType != WheelSubType.Multiplier)) {
+				foreach (SlotWheelItem item in list.wheelItems) {
+					Assert.Equal((long)Mathf.Round(Mathf.Round(item.amount * wheels.currentTotalBet) * rate), item.multipliedAmount);
+				}
+			}
+			// Seed 4 draws a line of three; its win is converted at the rate itself.
+			Player.RandomSeed = 4;
+			game.Send("Slot", "Spin");
+			long lineBet = Mathf.RoundToInt(slot.engineExtension.GetTotalBet() / slot.linesRules.Length);
+			long won = slot.winningLines.Sum(l => lineBet * (long)slot.symbols[l.symbolIndex].payoutTable[l.symbolCounter]);
+			Assert.True(won > 0);
+			Assert.Equal((long)Mathf.Round(won * rate), slot.totalWin);
+			game.Until(() => !slot.isSpinning && !slot.waitingForSpinResults);
+			Assert.Equal(slot.totalWin, slot.tournamentTotalScore);
 		}
 	}
 
