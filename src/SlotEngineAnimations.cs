@@ -523,7 +523,7 @@ public class SlotEngineAnimations : MonoBehaviour {
 
         if (slotEngine.slotGotScatter)
         {
-            StartCoroutine("MainWinAnimationShowScatterCoroutine");
+            StartCoroutine("MainWinAnimationFirewolfShowScatterCoroutine");
         }
         else
         {
@@ -965,10 +965,10 @@ public class SlotEngineAnimations : MonoBehaviour {
             currentGameLevelUpAnimationStep = gameLevelUpStopStep;
             PlayCurrentGameLevelUpAnimationStep();
         } else {
-            // Once the stop step has played after an early stop, the step is set to the total. The
-            // increment on the next call then passes the total and finishes.
+            // Once the stop step has played after an early stop, the step is set past the total, so
+            // the level-up finishes.
             if (gameLevelUpAnimationEnded && currentGameLevelUpAnimationStep == gameLevelUpStopStep) {
-                currentGameLevelUpAnimationStep = gameLevelUpAnimationTotalSteps;
+                currentGameLevelUpAnimationStep = gameLevelUpAnimationTotalSteps + 1;
             } else {
                 currentGameLevelUpAnimationStep++;
             }

@@ -240,9 +240,8 @@ public class SlotEngineExtensionClassic : SlotEngineExtension
                     regularSpinPayout = (int) slotEngine.symbols[originalSymbol].payoutTable[symbolCounter];
                 }
 
-                // The wild payout is looked up in the table of symbol 0 but read from
-                // wildSymbolIndex, so the two indexes must hold matching tables.
-                if (slotEngine.symbols[0].payoutTable.ContainsKey(wildCounter))
+                // The wild payout is looked up in and read from the wild symbol's own table.
+                if (slotEngine.symbols[slotEngine.wildSymbolIndex].payoutTable.ContainsKey(wildCounter))
                 {
                     if (progressiveJackolt && slotEngine.progressiveJackpotMultipliers != null)
                     {
@@ -553,7 +552,7 @@ public class SlotEngineExtensionClassic : SlotEngineExtension
                 else
                 {
                     slotEngine.totalWin +=
-                        Mathf.RoundToInt(GetTotalBet() / slotEngine.linesRules.Length) *
+                        Mathf.RoundToInt(GetTotalBet() / slotEngine.selectedLinesAmount) *
                         (int)slotEngine.symbols[slotEngine.winningLines[i].symbolIndex]
                             .payoutTable[slotEngine.winningLines[i].symbolCounter];
                     Debug.Log("Sequence of " + slotEngine.winningLines[i].symbolCounter + " for the symbol " +

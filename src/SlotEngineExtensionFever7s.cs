@@ -246,9 +246,8 @@ public class SlotEngineExtensionFever7s : SlotEngineExtension {
 
                     }
 
-                    // The check looks at symbol 0's table, but the value is read from
-                    // wildSymbolIndex's table. This only works when the wild is symbol 0.
-                    if (slotEngine.symbols[0].payoutTable.ContainsKey(wildCounter)) {
+                    // The check and the value both use the wild symbol's own table.
+                    if (slotEngine.symbols[slotEngine.wildSymbolIndex].payoutTable.ContainsKey(wildCounter)) {
 
                         payoutWild = (int) slotEngine.symbols[slotEngine.wildSymbolIndex].payoutTable[wildCounter];
 
@@ -594,7 +593,7 @@ public class SlotEngineExtensionFever7s : SlotEngineExtension {
 
                     // The per-line bet is rounded before it is multiplied. Example: 100 over 30
                     // lines gives 3.33, which rounds to 3, so a 10x line pays 30.
-                    slotEngine.totalWin += Mathf.RoundToInt(GetTotalBet() / slotEngine.linesRules.Length) * (int) slotEngine.symbols[slotEngine.winningLines[i].symbolIndex].payoutTable[slotEngine.winningLines[i].symbolCounter];
+                    slotEngine.totalWin += Mathf.RoundToInt(GetTotalBet() / slotEngine.selectedLinesAmount) * (int) slotEngine.symbols[slotEngine.winningLines[i].symbolIndex].payoutTable[slotEngine.winningLines[i].symbolCounter];
                     Debug.Log("Sequence of " + slotEngine.winningLines[i].symbolCounter + " for the symbol " + slotEngine.winningLines[i].symbolIndex + " = " + slotEngine.symbols[slotEngine.winningLines[i].symbolIndex].payoutTable[slotEngine.winningLines[i].symbolCounter] + "x");
 
                 }

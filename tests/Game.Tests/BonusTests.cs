@@ -61,6 +61,29 @@ public class BonusTests
 	}
 
 	[Fact]
+	public void AFirewolfWinWithScattersShowsItsScattersOnItsOwnLayoutUntilTheFreeSpinsStopIt()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			LobbyElement tile = Player.ActiveComponents<LobbyElement>().Find(e => e.machineType == MachineType.FireWolf);
+			game.Send("FireWolf(Clone)", "ClickButton");
+			game.Until(() => !tile.isLocked);
+			game.Send("FireWolf(Clone)", "ClickButton");
+			game.Until(() => GameRun.Label("coinsBox") != null);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+
+			// Seed 111 draws scatters and two winning symbols: the scatters, the symbols together, then each in
+			// turn show before the free spins begin, 8 s on, and the scatters again.
+			Player.RandomSeed = 111;
+			game.Send("Slot", "Spin");
+			Assert.True(slot.slotGotScatter);
+			game.Until(() => slot.freeSpinsModeActive, 60);
+			// The free spins' start stopped that display: no tile plays while the first free spin is due.
+			Assert.False(Player.RunUntil(() => slot.reels.Any(r => r.tiles.Any(t => t.spritesheetAnimator.isPlaying)), 2));
+		}
+	}
+
+	[Fact]
 	public void EachKingGameOnRoyalReelsPaysTheDoorsDrawnForItsOwnLinesOfKings()
 	{
 		using (GameRun game = new GameRun()) {

@@ -198,6 +198,28 @@ public class SlotTests
 		}
 	}
 
+	[Fact]
+	public void WithFewerLinesSelectedEachWinningLinePaysTheBetOfALine()
+	{
+		using (GameRun game = new GameRun()) {
+			Open(game, "Bars(Clone)", MachineType.Bars);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			// Five of the nine lines, at the third bet step; no control of the scene sets the lines, so the test does.
+			slot.selectedLinesAmount = 5;
+			game.Send("Slot", "BetUp");
+			game.Send("Slot", "BetUp");
+			for (int i = 0; i < 50 && (slot.winningLines.Count == 0 || slot.slotGotScatter); i++) {
+				game.Until(() => !slot.IsSpinBlocked() && !slot.freeSpinsModeActive, 600);
+				game.Send("Slot", "Spin");
+				game.Until(() => !slot.isSpinning && !slot.waitingForSpinResults);
+			}
+
+			long lineBet = slot.betSteps[slot.betStepsIndex];
+			Assert.Equal(5 * lineBet, Mathf.RoundToInt(slot.engineExtension.GetTotalBet()));
+			Assert.Equal(slot.winningLines.Sum(l => lineBet * (long)slot.symbols[l.symbolIndex].payoutTable[l.symbolCounter]), slot.totalWin);
+		}
+	}
+
 	internal static GameServer.UserState Open(GameRun game, string tile, MachineType machine)
 	{
 		game.LoginAsGuest();

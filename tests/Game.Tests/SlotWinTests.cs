@@ -85,6 +85,55 @@ public class SlotWinTests
 	}
 
 	[Fact]
+	public void ALevelUpStoppedEarlyEndsAndTheLevelUpPopupFollows()
+	{
+		using (GameRun game = new GameRun()) {
+			game.LoginAsGuest();
+			GameServer.UserState user = game.Server.Users[long.Parse(UserManager.Instance.currentUser.userId)];
+			user.Xp = 995;
+			user.MachineXp[101] = 1995;
+			game.Restart();
+			SlotTests.Open(game, "Bars(Clone)", MachineType.Bars);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+
+			game.Send("Slot", "Spin");
+			game.Until(() => GameRun.Label("gameLevelUpAnimationNewLevelLabel") == "2");
+			game.Send("Slot", "StopGameLevelUpAnimation");
+			game.Until(() => GameRun.Exists("PopupLevelUp(Clone)"));
+			game.Send("PopupLevelUp(Clone)", "OnConfim");
+			game.Until(() => !slot.IsSpinBlocked());
+		}
+	}
+
+	[Fact]
+	public void AWildThatIsNotTheFirstSymbolPaysItsOwnLines()
+	{
+		using (GameRun game = new GameRun("--gold", "500")) {
+			game.LoginAsGuest();
+			LobbyElement tile = Player.ActiveComponents<LobbyElement>().Find(e => e.machineType == MachineType.HitItBig);
+			game.Send("HitItBig(Clone)", "ClickButton");
+			game.Until(() => !tile.isLocked);
+			game.Send("HitItBig(Clone)", "ClickButton");
+			game.Until(() => Caching.IsVersionCached(BundleManager.Instance.bundlesReferences[MachineType.HitItBig], BundleManager.Instance.GetBundleVersion()));
+			game.Send("HitItBig(Clone)", "ClickButton");
+			game.Until(() => GameRun.Label("coinsBox") != null);
+			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			GameServer.UserState user = game.Server.Users[long.Parse(UserManager.Instance.currentUser.userId)];
+			long chips = user.Chips;
+
+			// Hit It Big's wild is its last symbol. Seed 31 draws two wilds and a 5 on line 1: the two wilds pay
+			// 10 line bets, more than three 5s; with the 2s of line 5 and the 5s of line 7, 35 line bets.
+			Player.RandomSeed = 31;
+			game.Send("Slot", "Spin");
+			Assert.Equal(7, slot.wildSymbolIndex);
+			Assert.Contains(slot.winningLines, l => l.lineIndex == 1 && l.symbolIndex == slot.wildSymbolIndex && l.symbolCounter == 2);
+			Assert.Equal(35, slot.totalWin);
+			game.Until(() => !slot.isSpinning && !slot.waitingForSpinResults);
+			Assert.Equal(chips - 9 + 35, user.Chips);
+		}
+	}
+
+	[Fact]
 	public void BackToLobbyWhileTheReelsTurnLeavesOnceTheSpinIsOver()
 	{
 		using (GameRun game = new GameRun()) {
