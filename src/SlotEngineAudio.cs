@@ -565,6 +565,7 @@ public class SlotEngineAudio : MonoBehaviour
 				if(isSpinSoundFading)
 				{
             		StopCoroutine("SpinLoopFadeoutCoroutine");
+            		isSpinSoundFading = false;
             		// Ducking to 0.3 keeps the spin loop audible under the big-win loop.
             		// CheckSpinSoundLoopAfterBigWinAnimation restores 1.0.
             		spinMusicSource.volume = 0.3F;

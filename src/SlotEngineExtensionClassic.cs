@@ -438,13 +438,13 @@ public class SlotEngineExtensionClassic : SlotEngineExtension
                 
                 //for now is true ramdom
                 BonusValue selectedBonus = null;
-                // rand is 0 to 99; each bonus covers p to p + probability inclusive, so with
-                // probabilities 30 and 70 the value 30 matches the first one.
+                // rand is 0 to 99; each bonus covers p up to, not including, p + probability, so
+                // with probabilities 30 and 70 the value 30 matches the second one.
                 int rand = UnityEngine.Random.Range(0, 100);
                 int p = 0;
                 foreach (BonusValue bonusValue in bonuses)
                 {
-                    if (rand >= p && rand <= p + bonusValue.probability)
+                    if (rand >= p && rand < p + bonusValue.probability)
                     {
                         selectedBonus = bonusValue;
                         break;

@@ -394,16 +394,16 @@ public class SlotEngineExtensionFever7s : SlotEngineExtension {
 
                     //Selecting the BonusData by assigning probabilities on a range of 0 - 100
                     BonusValue b = null;
-                    // p is in 0..99. Each range is closed at both ends, so the range of a bonus
-                    // overlaps the next one by one value. Example: with probabilities 30 and 70, p
-                    // = 30 picks the first bonus.
+                    // p is in 0..99. Each range includes its start and not its end, so the ranges
+                    // do not overlap. Example: with probabilities 30 and 70, p = 30 picks the second
+                    // bonus.
                     int p = UnityEngine.Random.Range(0, 100);
                     int rangeStart = 0;
 
                     foreach (BonusValue bonus in bonusData) {
 
                         //If we are inside the range we assign the value
-                        if (p >= rangeStart && p <= rangeStart + bonus.probability) {
+                        if (p >= rangeStart && p < rangeStart + bonus.probability) {
 
                             b = bonus;
                             break;

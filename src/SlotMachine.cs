@@ -340,7 +340,7 @@ public class SlotMachine
 			mySymbol.winAnimationsPerNumberOfSymbols = new WinAnimation[maxWildOccurenceInReel];
 			if (symbolObj.HasField ("animation_types") && symbolObj ["animation_types"].list.Count > 0) {
 				List<JSONObject> symbolWinAnimations = symbolObj ["animation_types"].list;
-				if (mySymbol.winAnimationsPerNumberOfSymbols.Length != maxWildOccurenceInReel)
+				if (symbolWinAnimations.Count != maxWildOccurenceInReel)
 					UnityEngine.Debug.LogError("invalid animation_types config for symbol "+mySymbol.symbolIndex+" (error_cardinality)");
 				for (int j = 0; j < symbolWinAnimations.Count; j++) {
 					mySymbol.winAnimationsPerNumberOfSymbols [j] = WinAnimationForStringType (symbolWinAnimations [j].str);
