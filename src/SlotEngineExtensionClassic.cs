@@ -240,9 +240,8 @@ public class SlotEngineExtensionClassic : SlotEngineExtension
                     regularSpinPayout = (int) slotEngine.symbols[originalSymbol].payoutTable[symbolCounter];
                 }
 
-                // The wild payout is looked up in the table of symbol 0 but read from
-                // wildSymbolIndex, so the two indexes must hold matching tables.
-                if (slotEngine.symbols[0].payoutTable.ContainsKey(wildCounter))
+                // The wild payout is looked up in and read from the wild symbol's own table.
+                if (slotEngine.symbols[slotEngine.wildSymbolIndex].payoutTable.ContainsKey(wildCounter))
                 {
                     if (progressiveJackolt && slotEngine.progressiveJackpotMultipliers != null)
                     {
@@ -439,13 +438,13 @@ public class SlotEngineExtensionClassic : SlotEngineExtension
                 
                 //for now is true ramdom
                 BonusValue selectedBonus = null;
-                // rand is 0 to 99; each bonus covers p to p + probability inclusive, so with
-                // probabilities 30 and 70 the value 30 matches the first one.
+                // rand is 0 to 99; each bonus covers p up to, not including, p + probability, so
+                // with probabilities 30 and 70 the value 30 matches the second one.
                 int rand = UnityEngine.Random.Range(0, 100);
                 int p = 0;
                 foreach (BonusValue bonusValue in bonuses)
                 {
-                    if (rand >= p && rand <= p + bonusValue.probability)
+                    if (rand >= p && rand < p + bonusValue.probability)
                     {
                         selectedBonus = bonusValue;
                         break;
@@ -553,7 +552,7 @@ public class SlotEngineExtensionClassic : SlotEngineExtension
                 else
                 {
                     slotEngine.totalWin +=
-                        Mathf.RoundToInt(GetTotalBet() / slotEngine.linesRules.Length) *
+                        Mathf.RoundToInt(GetTotalBet() / slotEngine.selectedLinesAmount) *
                         (int)slotEngine.symbols[slotEngine.winningLines[i].symbolIndex]
                             .payoutTable[slotEngine.winningLines[i].symbolCounter];
                     Debug.Log("Sequence of " + slotEngine.winningLines[i].symbolCounter + " for the symbol " +
@@ -580,9 +579,9 @@ public class SlotEngineExtensionClassic : SlotEngineExtension
 
         if (slotEngine.isTournament)
         {
-            // The conversion rate is rounded to a whole number first, so a rate of 1.4 multiplies
-            // by 1.
-            slotEngine.totalWin *= Mathf.RoundToInt(slotEngine.tournamentRoom.conversionRate);
+            // The win is converted at the rate itself and then rounded, so a rate of 1.4 turns 10
+            // into 14.
+            slotEngine.totalWin = (long)Mathf.Round(slotEngine.totalWin * slotEngine.tournamentRoom.conversionRate);
         }
 
         if (slotEngine.freeSpinsModeActive)

@@ -246,9 +246,8 @@ public class SlotEngineExtensionFever7s : SlotEngineExtension {
 
                     }
 
-                    // The check looks at symbol 0's table, but the value is read from
-                    // wildSymbolIndex's table. This only works when the wild is symbol 0.
-                    if (slotEngine.symbols[0].payoutTable.ContainsKey(wildCounter)) {
+                    // The check and the value both use the wild symbol's own table.
+                    if (slotEngine.symbols[slotEngine.wildSymbolIndex].payoutTable.ContainsKey(wildCounter)) {
 
                         payoutWild = (int) slotEngine.symbols[slotEngine.wildSymbolIndex].payoutTable[wildCounter];
 
@@ -395,16 +394,16 @@ public class SlotEngineExtensionFever7s : SlotEngineExtension {
 
                     //Selecting the BonusData by assigning probabilities on a range of 0 - 100
                     BonusValue b = null;
-                    // p is in 0..99. Each range is closed at both ends, so the range of a bonus
-                    // overlaps the next one by one value. Example: with probabilities 30 and 70, p
-                    // = 30 picks the first bonus.
+                    // p is in 0..99. Each range includes its start and not its end, so the ranges
+                    // do not overlap. Example: with probabilities 30 and 70, p = 30 picks the second
+                    // bonus.
                     int p = UnityEngine.Random.Range(0, 100);
                     int rangeStart = 0;
 
                     foreach (BonusValue bonus in bonusData) {
 
                         //If we are inside the range we assign the value
-                        if (p >= rangeStart && p <= rangeStart + bonus.probability) {
+                        if (p >= rangeStart && p < rangeStart + bonus.probability) {
 
                             b = bonus;
                             break;
@@ -594,7 +593,7 @@ public class SlotEngineExtensionFever7s : SlotEngineExtension {
 
                     // The per-line bet is rounded before it is multiplied. Example: 100 over 30
                     // lines gives 3.33, which rounds to 3, so a 10x line pays 30.
-                    slotEngine.totalWin += Mathf.RoundToInt(GetTotalBet() / slotEngine.linesRules.Length) * (int) slotEngine.symbols[slotEngine.winningLines[i].symbolIndex].payoutTable[slotEngine.winningLines[i].symbolCounter];
+                    slotEngine.totalWin += Mathf.RoundToInt(GetTotalBet() / slotEngine.selectedLinesAmount) * (int) slotEngine.symbols[slotEngine.winningLines[i].symbolIndex].payoutTable[slotEngine.winningLines[i].symbolCounter];
                     Debug.Log("Sequence of " + slotEngine.winningLines[i].symbolCounter + " for the symbol " + slotEngine.winningLines[i].symbolIndex + " = " + slotEngine.symbols[slotEngine.winningLines[i].symbolIndex].payoutTable[slotEngine.winningLines[i].symbolCounter] + "x");
 
                 }
@@ -610,9 +609,9 @@ public class SlotEngineExtensionFever7s : SlotEngineExtension {
 
         if (slotEngine.isTournament) {
 
-            // The conversion rate is rounded to a whole number first. Example: 1.4 becomes 1, so
-            // the win does not change.
-            slotEngine.totalWin = slotEngine.totalWin * Mathf.RoundToInt(slotEngine.tournamentRoom.conversionRate);
+            // The win is converted at the rate itself and then rounded. Example: 1.4 turns a win
+            // of 10 into 14.
+            slotEngine.totalWin = (long)Mathf.Round(slotEngine.totalWin * slotEngine.tournamentRoom.conversionRate);
 
         }
 
