@@ -101,7 +101,8 @@ namespace GameServer
 				return Fail(BadRequest, "Not a participant of this roomid");
 			long won = Arg(query, "wonAmount"), bet = Arg(query, "betAmount");
 			JsonNode machine = Machine("MachineType", Num(room.Tournament.Data, "GameTypeID"));
-			long wheels = TakeWheels(user, Num(machine, "Id"), bet);
+			// Wheels drawn in the room are paid at its conversion rate, as the client shows them.
+			long wheels = (long)Math.Round(TakeWheels(user, Num(machine, "Id"), bet) * Rate(room.Tournament));
 			int play = room.Tournament.Finished ? PlayEnded : bet > me.Credits ? PlayNotEnoughCredits : PlayOk;
 			if (play == PlayOk)
 			{
@@ -150,10 +151,16 @@ namespace GameServer
 			}
 		}
 
+		// A tournament's conversion rate of wins into room credits: 1 unless its data give one.
+		private static double Rate(Tournament t)
+		{
+			return t.Data["ConversionRate"] == null ? 1 : Dbl(t.Data, "ConversionRate");
+		}
+
 		private JsonObject RoomJson(Room room, UserState user)
 		{
 			Tournament t = room.Tournament;
-			return new JsonObject { ["ConversionRate"] = t.Data["ConversionRate"] == null ? 1 : Dbl(t.Data, "ConversionRate"), ["EntryCost"] = Num(t.Data, "EntryCost"), ["GameCategoryName"] = t.Category,
+			return new JsonObject { ["ConversionRate"] = Rate(t), ["EntryCost"] = Num(t.Data, "EntryCost"), ["GameCategoryName"] = t.Category,
 				["InProgressTournamentsCount"] = InProgress(user), ["PrizePool"] = Prizes(t), ["MaxPlayers"] = Num(t.Data, "MaxPlayers"),
 				["Data"] = RoomData(room, room.Find(user.Id)), ["Participants"] = Participants(room),
 				["UserInGameProgressData"] = GameProgress(user, Machine("MachineType", Num(t.Data, "GameTypeID")), 0) };

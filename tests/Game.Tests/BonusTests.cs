@@ -74,6 +74,7 @@ public class BonusTests
 
 			// Seed 111 draws scatters and two winning symbols: the scatters, the symbols together, then each in
 			// turn show before the free spins begin, 8 s on, and the scatters again.
+			slot.slotMachineSettings.slotConfig.freeSpinsEventDelayTime = 8;
 			Player.RandomSeed = 111;
 			game.Send("Slot", "Spin");
 			Assert.True(slot.slotGotScatter);
