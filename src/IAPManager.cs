@@ -218,7 +218,7 @@ public class IAPManager : IZSingleton<IAPManager>
     
     public void ValidatePurchaseSuccess(WWW www) 
     {   
-        string output = Encoding.ASCII.GetString(www.bytes);
+        string output = Encoding.UTF8.GetString(www.bytes);
         ValidatePaymentResult result = new ValidatePaymentResult(output);
         
         Debug.Log("ValidatePurchaseSuccess " + (result) + " - " + output);

@@ -1706,8 +1706,8 @@ public class LobbySceneController : MonoBehaviour, AlertAcceptResponseDelegate
 
 		loadingSpinAndCollect = false;
 
-		// The response bytes are read as ASCII before parsing as JSON.
-		string response = Encoding.ASCII.GetString(www.bytes);
+		// The response bytes are read as UTF-8 before parsing as JSON.
+		string response = Encoding.UTF8.GetString(www.bytes);
 		JSONObject jsonResponse = new JSONObject (response);
 		
 		string error = jsonResponse ["Error"].str;
@@ -1908,7 +1908,7 @@ public class LobbySceneController : MonoBehaviour, AlertAcceptResponseDelegate
 	private void UnlockSlotMachineSuccessCallback(WWW www) {
 		Debug.Log("UnlockSlotMachineSuccessCallback finished get: " + www.url + " result: " + www.text);
 		
-		string response = Encoding.ASCII.GetString(www.bytes);
+		string response = Encoding.UTF8.GetString(www.bytes);
 		UnlockSlotMachineResult result = new UnlockSlotMachineResult(response);
 		// Only a successful result with a wallet replaces the local balances. Anything else goes
 		// through the failure path.

@@ -18,7 +18,10 @@ public static class RatePopupManager
 		PlayerPrefs.Save();
 		PopupModel popup = new PopupModel(5550001, "Enjoying the game? Please rate us!", "Rate", null, null, PopupType.RateApp);
 		popup.popupConfirmedCallback = delegate {
-			Application.OpenURL("market://details?id=" + GlobalConfig.androidPackage);
+			if (Application.platform == RuntimePlatform.IPhonePlayer)
+				Application.OpenURL("itms-apps://itunes.apple.com/app/id" + GlobalConfig.itunesID);
+			else
+				Application.OpenURL("market://details?id=" + GlobalConfig.androidPackage);
 		};
 		IZSingleton<PopupManager>.Instance.AddPopup(popup, false);
 	}

@@ -742,7 +742,7 @@ public class SlotEngineExtensionFever7s : SlotEngineExtension {
     private void GetWheelsSpinAndCollectResultSuccess(WWW www) {
         
         loadingSpinAndCollectResult = false; //SpinAndCollect
-        string response = System.Text.Encoding.ASCII.GetString(www.bytes);
+        string response = System.Text.Encoding.UTF8.GetString(www.bytes);
         JSONObject jsonResponse = new JSONObject (response);
         string error = jsonResponse["Error"].str;
         StatusEnum status = (StatusEnum)(int)jsonResponse["Status"].n;

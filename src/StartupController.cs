@@ -46,7 +46,7 @@ public class StartupController : MonoBehaviour
 
 	void GetInitDataSuccess(WWW www)
 	{
-		InitItem initItem = new InitItem(new JSONObject(Encoding.ASCII.GetString(www.bytes)));
+		InitItem initItem = new InitItem(new JSONObject(Encoding.UTF8.GetString(www.bytes)));
 		Debug.Log("Loaded init data: " + initItem);
 		IZSingleton<Connection>.Instance.supportMailAddresses = initItem.supportMailAddresses;
 		if (initItem.forcedUpdate) {
