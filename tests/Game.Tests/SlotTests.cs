@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -160,6 +161,22 @@ public class SlotTests
 
 			Assert.Equal(StringUtils.OutOfCoins.contentText, GameRun.Label("contentMessage"));
 			Assert.Equal(5, user.Chips);
+
+			// The popup's OK opens the store, whose free coins go into the wallet here too, away from the lobby.
+			game.Send("PopupDefault(Clone)", "OnConfim");
+			game.Until(() => GameRun.Exists("PopupPaywall(Clone)"));
+			TextWriter console = System.Console.Out;
+			StringWriter output = new StringWriter();
+			System.Console.SetOut(output);
+			try {
+				game.Send("PopupPaywall(Clone)", "GetFreeCoinsButtonPressed");
+				game.Until(() => UserManager.Instance.currentUser.wallet.chips == 505);
+			} finally {
+				System.Console.SetOut(console);
+			}
+
+			Assert.Equal(505, user.Chips);
+			Assert.DoesNotContain("NullReferenceException", output.ToString());
 		}
 	}
 
@@ -168,14 +185,7 @@ public class SlotTests
 	{
 		using (GameRun game = new GameRun()) {
 			game.LoginAsGuest();
-			game.Send("LobbySceneController", "TournamentButtonPressed");
-			AllTournamentLine row = null;
-			game.Until(() => (row = Player.ActiveComponents<AllTournamentLine>().Find(l => l.tournament != null && l.tournament.tournamentID == "2002")) != null);
-			game.Send(row.name, "JoinButtonPressed");
-			game.Until(() => GameRun.Exists("PopupTournamentJoin(Clone)"));
-			game.Send("PopupTournamentJoin(Clone)", "JoinButtonPressed");
-			game.Until(() => GameRun.Label("tournamentTotalScoreBox") != null);
-			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
+			SlotEngineNGUI slot = TournamentTests.Join(game, 2002);
 			SlotBonusWheelsController wheels = slot.UIEngine.slotBonusWheels;
 			float rate = slot.tournamentRoom.conversionRate;
 			Assert.Equal(0.4f, rate);

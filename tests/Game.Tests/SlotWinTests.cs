@@ -54,17 +54,24 @@ public class SlotWinTests
 		}
 	}
 
+	// Bars opened by a player with that gold, one spin short of the next app and game levels.
+	private static GameServer.UserState OneSpinShortOfTheNextLevels(GameRun game, long gold)
+	{
+		game.LoginAsGuest();
+		GameServer.UserState user = game.Server.Users[long.Parse(UserManager.Instance.currentUser.userId)];
+		user.Gold = gold;
+		user.Xp = 995;
+		user.MachineXp[101] = 1995;
+		game.Restart();
+		SlotTests.Open(game, "Bars(Clone)", MachineType.Bars);
+		return user;
+	}
+
 	[Fact]
 	public void ASpinReachingTheNextLevelsCountsUpTheGoldBonusAndShowsTheLevelUpAndUnlockPopups()
 	{
 		using (GameRun game = new GameRun()) {
-			game.LoginAsGuest();
-			GameServer.UserState user = game.Server.Users[long.Parse(UserManager.Instance.currentUser.userId)];
-			user.Gold = 46;
-			user.Xp = 995;
-			user.MachineXp[101] = 1995;
-			game.Restart();
-			SlotTests.Open(game, "Bars(Clone)", MachineType.Bars);
+			GameServer.UserState user = OneSpinShortOfTheNextLevels(game, 46);
 			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
 
 			game.Send("Slot", "Spin");
@@ -88,12 +95,7 @@ public class SlotWinTests
 	public void ALevelUpStoppedEarlyEndsAndTheLevelUpPopupFollows()
 	{
 		using (GameRun game = new GameRun()) {
-			game.LoginAsGuest();
-			GameServer.UserState user = game.Server.Users[long.Parse(UserManager.Instance.currentUser.userId)];
-			user.Xp = 995;
-			user.MachineXp[101] = 1995;
-			game.Restart();
-			SlotTests.Open(game, "Bars(Clone)", MachineType.Bars);
+			OneSpinShortOfTheNextLevels(game, 100);
 			SlotEngineNGUI slot = Object.FindObjectOfType<SlotEngineNGUI>();
 
 			game.Send("Slot", "Spin");

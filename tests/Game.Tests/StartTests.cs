@@ -41,38 +41,24 @@ public class StartTests
 	[Fact]
 	public void AClientBelowTheServersMinimumVersionIsAskedToUpdateAndTheOKOpensTheStore()
 	{
-		using (GameRun game = new GameRun("--min-version", "1.0.1")) {
-			game.Until(() => GameRun.Exists("PopupForcedUpdate(Clone)"));
-			TextWriter console = System.Console.Out;
-			StringWriter output = new StringWriter();
-			System.Console.SetOut(output);
-			try {
-				game.Send("PopupForcedUpdate(Clone)", "OnConfim");
-			} finally {
-				System.Console.SetOut(console);
+		// On iOS the OK opens the App Store page, elsewhere the Play Store's.
+		foreach (RuntimePlatform platform in new[] { RuntimePlatform.LinuxPlayer, RuntimePlatform.IPhonePlayer }) {
+			using (GameRun game = new GameRun("--min-version", "1.0.1")) {
+				Player.Platform = platform;
+				game.Until(() => GameRun.Exists("PopupForcedUpdate(Clone)"));
+				TextWriter console = System.Console.Out;
+				StringWriter output = new StringWriter();
+				System.Console.SetOut(output);
+				try {
+					game.Send("PopupForcedUpdate(Clone)", "OnConfim");
+				} finally {
+					System.Console.SetOut(console);
+				}
+
+				Assert.Contains(platform == RuntimePlatform.IPhonePlayer ? "OpenURL: itms-apps://itunes.apple.com/app/id" + GlobalConfig.itunesID
+					: "OpenURL: market://details?id=" + GlobalConfig.androidPackage, output.ToString());
+				Assert.False(GameRun.Exists("UserSelectionController"));
 			}
-
-			Assert.Contains("OpenURL: market://details?id=" + GlobalConfig.androidPackage, output.ToString());
-			Assert.False(GameRun.Exists("UserSelectionController"));
-		}
-	}
-
-	[Fact]
-	public void OnIOSTheForcedUpdatesOKOpensTheAppStore()
-	{
-		using (GameRun game = new GameRun("--min-version", "1.0.1")) {
-			Player.Platform = RuntimePlatform.IPhonePlayer;
-			game.Until(() => GameRun.Exists("PopupForcedUpdate(Clone)"));
-			TextWriter console = System.Console.Out;
-			StringWriter output = new StringWriter();
-			System.Console.SetOut(output);
-			try {
-				game.Send("PopupForcedUpdate(Clone)", "OnConfim");
-			} finally {
-				System.Console.SetOut(console);
-			}
-
-			Assert.Contains("OpenURL: itms-apps://itunes.apple.com/app/id" + GlobalConfig.itunesID, output.ToString());
 		}
 	}
 

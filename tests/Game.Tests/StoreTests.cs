@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -75,36 +74,6 @@ public class StoreTests
 			connection.defaultTimeoutMilliseconds = 10000;
 			game.Send("PopupPaywall(Clone)", "OnCancel");
 			game.Until(() => GameRun.Label("contentMessage") == StringUtils.ErrorOpsMessage);
-		}
-	}
-
-	[Fact]
-	public void AVideoRewardCollectedInAMachineGoesIntoTheWallet()
-	{
-		using (GameRun game = new GameRun()) {
-			GameServer.UserState user = SlotTests.Open(game, "Bars(Clone)", MachineType.Bars);
-			user.Chips = 5;
-			game.Restart();
-			game.LoginAsGuest();
-			game.Send("Bars(Clone)", "ClickButton");
-			game.Until(() => GameRun.Label("coinsBox") != null);
-			game.Send("Slot", "Spin");
-			game.Until(() => GameRun.Exists("PopupDefault(Clone)"));
-			game.Send("PopupDefault(Clone)", "OnConfim");
-			game.Until(() => GameRun.Exists("PopupPaywall(Clone)"));
-
-			TextWriter console = System.Console.Out;
-			StringWriter output = new StringWriter();
-			System.Console.SetOut(output);
-			try {
-				game.Send("PopupPaywall(Clone)", "GetFreeCoinsButtonPressed");
-				game.Until(() => UserManager.Instance.currentUser.wallet.chips == 505);
-			} finally {
-				System.Console.SetOut(console);
-			}
-
-			Assert.Equal(505, user.Chips);
-			Assert.DoesNotContain("NullReferenceException", output.ToString());
 		}
 	}
 
@@ -194,10 +163,7 @@ public class StoreTests
 			game.LoginAsGuest();
 			LobbyElement bars = Tile(game, MachineType.Bars);
 			bars.downloadProgress = null;
-			game.Send("LobbySceneController", "TournamentButtonPressed");
-			AllTournamentLine barsCup = null;
-			game.Until(() => (barsCup = Player.ActiveComponents<AllTournamentLine>().Find(l => l.tournament != null && l.tournament.tournamentID == "2001")) != null);
-			game.Send(barsCup.name, "JoinButtonPressed");
+			game.Send(TournamentTests.Row(game, 2001).name, "JoinButtonPressed");
 			game.Until(() => GameRun.Exists("PopupTournamentJoin(Clone)"));
 			game.Send("PopupTournamentJoin(Clone)", "JoinButtonPressed");
 			// The failed download re-enables the tile, and the error shows once the join popup is closed.

@@ -7,7 +7,7 @@ public class TournamentTests
 	private const long BarsCup = 2001, FeverSprint = 2002, WolfNight = 2003;
 
 	// Opens the lobby's tournament panel (the button toggles it) and gives the row of that tournament once the list is in.
-	private static AllTournamentLine Row(GameRun game, long tournamentId)
+	internal static AllTournamentLine Row(GameRun game, long tournamentId)
 	{
 		if (!Object.FindObjectOfType<TournamentViewController>().isOpen) {
 			game.Send("LobbySceneController", "TournamentButtonPressed");
@@ -18,7 +18,7 @@ public class TournamentTests
 	}
 
 	// Joins through the row's popup; the machine opens in tournament mode.
-	private static SlotEngineNGUI Join(GameRun game, long tournamentId)
+	internal static SlotEngineNGUI Join(GameRun game, long tournamentId)
 	{
 		game.Send(Row(game, tournamentId).name, "JoinButtonPressed");
 		game.Until(() => GameRun.Exists("PopupTournamentJoin(Clone)"));
