@@ -334,15 +334,15 @@ public class SlotMachine
 			string symbolWinAnimation = symbolObj ["winAnimation"].str;
 			mySymbol.winAnimation = WinAnimationForStringType(symbolWinAnimation);
 
-			// Each per-count array has 5 slots. A config list longer than 5 overflows the array
-			// and throws an index exception.
+			// Each per-count array has 5 slots. A config list of another length is reported, and
+			// entries past the fifth are not read.
 			int maxWildOccurenceInReel = 5;
 			mySymbol.winAnimationsPerNumberOfSymbols = new WinAnimation[maxWildOccurenceInReel];
 			if (symbolObj.HasField ("animation_types") && symbolObj ["animation_types"].list.Count > 0) {
 				List<JSONObject> symbolWinAnimations = symbolObj ["animation_types"].list;
 				if (symbolWinAnimations.Count != maxWildOccurenceInReel)
 					UnityEngine.Debug.LogError("invalid animation_types config for symbol "+mySymbol.symbolIndex+" (error_cardinality)");
-				for (int j = 0; j < symbolWinAnimations.Count; j++) {
+				for (int j = 0; j < symbolWinAnimations.Count && j < maxWildOccurenceInReel; j++) {
 					mySymbol.winAnimationsPerNumberOfSymbols [j] = WinAnimationForStringType (symbolWinAnimations [j].str);
 				}
 				mySymbol.mixedAnimationTypes = true;
