@@ -92,7 +92,6 @@ public class TournamentsManager : IZSingleton<TournamentsManager> {
 				callback(success);
 			}
 		}
-		callbacks.Clear();
 	}
 	
 	public void UpdateMyTournaments(Action<bool> callback){
@@ -134,7 +133,6 @@ public class TournamentsManager : IZSingleton<TournamentsManager> {
 				callback(success);
 			}
 		}
-		callbacks.Clear();
 	}
 	
 }

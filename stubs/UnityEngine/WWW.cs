@@ -100,7 +100,7 @@ namespace UnityEngine
 		private WWW Live()
 		{
 			if (disposed)
-				throw new ArgumentNullException("WWW class has already been disposed.");
+				throw new ObjectDisposedException("WWW", "WWW class has already been disposed.");
 			return this;
 		}
 
